@@ -1,0 +1,9 @@
+namespace DecoupledUtilities
+{
+    /// <summary>
+    /// Chapter and verse fetches both deserialize into this shared shape.
+    /// </summary>
+    public class BibleBaseResult : BibleResult<BibleRootModel>
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using System.Threading;
+
+namespace DecoupledUtilities
+{
+    public static class ObservableExtension
+    {
+		public static IObservable<T> RepeatImmediately<T>
+            (this IObservable<T> observable, TimeSpan interval)
+        {
+            // StartWith(-1) makes the first run start at once instead of after one interval.
+            // SelectMany merges the runs, so a slow source can overlap the next tick.
+            return Observable.Interval(interval)
+                             .StartWith(-1)
+                             .SelectMany(time => observable);
+        }
+
+        public static IObservable<T> ApplySchedulers<T>
+            (this IObservable<T> observable)
+        {
+            // Work runs on a new thread. Results go to the context current at call time, which is
+            // null off the UI thread.
+            return observable.SubscribeOn(NewThreadScheduler.Default)
+                             .ObserveOn(SynchronizationContext.Current);
+        }
+    }
+}

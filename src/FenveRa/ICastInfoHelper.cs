@@ -1,0 +1,17 @@
+using FenveRa;
+using Android.Gms.Cast;
+using Utilities;
+using Xamarin.Essentials;
+
+namespace FenveRa
+{
+    /// <summary>
+    /// Supplies the media details and the app id used for casting.
+    /// </summary>
+    public interface ICastInfoHelper
+    {
+        MediaInfo getMediaInfo();
+
+        string getAppId();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Utilities
+{
+    public class ApiNotFoundException : Exception
+    {
+        public ApiNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}

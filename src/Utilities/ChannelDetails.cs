@@ -1,0 +1,8 @@
+namespace Utilities
+{
+    public class ChannelDetails
+    {
+        public string primaryColour;
+        public string fileName;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Utilities
+{
+    public class DonationInfo
+    {
+        public string message;
+        public string buttonName;
+        public string appealId;
+    }
+}

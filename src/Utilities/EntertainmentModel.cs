@@ -1,0 +1,8 @@
+namespace Utilities
+{
+    public class EntertainmentModel
+    {
+        public string url;
+        public bool validAccessCode;
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using DecoupledUtilities;
+using Newtonsoft.Json;
+using static Utilities.Constants;
+
+namespace Utilities
+{
+    public static class FlexLayoutApi
+    {
+        /// <summary>
+        /// Keeps containers by id for the life of the process; nothing here removes entries, and
+        /// the dictionary has no lock.
+        /// </summary>
+        private static Dictionary<string, Container> cache = new Dictionary<string, Container>();
+
+        public static IObservable<Container> getContainerObs(string id)
+        {
+            return Observable.Create<Container>(observer =>
+            {
+                try
+                {
+                    // Checked again after the network call because another subscriber may have
+                    // added the same id in the meantime, and Add would throw on a duplicate key.
+                    if(!cache.ContainsKey(id))
+                    {
+                        var jsonString = getContainer(id);
+                        if(!cache.ContainsKey(id))
+                        {
+                            cache.Add(id, jsonString);
+                        }
+                    }
+                    // Emits one value and never completes; any error goes to the error bus, not to
+                    // the observer.
+                    observer.OnNext(cache[id]);
+                }
+                catch (ArgumentException)
+                {
+                    //Ignore if there is no container for the given id
+                }
+                catch (Exception e)
+                {
+                    ErrorBus.postEvent(e);
+                }
+                return Disposable.Empty;
+            });
+        }
+        private static Container getContainer(string id)
+        {
+            // The app type query part comes from AppTypeConfig and is appended after an ampersand.
+            string url = api + "/dy-page/checkPage?seasonId="+id + "&" + AppTypeConfig.getAppType();
+            var json = RestClient.GET(url, CachingStrategy.NetworkOrFail);
+            Container obj = JsonConvert.DeserializeObject<Container>(json);
+            return obj;
+        }
+    }
+}

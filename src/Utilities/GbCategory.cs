@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using MiriLix;
+namespace Utilities
+{
+    /// <summary>
+    /// Categories nest through childCategories, and the presenter uses only two levels.
+    /// </summary>
+    public class GbCategory
+    {
+        public string categoryName;
+        public int categoryId;
+        public List<GbCategory> childCategories;
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using MiriLix;
+namespace Utilities
+{
+    /// <summary>
+    /// Wrapper for the product list in a search reply.
+    /// </summary>
+    public class GbProductSearchResult
+    {
+        public List<GbProduct> products;
+    }
+}

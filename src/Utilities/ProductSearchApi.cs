@@ -1,0 +1,48 @@
+using System;
+using System.Reactive;
+using System.Reactive.Linq;
+using Newtonsoft.Json;
+
+using System.IO;
+
+using PCLCrypto;
+using System.Reactive.Disposables;
+using System.Reactive.Subjects;
+
+namespace Utilities
+{
+    /// <summary>
+    /// Wraps the product search endpoint as a cold observable; the HTTP call runs synchronously on
+    /// each subscription.
+    /// </summary>
+    public class ProductSearchApi
+    {
+        public static IObservable<GbProductSearchResult> getProductSearchResults(string channelId, string keyword)
+        {
+            return Observable.Create<GbProductSearchResult>((observer) =>
+            {
+                
+                // A failure goes to ErrorBus instead of OnError, so subscribers then get neither a
+                // value nor completion.
+                try
+                {
+                    // A null keyword is sent as an empty keyword; channelId is appended without
+                    // escaping.
+                    string url = Constants.api + "/product/search?" + AppTypeConfig.getAppType() + "&keyword=" + Uri.EscapeDataString(keyword ?? "") + "&channelId=" + channelId;
+                    string data = RestClient.GET(url, 4);                    
+                    GbProductSearchResult result = JsonConvert.DeserializeObject<GbProductSearchResult>(data);
+
+                    observer.OnNext(result);
+                    observer.OnCompleted();
+                }
+                catch (Exception ex)
+                {
+                    ErrorBus.postEvent(ex);
+                }
+                
+                return Disposable.Empty;
+            });
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Utilities
+{
+    /// <summary>
+    /// Has no state or members.
+    /// </summary>
+    public class WatchlistRepository
+    {
+        public WatchlistRepository() { }
+    }
+}
