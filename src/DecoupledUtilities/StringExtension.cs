@@ -45,6 +45,11 @@ namespace DecoupledUtilities
                    || str.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
         }
 
+        public static string RemoveHtml(this string str)
+        {
+            return StringUtil.RemoveHtml(str);
+        }
+
         public static string[] SplitBibleReference(this string str)
         {
             return SplitAndTrim(str, ',');

@@ -179,17 +179,6 @@ namespace Utilities
     }
 }
 
-namespace DecoupledUtilities
-{
-    public enum BibleReferenceType
-    {
-        Chapter,
-        Verse,
-        Passage,
-        Invalid
-    }
-}
-
 namespace Utilities
 {
     public enum ContainerOrientation

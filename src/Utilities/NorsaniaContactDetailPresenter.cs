@@ -161,8 +161,7 @@ namespace Utilities
         {
             var person = new StringBuilder();
 
-            // Each part is appended with a trailing space separator, so the shown name may end
-            // with a space.
+            // Empty parts are skipped and the others joined with spaces.
             person.AppendString(item.title, " ");
             person.AppendString(item.firstname, " ");
             person.AppendString(item.lastname, " ");

@@ -1,0 +1,10 @@
+namespace DecoupledUtilities
+{
+    public enum BibleReferenceType
+    {
+        Chapter,
+        Verse,
+        Passage,
+        Invalid
+    }
+}
