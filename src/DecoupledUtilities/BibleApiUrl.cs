@@ -2,7 +2,7 @@ namespace DecoupledUtilities
 {
     public static class BibleApiUrl
     {
-        public const string BASE_URL = "https://api.scripture.api.bible/v1";
+        public static string BASE_URL = "https://api.scripture.api.bible/v1";
         /// <summary>
         /// Asks the service for content as plain text.
         /// </summary>

@@ -25,7 +25,7 @@ namespace DecoupledUtilities
             return (availableDiskSizeInBytes - downloadSizeInBytes) > 104857600; //100MB = 104,857,600 bytes 
         }
 
-        public static int ProgressOutOfHundred(long bytesReceived, long totalBytesToReceive)
+        public static int ProgressOutOfHundred(this long bytesReceived, long totalBytesToReceive)
         {
             // A total of zero gives infinity or NaN, which falls through to 90.
             var progress = (double)bytesReceived / totalBytesToReceive;

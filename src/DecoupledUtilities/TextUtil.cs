@@ -9,7 +9,7 @@ namespace DecoupledUtilities
     /// </summary>
     public static class TextUtil
     {
-        public static string FormatAudioType(string audioType)
+        public static string FormatAudioType(this string audioType)
         {
             // Null or empty passes through unchanged, with no prompt added.
             if (string.IsNullOrEmpty(audioType))
@@ -29,7 +29,7 @@ namespace DecoupledUtilities
             return AppendPrompt("Classification:", classificationReason);
         }
 
-        public static string FormatClassification(string classificationText, string classificationReason)
+        public static string FormatClassification(this string classificationText, string classificationReason)
         {
             // A blank text falls back to the reason-only format.
             if (string.IsNullOrWhiteSpace(classificationText))

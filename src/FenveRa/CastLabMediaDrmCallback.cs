@@ -25,9 +25,9 @@ namespace FenveRa
     /// </summary>
     public class CastLabMediaDrmCallback : Java.Lang.Object, IMediaDrmCallback
     {
-        public static readonly string DRMTODAY_PRODUCTION = "https://lic.drmtoday.com/license-proxy-widevine/cenc/";
-        public static readonly string DRMTODAY_STAGING = "https://lic.staging.drmtoday.com/license-proxy-widevine/cenc/";
-        public static readonly string DRMTODAY_TEST = "https://lic.test.drmtoday.com/license-proxy-widevine/cenc/";
+        public static readonly string DRMTODAY_PRODUCTION = Utilities.BuildConfig.onServer("https://lic.drmtoday.com/license-proxy-widevine/cenc/");
+        public static readonly string DRMTODAY_STAGING = Utilities.BuildConfig.onServer("https://lic.staging.drmtoday.com/license-proxy-widevine/cenc/");
+        public static readonly string DRMTODAY_TEST = Utilities.BuildConfig.onServer("https://lic.test.drmtoday.com/license-proxy-widevine/cenc/");
 
 
         private static readonly string TAG = "DrmCallback";

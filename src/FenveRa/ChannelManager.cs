@@ -1,6 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using Utilities;
+using FileStore = Utilities.FileStore;
 
 namespace FenveRa
 {

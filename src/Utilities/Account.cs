@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using DecoupledUtilities;
 using System.Net.Http;
-using Square.OkHttp;
 using static System.Reactive.Linq.Observable;
 using System.Reactive;
 

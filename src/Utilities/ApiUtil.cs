@@ -5,9 +5,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using DecoupledUtilities;
-using ModernHttpClient;
 using Newtonsoft.Json;
-using Xamarin.Auth;
 
 namespace Utilities
 {

@@ -2,7 +2,6 @@ using System;
 using DecoupledUtilities;
 using System.Reactive.Linq;
 using System.Reactive.Disposables;
-using MiriLix.Utilities.Api;
 
 namespace Utilities
 {

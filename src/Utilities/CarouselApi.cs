@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using DecoupledUtilities;
-using DecoupledUtilities.Interfaces;
 
 namespace Utilities
 {

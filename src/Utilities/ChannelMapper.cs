@@ -1,4 +1,3 @@
-using Pivotal.Discovery.Network;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

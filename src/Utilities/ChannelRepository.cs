@@ -100,7 +100,7 @@ namespace Utilities
         /// flags online. For other banners, a configured banner takes precedence over the system
         /// banner.
         /// </summary>
-        public IObservable<AppBanner> getAppBanner(SystemFunction functions, SystemConfig config, string channelId, bool communityHomeBanner)
+        public IObservable<AppBanner> getAppBanner(SystemFunction functions, SystemConfig config, string channelId, bool communityHomeBanner = false)
         {
             if (communityHomeBanner)
             {
@@ -231,12 +231,12 @@ namespace Utilities
 
         public IObservable<List<OrgChannelData>> getEzyConnectChannels()
         {
-            return VodChannelApi.getEzyConnectChannelsObservable();
+            return VodChannelApi.getSyvoVoChannelsObservable();
         }
 
         public IObservable<List<OrgChannelData>> getEzyRewardsChannels()
         {
-            return VodChannelApi.getEzyRewardsChannelsObservable();
+            return VodChannelApi.getZenbeVanChannelsObservable();
         }
 
         public IObservable<List<OrgChannelData>> getSlaveChannels(string masterChannelId)

@@ -102,7 +102,7 @@ namespace Utilities
 
         IObservable<AppBanner> getBannerObs(SystemFunction functions, SystemConfig config, string channelId)
 		{
-            var obs = ChannelRepository.Instance.getAppBanner(functions, config, channelId, useLocalDataSource: true);
+            var obs = ChannelRepository.Instance.getAppBanner(functions, config, channelId, communityHomeBanner: true);
 			return obs;
 		}
 

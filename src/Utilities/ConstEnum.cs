@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Xamarin.Essentials;
 
 namespace Utilities
 {
@@ -147,7 +146,8 @@ namespace Utilities
         ToObserver = 1,
         ToErrorBus = 2,
         Both = 3,
-        NoLicense = 4
+        NoLicense = 4,
+        Throw = 5
     }
 
     public enum CreateNoteType
@@ -176,6 +176,22 @@ namespace Utilities
         Line,
         Hyperlink,
         None
+    }
+
+    // The media type an offline play is recorded under: 1 video, 2 audio.
+    public enum OfflinePlayNetworkType
+    {
+        vl = 1,
+        al = 2
+    }
+
+    public enum MandatoryDynamicFieldIds
+    {
+        FirstName = 100,
+        LastName = 101,
+        Email = 102,
+        Password = 103,
+        ConfirmPassword = 104
     }
 }
 

@@ -51,6 +51,8 @@ namespace Utilities
         #region Download Image
 
         public const int DOWNLOAD_PROGRESS_MULTIPLIER = 100;
+        public const string movie = "movie", series = "series";
+        public const int VOD = DownloadItem.DOWNLOAD_ITEM_TYPE_MOVIE, MIN = DownloadItem.DOWNLOAD_ITEM_TYPE_MINI_MEDIA;
 
         #endregion
 
@@ -66,9 +68,9 @@ namespace Utilities
                 switch (BuildConfig.productType)
                 {
                     case ProductType.Product:
-                        return productApi;
+                        return BuildConfig.onServer(productApi);
                     default:
-                        return api4;
+                        return BuildConfig.onServer(api4);
                 }
             }
         }

@@ -1,4 +1,3 @@
-using Android.OS;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reactive.Linq;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DecoupledUtilities;

@@ -7,7 +7,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive;
 using DecoupledUtilities;
-using ModernHttpClient;
 
 namespace Utilities
 {

@@ -65,7 +65,7 @@ namespace Utilities
                 view.hideProgress();
                 // The cast depends on CheckMembershipNumber, which only sends ApiException errors.
                 // 404 means a wrong number; the other error it sends, 406, is treated as on hold.
-                if (((ApiException)error).getStatusCode() == 404)
+                if ((int)((ApiException)error).getStatusCode() == 404)
                 {
                     view.ShowMembershipIncorrectDialog("Update Membership Number", 
                         "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.");

@@ -1,4 +1,3 @@
-using Android.App;
 using System;
 using System.Threading.Tasks;
 using System.Reactive.Linq;

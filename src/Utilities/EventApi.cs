@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using DecoupledUtilities.Interfaces;
 using System.Reactive.Linq;
 using DecoupledUtilities;
 

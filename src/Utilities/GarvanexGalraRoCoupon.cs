@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Android.OS;
 
 namespace Utilities
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DecoupledUtilities;
-using MiriLix;
 namespace Utilities
 {
     /// <summary>

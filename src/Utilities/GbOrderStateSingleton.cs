@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DecoupledUtilities;
-using MiriLix;
 using FenveRa;
 using Newtonsoft.Json;
 

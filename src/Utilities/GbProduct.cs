@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MiriLix;
 using Newtonsoft.Json;
 
 namespace Utilities

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MiriLix;
 namespace Utilities
 {
     /// <summary>

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
-using Android.Widget;
 using DecoupledUtilities;
-using MiriLix;
 
 namespace Utilities
 {

@@ -88,18 +88,18 @@ namespace Utilities
         {
             if (BuildConfig.productType != ProductType.Product)
             {
-                return $"https://vodapi.example/v3/page?pageName=terms-and-conditions&channelPartnerId={channelId}";
+                return BuildConfig.onServer($"https://vodapi.example/v3/page?pageName=terms-and-conditions&channelPartnerId={channelId}");
             }
-            return $"https://api3.example/page?pageName=terms-and-conditions&channelId={channelId}";
+            return BuildConfig.onServer($"https://api3.example/page?pageName=terms-and-conditions&channelId={channelId}");
         }
 
         public static string getPrivacyUrl(string channelId)
         {
             if (BuildConfig.productType != ProductType.Product)
             {
-                return $"https://vodapi.example/v3/page?pageName=privacy-policy&channelPartnerId={channelId}";
+                return BuildConfig.onServer($"https://vodapi.example/v3/page?pageName=privacy-policy&channelPartnerId={channelId}");
             }
-            return $"https://api3.example/page?pageName=privacy-policy&channelId={channelId}";
+            return BuildConfig.onServer($"https://api3.example/page?pageName=privacy-policy&channelId={channelId}");
         }
 
         /// <summary>

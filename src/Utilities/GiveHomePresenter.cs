@@ -195,7 +195,7 @@ namespace Utilities
                 view.hideProgress();
                 var token = transactionToken.token;
                 
-                var url = "https://give.beldelor.com/?tk=" + token + "&channelPartnerId=" + channelId;
+                var url = BuildConfig.onServer("https://give.beldelor.com/?tk=" + token + "&channelPartnerId=" + channelId);
                 
                 view.OpenTransactionUrl(url);
             }));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
 using System.Reactive;
-using Android.Runtime;
 using Utilities;
 
 namespace Utilities

@@ -1,11 +1,7 @@
-using Java.Util;
 
 namespace Utilities
 {
     using Android.App;
-    using Android.Widget;
-    using Android.OS;
-    using Android.Runtime;
     using Android.Content;
     using Android.Net;
 

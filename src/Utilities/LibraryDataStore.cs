@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using Java.Lang;
-using Android.Util;
 
 namespace Utilities
 {

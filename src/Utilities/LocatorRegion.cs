@@ -1,4 +1,3 @@
-using MiriLix;
 using Newtonsoft.Json;
 namespace Utilities
 {

@@ -3,8 +3,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using DecoupledUtilities;
 using Newtonsoft.Json;
-using Utilities.Context;
-using Xamarin.Essentials;
 
 namespace Utilities
 {
@@ -54,11 +52,11 @@ namespace Utilities
                     if (ex is ApiException)
                     {
                         var apiEx = (ApiException)ex;
-                        if(apiEx.getStatusCode() == 404)
+                        if((int)apiEx.getStatusCode() == 404)
                         {
                             observer.OnError(apiEx);
                         }
-                        if (apiEx.getStatusCode() == 406)
+                        if ((int)apiEx.getStatusCode() == 406)
                         {
                             observer.OnError(apiEx);
                         }

@@ -5,7 +5,6 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using Core.ApiInterface;
 using DecoupledUtilities;
 using Newtonsoft.Json;
 using SQLite;
@@ -287,7 +286,7 @@ namespace Utilities
                     // With no series data attached and no stored row, a placeholder series is
                     // built from the episode's season so the episode still has a parent row that
                     // getDownloadedEpisodes can join to.
-                    var series = SeriesMapper.NewSeriesLocal(channelId: channelId, isEmpty: true, id: seriesId, name: episode.season?.name, thumbPath: seriesImagePath);
+                    var series = SeriesMapper.NewSeriesLocal(channelId, false, seriesId, episode.season?.name, seriesImagePath);
                     // voucherOnly stays at its default unless the season flag converts to true.
                     if (episode.season?.voucherOnly?.ToBool() == true)
                     {

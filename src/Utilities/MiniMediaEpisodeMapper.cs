@@ -38,7 +38,7 @@ namespace Utilities
         /// <summary>
         /// series may be null, in which case the nested season carries only its id.
         /// </summary>
-        public static MiniMediaEpisode LocalToMiniMediaEpisode(MiniMediaEpisodeLocal local, Series series) {
+        public static MiniMediaEpisode LocalToMiniMediaEpisode(MiniMediaEpisodeLocal local, Series series = null) {
             MiniMediaEpisode e = new MiniMediaEpisode() {
                 id = local.id,
                 seasonId = local.seasonId,

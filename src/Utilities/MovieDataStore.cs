@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
-using Android.Annotation;
-using Android.Database;
 using DecoupledUtilities;
 using Newtonsoft.Json;
-using Xamarin.Essentials;
 
 namespace Utilities
 {

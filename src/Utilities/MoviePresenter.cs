@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Newtonsoft.Json;
-using ReactiveX.Concurrency;
-using Spider;
 using DecoupledUtilities;
 
 namespace Utilities

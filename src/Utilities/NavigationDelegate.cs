@@ -372,7 +372,7 @@ namespace Utilities
                     case ButtonType.Giving:
                         // The label depends on the build flavour. Both flavours give the same
                         // button type, so only the displayed text differs.
-                        if (BuildConfigUtil.isSyvoVo() || BuildConfigUtil.isZenbeVan())
+                        if (BuildConfigUtil.isEzyConnect() || BuildConfigUtil.isEzyRewards())
                             navButton = new NavButton("Donate", ButtonType.Giving);
                         else
                             navButton = new NavButton("Give", ButtonType.Giving);

@@ -14,7 +14,7 @@ namespace Utilities
         /// Builds a token refresh POST from the stored refresh token and the client credentials;
         /// throws if the account has no "refresh_token" property.
         /// </summary>
-        public static OAuth2Request getRefreshTokenRequest(Account acc, string baseUrl, IPreferenceHelper helper)
+        public static OAuth2Request getRefreshTokenRequest(Xamarin.Auth.Account acc, string baseUrl, IPreferenceHelper helper)
         {
             Dictionary<string, string> getTokenParams = new System.Collections.Generic.Dictionary<string, string>();
             getTokenParams.Add("refresh_token", acc.Properties["refresh_token"]);
@@ -36,7 +36,7 @@ namespace Utilities
             );
         }
 
-        private static async Task<NorsaniaPersonItem> FetchPersonOnly(Account account, string baseUrl, string personId)
+        private static async Task<NorsaniaPersonItem> FetchPersonOnly(Xamarin.Auth.Account account, string baseUrl, string personId)
         {
             try
             {

@@ -19,7 +19,7 @@ namespace Utilities
         private const string NOTE_ITEM_URL = "/apiv2/notes";
 
         private readonly IView view;
-        private readonly Account account;
+        private readonly Xamarin.Auth.Account account;
         private readonly string baseUrl;
         private readonly NorsaniaNoteItem noteItem;
         private NorsaniaAccountStoreInterface accountStoreInterface;

@@ -11,7 +11,7 @@ namespace Utilities
         private const string NOTE_LIST_URL_SUFFIX = "/apiv2/notes/list/";
 
 		private readonly IView view;
-        private readonly Account account;
+        private readonly Xamarin.Auth.Account account;
         private readonly string baseUrl;
 
         private NorsaniaAccountStoreInterface accountStoreInterface;

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.Service.Voice;
 using DecoupledUtilities;
 using Utilities;
 using System.Collections.Generic;
@@ -20,7 +19,7 @@ namespace Utilities
 
         public static bool isLoggedIn()
         {
-            IEnumerable<Account> accounts = accountStore.getAccounts();
+            IEnumerable<Xamarin.Auth.Account> accounts = accountStore.getAccounts();
             string clientId = prefHelper.getClientId();
             string clientSecret = prefHelper.getClientSecret();
 

@@ -70,7 +70,7 @@ namespace Utilities
                     { "token_type", refreshAccount.tokenType },
                     { "refresh_token", refreshAccount.refreshToken }
                     };
-                var account = new Account("", dict);
+                var account = new Xamarin.Auth.Account("", dict);
                 accountStore.saveAccount(account);
                 // Expiry is set 60 seconds early; for an expiresIn of 3600 the token counts as
                 // expired after 3540 seconds.
@@ -98,7 +98,7 @@ namespace Utilities
                     { "token_type", refreshAccount.tokenType },
                     { "refresh_token", refreshAccount.refreshToken }
                     };
-                var account = new Account("", dict);
+                var account = new Xamarin.Auth.Account("", dict);
                 accountStore.saveAccount(account);
                 DateTime dateTime = DateTime.Now.AddSeconds(refreshAccount.expiresIn - 60); //60 secs buffer
                 prefHelper.saveAccessTokenExpiration(dateTime);

@@ -15,7 +15,7 @@ namespace Utilities
     {
         private readonly IView view;
         private readonly String baseUrl;
-        private readonly Account account;
+        private readonly Xamarin.Auth.Account account;
         private readonly NorsaniaAccountStoreInterface accountStore;
         private readonly IPreferenceHelper prefHelper;
 
@@ -105,7 +105,7 @@ namespace Utilities
             }
         }
 
-        public interface IView : IProgressView
+        public interface IView : BasePresenter.IProgressView
         {
             void showWorkflow(List<NorsaniaWorkflow> items);
             void showEmptyWorkflow(string message);

@@ -34,7 +34,7 @@ namespace Utilities
 		public void init(string channelId, string userId)
 		{
 			// Any type other than published loads the member's own notes.
-			if (noteType == NoteType.published)
+			if (noteType == NoteType.Published)
 			{
 				FetchPublishedNotes(channelId);
 			}

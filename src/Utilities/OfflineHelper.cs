@@ -1,5 +1,4 @@
 using DecoupledUtilities;
-using DTO;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using OrgListGps;
 using DecoupledUtilities;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,13 +80,13 @@ namespace Utilities
 
             // Labels depend on the build flavour; flavours not listed keep the view's default
             // labels.
-            if (BuildConfigUtil.isElnetoChurch())
+            if (BuildConfigUtil.isEzyChurch())
             {
                 view.setSearchHint("Church Name");
                 view.setWelcomeMessage("Which church do you attend?");
                 view.hideMasterChannelButton();
             }
-            else if (BuildConfigUtil.isElnetoConnect() || BuildConfigUtil.isElnetoRewards())
+            else if (BuildConfigUtil.isEzyConnect() || BuildConfigUtil.isEzyRewards())
             {
                 view.setSearchHint("Enter organisation name here");
                 view.setWelcomeMessage("Please select an organisation.");
@@ -116,7 +115,7 @@ namespace Utilities
 
             // The near-me option is kept only in the church build, the only one with location
             // filtering.
-            if (!BuildConfigUtil.isElnetoChurch())
+            if (!BuildConfigUtil.isEzyChurch())
             {
                 view.hideNearMe();
             }
@@ -126,19 +125,19 @@ namespace Utilities
 
         private void getChannelList(IPreferenceHelper helper)
         {
-            if (BuildConfigUtil.isElnetoChurch())
+            if (BuildConfigUtil.isEzyChurch())
             {
-                var observable = ChannelRepository.Instance.getElnetoChurchChannels();
+                var observable = ChannelRepository.Instance.getEzyChurchChannels();
                 addSubscription(observable.applySchedulers().Subscribe(orgs =>
                 {
                     view.SetOrgResults(orgs);
                     view.hideProgress();
                 }));
-                view.setBackgroundColor(BuildConfigUtil.isElnetoChurch() ? "#2d2632" : "#000000");
+                view.setBackgroundColor(BuildConfigUtil.isEzyChurch() ? "#2d2632" : "#000000");
             }
-            else if (BuildConfigUtil.isElnetoConnect())
+            else if (BuildConfigUtil.isEzyConnect())
             {
-                var observable = ChannelRepository.Instance.getElnetoConnectChannels();
+                var observable = ChannelRepository.Instance.getEzyConnectChannels();
                 addSubscription(observable.applySchedulers().Subscribe(orgs =>
                 {
                     view.SetOrgResults(orgs);
@@ -146,9 +145,9 @@ namespace Utilities
                 }));
                 view.setBackgroundColor("#000000");
             }
-            else if (BuildConfigUtil.isElnetoRewards())
+            else if (BuildConfigUtil.isEzyRewards())
             {
-                var observable = ChannelRepository.Instance.getElnetoRewardsChannels();
+                var observable = ChannelRepository.Instance.getEzyRewardsChannels();
                 addSubscription(observable.applySchedulers().Subscribe(orgs =>
                 {
                     view.SetOrgResults(orgs);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MiriLix;
 using Newtonsoft.Json;
 
 namespace Utilities

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 
 using System.IO;
 
-using PCLCrypto;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 

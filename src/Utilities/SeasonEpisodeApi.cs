@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using System.Reactive.Linq;
 using System.Collections.Generic;
-using DecoupledUtilities.Interfaces;
 using DecoupledUtilities;
 
 namespace Utilities

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ReactiveX.Concurrency;
 using System;
 using System.Reactive.Linq;
 using DecoupledUtilities;

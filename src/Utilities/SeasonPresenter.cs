@@ -1,4 +1,3 @@
-using ReactiveX.Concurrency;
 using System;
 using System.Collections.Generic;
 using System.Linq;

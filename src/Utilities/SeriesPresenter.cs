@@ -2,8 +2,6 @@ using System;
 using DecoupledUtilities;
 using System.Collections.Generic;
 using System.Linq;
-using DecoupledUtilities.DecoupledApis.FedoraCommerceApi;
-using DecoupledUtilities.DecoupledApis.MiniMediaApi;
 
 namespace Utilities
 {

@@ -82,12 +82,10 @@ namespace Utilities
             try
             {
                 view.showTopicLoader();
-                List<Topic> topics = repository.getNotificationTopics(User.getCurrentChannel().id);
-                List<UnsubscribedTopic> unsubscribedTopics = repository.getUnsubscribedNotificationTopics(firebaseToken);
+                List<Topic> topics;
+                List<UnsubscribedTopic> unsubscribedTopics;
 
                 string topicsUrl = Constants.api + "/notification/topics?channelPartnerId=" + User.getCurrentChannel().id + "&" + AppTypeConfig.getAppType();
-                // The repository results above are overwritten by these direct REST results, so
-                // both sources are fetched each time.
                 string topicsJson = RestClient.GET(topicsUrl, 4);
                 topics = JsonConvert.DeserializeObject<List<Topic>>(topicsJson);
 

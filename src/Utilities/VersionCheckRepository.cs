@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using DecoupledUtilities;
 
-using Xamarin.Essentials;
 
 namespace Utilities
 {

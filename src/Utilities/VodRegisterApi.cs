@@ -8,11 +8,8 @@ using System.IO;
 
 using DecoupledUtilities;
 
-using PCLCrypto;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
-using Android.Util;
-using Android.Widget;
 
 namespace Utilities
 {

@@ -7,12 +7,10 @@ using Newtonsoft.Json;
 using System.IO;
 
 using DecoupledUtilities;
-using PCLCrypto;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 
 
-using Android.Util;
 
 namespace Utilities
 {

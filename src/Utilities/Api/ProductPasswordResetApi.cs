@@ -32,7 +32,7 @@ namespace Utilities.Api
                     var ve = e as ApiException;
                     if (ve != null)
                     {
-                        if (ve.getStatusCode() == 401)
+                        if ((int)ve.getStatusCode() == 401)
                         {
                             observer.OnError(e);
                         }
