@@ -28,6 +28,7 @@ using Android.Security;
 using System.Runtime.CompilerServices;
 
 using Base64 = Android.Util.Base64;
+using CipherMode = Javax.Crypto.CipherMode;
 
 namespace FenveRa
 {

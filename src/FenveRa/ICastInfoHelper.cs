@@ -1,7 +1,6 @@
 using FenveRa;
 using Android.Gms.Cast;
 using Utilities;
-using Xamarin.Essentials;
 
 namespace FenveRa
 {
