@@ -34,11 +34,9 @@ namespace AndroidX.Fragment.App
 
         public FragmentActivity Activity { get; internal set; }
         public Context Context => Activity;
-        public Resources Resources => Activity.Resources;
         public Bundle Arguments { get; set; }
         public FragmentManager FragmentManager { get; internal set; }
         public FragmentManager ChildFragmentManager => children ??= new FragmentManager(null, this);
-        public Fragment ParentFragment { get; internal set; }
         public string Tag { get; internal set; }
         public View View { get; private set; }
         public bool IsAdded { get; internal set; }
@@ -66,57 +64,54 @@ namespace AndroidX.Fragment.App
         {
             while (state < target)
             {
-                switch (++state)
+                if (++state == 1)
                 {
-                    case 1:
-                        OnAttach(Activity);
-                        OnCreate(null);
-                        break;
-                    case 2:
-                        var container = containerId == 0 ? null : FragmentManager.Container(containerId);
-                        View = OnCreateView(new LayoutInflater(), container, null);
-                        if (View != null)
-                        {
-                            container?.AddView(View);
-                            OnViewCreated(View, null);
-                        }
-                        ViewMade();
-                        OnActivityCreated(null);
-                        break;
-                    case 3:
-                        OnStart();
-                        Showing(true);
-                        break;
-                    default:
-                        OnResume();
-                        break;
+                    OnAttach(Activity);
+                    OnCreate(null);
                 }
+                else if (state == 2)
+                {
+                    var container = containerId == 0 ? null : FragmentManager.Container(containerId);
+                    View = OnCreateView(new LayoutInflater(), container, null);
+                    if (View != null)
+                    {
+                        container?.AddView(View);
+                        OnViewCreated(View, null);
+                    }
+                    ViewMade();
+                    OnActivityCreated(null);
+                }
+                else if (state == 3)
+                {
+                    OnStart();
+                    Showing(true);
+                }
+                else OnResume();
                 children?.SetState(state);
             }
             while (state > target)
             {
                 children?.SetState(state - 1);
-                switch (state--)
+                if (state == 4) OnPause();
+                else if (state == 3)
                 {
-                    case 4:
-                        OnPause();
-                        break;
-                    case 3:
-                        Showing(false);
-                        OnStop();
-                        break;
-                    case 2:
-                        OnDestroyView();
-                        ViewGone();
-                        View?.Parent?.RemoveView(View);
-                        View = null;
-                        break;
-                    default:
-                        OnDestroy();
-                        OnDetach();
-                        Activity = null;
-                        break;
+                    Showing(false);
+                    OnStop();
                 }
+                else if (state == 2)
+                {
+                    OnDestroyView();
+                    ViewGone();
+                    View?.Parent?.RemoveView(View);
+                    View = null;
+                }
+                else
+                {
+                    OnDestroy();
+                    OnDetach();
+                    Activity = null;
+                }
+                state--;
             }
         }
     }
@@ -172,10 +167,8 @@ namespace AndroidX.Fragment.App
             state = parent?.state ?? Math.Max(host.state, 0);
         }
 
-        public IList<Fragment> Fragments => added.ToList();
         public int BackStackEntryCount => backStack.Count;
         public FragmentTransaction BeginTransaction() => new(this);
-        public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
         public void PopBackStack() => Enqueue(() => Pop());
 
         public bool PopBackStackImmediate()
@@ -226,7 +219,7 @@ namespace AndroidX.Fragment.App
                         t.removed.Add(old);
                     }
                 if (op == 'd') continue;
-                (f.Tag, f.containerId, f.FragmentManager, f.ParentFragment) = (tag ?? f.Tag, container, this, parent);
+                (f.Tag, f.containerId, f.FragmentManager) = (tag ?? f.Tag, container, this);
                 f.Activity = host ?? parent.Activity;
                 f.IsAdded = true;
                 added.Add(f);
@@ -274,17 +267,13 @@ namespace AndroidX.Fragment.App
             return this;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Op('a', containerViewId, fragment, null);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op('a', containerViewId, fragment, tag);
         public FragmentTransaction Add(Fragment fragment, string tag) => Op('a', 0, fragment, tag);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Op('r', containerViewId, fragment, null);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op('r', containerViewId, fragment, tag);
         public FragmentTransaction Remove(Fragment fragment) => Op('d', 0, fragment, null);
         public FragmentTransaction AddToBackStack(string name) { this.name = name ?? ""; return this; }
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) { Animations = [enter, exit, popEnter, popExit]; return this; }
         public int Commit() { manager.Enqueue(() => manager.Execute(this)); return 0; }
-        public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() => manager.Execute(this);
     }
 
     public abstract class FragmentPagerAdapter(FragmentManager fm) : ViewPager.Widget.PagerAdapter
@@ -344,7 +333,6 @@ namespace AndroidX.RecyclerView.Widget
         public RecyclerView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
 
         public Adapter GetAdapter() => adapter;
-        public LayoutManager GetLayoutManager() => layout;
 
         public void SetAdapter(Adapter a)
         {

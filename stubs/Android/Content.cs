@@ -75,7 +75,6 @@ namespace Android.Content
 
         public Intent SetData(Uri uri) { Data = uri; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         Intent Put(string key, object value) { (Extras ??= new())[key] = value; return this; }
         public Intent PutExtra(string key, string value) => Put(key, value);
         public Intent PutExtra(string key, int value) => Put(key, value);
@@ -89,8 +88,6 @@ namespace Android.Content
         }
 
         public string GetStringExtra(string key) => Extras?.GetString(key);
-        public int GetIntExtra(string key, int defaultValue) => Extras?.ContainsKey(key) == true ? Extras.GetInt(key) : defaultValue;
-        public bool GetBooleanExtra(string key, bool defaultValue) => Extras?.ContainsKey(key) == true ? Extras.GetBoolean(key) : defaultValue;
 
         // intent://host/path#Intent;scheme=https;S.key=value;end
         public static Intent ParseUri(string uri, IntentUriType flags)
@@ -146,7 +143,6 @@ namespace Android.Content
         int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
         bool GetBoolean(string key, bool defValue);
-        bool Contains(string key);
         ISharedPreferencesEditor Edit();
     }
 
@@ -157,7 +153,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -196,13 +191,11 @@ namespace Android.Content
         public int GetInt(string key, int defValue) => Get(key, defValue, Convert.ToInt32);
         public long GetLong(string key, long defValue) => Get(key, defValue, Convert.ToInt64);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue, v => (bool)v);
-        public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         sealed class Editor(SharedPreferences prefs) : Java.Lang.Object, ISharedPreferencesEditor
         {
             readonly Dictionary<string, object> changes = new();
-            bool clear;
 
             ISharedPreferencesEditor Put(string key, object value) { changes[key] = value; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
@@ -210,14 +203,12 @@ namespace Android.Content
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public void Apply() => Commit();
 
             public bool Commit()
             {
                 lock (prefs.values)
                 {
-                    if (clear) prefs.values.Clear();
                     foreach (var (key, value) in changes)
                         if (value == null) prefs.values.Remove(key);
                         else prefs.values[key] = value;
@@ -234,11 +225,6 @@ namespace Android.Content.Res
 {
     public class AssetManager : Java.Lang.Object { }
 
-    public class Configuration : Java.Lang.Object
-    {
-        public int SmallestScreenWidthDp { get; set; } = 360;
-    }
-
     // Values come from the app's Resources/values/*.xml beside its build output; ids are named by the app's Resource class.
     public class Resources : Java.Lang.Object
     {
@@ -247,16 +233,13 @@ namespace Android.Content.Res
         Dictionary<int, string> names;
         Dictionary<string, XElement> values;
 
-        public DisplayMetrics DisplayMetrics { get; } = new();
-        public Configuration Configuration { get; } = new();
-
         public string GetResourceEntryName(int id)
         {
             if (names == null)
             {
                 names = new();
-                var app = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetReferencedAssemblies().Any(n => n.Name == "Android"));
-                var resource = app?.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null);
+                var resource = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "Android"))
+                    .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null);
                 foreach (var kind in resource?.GetNestedTypes() ?? [])
                     foreach (var f in kind.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                         names[(int)f.GetValue(null)] = f.Name;

@@ -21,7 +21,7 @@ namespace Android
         readonly List<Activity> activities = new();
         readonly Dictionary<Type, Service> services = new();
         readonly List<View> numbered = new();
-        int startId, toastsShown, openedShown;
+        int startId, openedShown;
 
         // The calling thread becomes the UI thread; app files go under dataDir (a new temporary folder when null).
         public Device(string dataDir = null) : this(dataDir, true) { }
@@ -42,7 +42,6 @@ namespace Android
         public Application Application { get; }
         public Resources Resources { get; } = new();
         public bool Online { get; set; } = true;
-        public List<string> Toasts { get; } = new();
         public List<Intent> Opened { get; } = new();
         public IReadOnlyList<Activity> Activities => activities;
         public Activity Top => activities.LastOrDefault();
@@ -79,7 +78,7 @@ namespace Android
             if ((intent.Flags & ActivityFlags.ClearTask) != 0) gone.AddRange(activities);
             else if ((intent.Flags & ActivityFlags.ClearTop) != 0 && same >= 0) gone.AddRange(activities.Skip(same));
             var below = Top;
-            below?.MoveTo(3);
+            below?.MoveTo(Math.Min(below.state, 3));
             activities.Add(activity);
             activity.MoveTo(4);
             if (!activity.IsFinishing) below?.MoveTo(2);
@@ -171,9 +170,8 @@ namespace Android
                 sb.AppendLine("-- dialog" + (d.Title != null ? $" \"{d.Title}\"" : "") + " --");
                 Render(d.ContentView, 1, sb);
             }
-            foreach (var t in Toasts.Skip(toastsShown)) sb.AppendLine($"toast \"{t}\"");
             foreach (var i in Opened.Skip(openedShown)) sb.AppendLine($"opened outside the app: {i}");
-            (toastsShown, openedShown) = (Toasts.Count, Opened.Count);
+            openedShown = Opened.Count;
             return sb.ToString();
         }
 

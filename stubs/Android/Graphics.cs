@@ -89,10 +89,7 @@ namespace Android.Graphics
 
     public class Rect : Java.Lang.Object
     {
-        public int Left { get; set; }
-        public int Top { get; set; }
-        public int Right { get; set; }
-        public int Bottom { get; set; }
+        public int Left, Top, Right, Bottom;
         public int Width() => Right - Left;
         public int Height() => Bottom - Top;
     }
@@ -101,7 +98,7 @@ namespace Android.Graphics
 
     public class PorterDuff
     {
-        public enum Mode { Clear = 0, Src = 1, SrcAtop = 9, Multiply = 13 }
+        public enum Mode { SrcAtop = 9 }
     }
 }
 
@@ -125,8 +122,7 @@ namespace Android.Graphics.Drawables
 
     public class BitmapDrawable : Drawable
     {
-        public BitmapDrawable(Bitmap bitmap) => (Bitmap, Source) = (bitmap, bitmap.Source);
-        public Bitmap Bitmap { get; }
+        public BitmapDrawable(Bitmap bitmap) => Source = bitmap.Source;
     }
 
     public class GradientDrawable : Drawable
@@ -139,7 +135,6 @@ namespace Android.Graphics.Drawables
 
     public class LayerDrawable(Drawable[] layers) : Drawable
     {
-        public Drawable[] Layers => layers;
         public void SetLayerInset(int index, int l, int t, int r, int b) { }
     }
 }
@@ -177,7 +172,6 @@ namespace Android.Text.Style
 
     public class TypefaceSpan(string family) : Java.Lang.Object
     {
-        public string Family => family;
         public virtual void UpdateDrawState(TextPaint ds) { }
         public virtual void UpdateMeasureState(TextPaint paint) { }
     }

@@ -112,7 +112,6 @@ namespace Android.OS
         readonly Dictionary<string, object> map = new();
 
         T Get<T>(string key) => map.TryGetValue(key, out var v) && v is T t ? t : default;
-        public bool ContainsKey(string key) => map.ContainsKey(key);
         public ICollection<string> KeySet() => map.Keys;
         internal object this[string key] { get => map.GetValueOrDefault(key); set => map[key] = value; }
 
@@ -128,14 +127,13 @@ namespace Android.OS
         public byte[] GetByteArray(string key) => Get<byte[]>(key);
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29 }
+    public enum BuildVersionCodes { Lollipop = 21, Q = 29 }
 
     public class Build
     {
         public class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-            public static string Release => "10";
         }
     }
 
@@ -149,31 +147,14 @@ namespace Android.Util
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
 
     [Flags]
-    public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2 }
+    public enum Base64Flags { Default = 0, NoWrap = 2 }
 
     public static class Base64
     {
-        public static string EncodeToString(byte[] input, Base64Flags flags)
-        {
-            var text = Convert.ToBase64String(input);
-            if ((flags & Base64Flags.NoPadding) != 0) text = text.TrimEnd('=');
-            if ((flags & Base64Flags.NoWrap) != 0) return text;
-            var lines = new List<string>();
-            for (int i = 0; i < text.Length; i += 76) lines.Add(text.Substring(i, Math.Min(76, text.Length - i)));
-            return string.Join("\n", lines) + "\n";
-        }
+        public static string EncodeToString(byte[] input, Base64Flags flags) => (flags & Base64Flags.NoWrap) != 0
+            ? Convert.ToBase64String(input)
+            : Convert.ToBase64String(input, Base64FormattingOptions.InsertLineBreaks).Replace("\r\n", "\n") + "\n";
 
-        public static byte[] Decode(string str, Base64Flags flags)
-        {
-            var text = str.Replace("\n", "").Replace("\r", "").Trim();
-            return Convert.FromBase64String(text.PadRight(text.Length + (4 - text.Length % 4) % 4, '='));
-        }
-    }
-
-    public class DisplayMetrics : Java.Lang.Object
-    {
-        public float Density { get; set; } = 2f;
-        public int WidthPixels { get; set; } = 720;
-        public int HeightPixels { get; set; } = 1280;
+        public static byte[] Decode(string str, Base64Flags flags) => Convert.FromBase64String(str);
     }
 }

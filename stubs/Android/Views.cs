@@ -28,7 +28,6 @@ namespace Android.Views
     {
         public MotionEventActions Action => action;
         public float GetX() => x;
-        public float GetY() => y;
     }
 
     public class LayoutInflater : Java.Lang.Object
@@ -75,7 +74,6 @@ namespace Android.Views
         public int Top => 0;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
             SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) => (MeasuredWidth, MeasuredHeight) = (measuredWidth, measuredHeight);
@@ -137,8 +135,6 @@ namespace Android.Views
         readonly List<View> children = new();
 
         public ViewGroup(Context context) : base(context) { }
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context) { }
-        public ViewGroup(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;

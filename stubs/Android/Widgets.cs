@@ -85,20 +85,7 @@ namespace Android.Widget
 
     public class CompoundButton(Context context) : Button(context)
     {
-        bool isChecked;
-        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-        public bool Checked
-        {
-            get => isChecked;
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
-            }
-        }
-
+        public bool Checked { get; set; }
         public virtual void Toggle() => Checked = !Checked;
 
         public override bool PerformClick()
@@ -109,11 +96,6 @@ namespace Android.Widget
         }
 
         internal override string Describe() => (Checked ? "[x] \"" : "[ ] \"") + Text + "\"";
-
-        public class CheckedChangeEventArgs(bool isChecked) : EventArgs
-        {
-            public bool IsChecked => isChecked;
-        }
     }
 
     public class CheckBox(Context context) : CompoundButton(context);
@@ -246,8 +228,7 @@ namespace Android.Widget
         public int Count => adapter?.Count ?? 0;
         public IOnItemClickListener OnItemClickListener { get; set; }
         public IOnItemSelectedListener OnItemSelectedListener { get; set; }
-        public event EventHandler<ItemClickEventArgs> ItemClick;
-        internal bool HasItemClick => OnItemClickListener != null || ItemClick != null;
+        internal bool HasItemClick => OnItemClickListener != null;
 
         internal IAdapter RawAdapter
         {
@@ -267,13 +248,7 @@ namespace Android.Widget
             for (int i = 0; i < Count; i++) AddView(adapter.GetView(i, null, this));
         }
 
-        internal void PerformItemClick(View row)
-        {
-            int position = IndexOfChild(row);
-            long id = adapter.GetItemId(position);
-            OnItemClickListener?.OnItemClick(this, row, position, id);
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
-        }
+        internal void PerformItemClick(View row) => OnItemClickListener?.OnItemClick(this, row, IndexOfChild(row), adapter.GetItemId(IndexOfChild(row)));
 
         public interface IOnItemClickListener
         {
@@ -284,14 +259,6 @@ namespace Android.Widget
         {
             void OnItemSelected(AdapterView parent, View view, int position, long id);
             void OnNothingSelected(AdapterView parent);
-        }
-
-        public class ItemClickEventArgs(AdapterView parent, View view, int position, long id) : EventArgs
-        {
-            public AdapterView Parent => parent;
-            public View View => view;
-            public int Position => position;
-            public long Id => id;
         }
     }
 
@@ -315,7 +282,6 @@ namespace Android.Widget
         public int SelectedItemPosition => selected;
         public View SelectedView => GetChildAt(0);
         public long SelectedItemId => selected < 0 ? long.MinValue : Adapter.GetItemId(selected);
-        public Java.Lang.Object SelectedItem => selected < 0 ? null : Adapter.GetItem(selected);
 
         public virtual void SetSelection(int position) => SetSelection(position, false);
 
@@ -341,14 +307,5 @@ namespace Android.Widget
 
         internal IEnumerable<string> Items => Enumerable.Range(0, Count).Select(i => Device.TextOf(Adapter.GetDropDownView(i, null, this)));
         internal override string Describe() => $"spinner \"{Device.TextOf(SelectedView)}\" ({string.Join(" | ", Items)})";
-    }
-
-    public enum ToastLength { Short = 0, Long = 1 }
-
-    public class Toast : Java.Lang.Object
-    {
-        string text;
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new() { text = text };
-        public void Show() => Device.Current.Toasts.Add(text);
     }
 }
