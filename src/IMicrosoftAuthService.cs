@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Android.Runtime;
-using Java.Interop;
 using Java.Security;
 
 /// <summary>

@@ -363,6 +363,8 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
+        internal override string Describe() => $"list of {ChildCount}";
+
         public abstract class Adapter : Java.Lang.Object
         {
             internal readonly List<RecyclerView> views = new();

@@ -52,7 +52,7 @@ namespace Android.Views
 
         public Context Context { get; }
         public Resources Resources => Device.Current.Resources;
-        public int Id { get; set; }
+        public int Id { get; set; } = -1;
         public Java.Lang.Object Tag { get; set; }
         public string ContentDescription { get; set; }
         public ViewStates Visibility { get; set; }
@@ -151,6 +151,7 @@ namespace Android.Views
         {
             if (child.Parent != null) throw new InvalidOperationException("The specified child already has a parent.");
             child.Parent = this;
+            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             children.Insert(index < 0 ? children.Count : index, child);
         }
 

@@ -267,6 +267,7 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context) { }
         public IListAdapter Adapter { get => (IListAdapter)RawAdapter; set => RawAdapter = value; }
+        internal override string Describe() => $"list of {Count}";
     }
 
     // Shows its selected item; a changed selection reaches the listener with the next layout pass, as on a device.
