@@ -28,7 +28,6 @@ namespace Android.Views
     {
         public MotionEventActions Action => action;
         public float GetX() => x;
-        public float GetY() => y;
     }
 
     public class LayoutInflater : Java.Lang.Object
@@ -53,7 +52,7 @@ namespace Android.Views
 
         public Context Context { get; }
         public Resources Resources => Device.Current.Resources;
-        public int Id { get; set; }
+        public int Id { get; set; } = -1;
         public Java.Lang.Object Tag { get; set; }
         public string ContentDescription { get; set; }
         public ViewStates Visibility { get; set; }
@@ -75,7 +74,6 @@ namespace Android.Views
         public int Top => 0;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
             SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) => (MeasuredWidth, MeasuredHeight) = (measuredWidth, measuredHeight);
@@ -137,8 +135,6 @@ namespace Android.Views
         readonly List<View> children = new();
 
         public ViewGroup(Context context) : base(context) { }
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context) { }
-        public ViewGroup(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
@@ -155,6 +151,7 @@ namespace Android.Views
         {
             if (child.Parent != null) throw new InvalidOperationException("The specified child already has a parent.");
             child.Parent = this;
+            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             children.Insert(index < 0 ? children.Count : index, child);
         }
 
