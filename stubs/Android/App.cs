@@ -48,8 +48,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public string Title { get; set; }
         public bool IsFinishing { get; private set; }
-        public bool IsDestroyed => state < 0;
-        public Application Application => Device.Current.Application;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -106,7 +104,6 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public abstract IBinder OnBind(Intent intent);
         public virtual void OnDestroy() { }
-        public void StopSelf() => Device.Current.StopService(GetType());
     }
 
     public class Dialog : Java.Lang.Object

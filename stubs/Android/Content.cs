@@ -20,7 +20,6 @@ namespace Android.Content
         public const string ConnectivityService = "connectivity";
         public const string InputMethodService = "input_method";
 
-        public virtual Context ApplicationContext => App.Application.Context;
         public Resources Resources => Device.Current.Resources;
         public AssetManager Assets { get; } = new();
         public Java.IO.File FilesDir => new(Device.Current.FilesDir);
@@ -35,7 +34,6 @@ namespace Android.Content
         public void StartActivity(Intent intent) => Device.Current.Post(() => Device.Current.Start(intent));
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public void StartService(Intent intent) => Device.Current.Post(() => Device.Current.StartService(intent));
-        public bool StopService(Intent intent) => Device.Current.StopService(intent.ComponentType);
         public void SendBroadcast(Intent intent) => Device.Current.Post(() => Device.Current.Deliver(intent));
         public void UnregisterReceiver(BroadcastReceiver receiver) => Device.Current.Receivers.RemoveAll(r => r.receiver == receiver);
 

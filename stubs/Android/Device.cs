@@ -110,13 +110,6 @@ namespace Android
             service.OnStartCommand(intent, 0, ++startId);
         }
 
-        internal bool StopService(Type type)
-        {
-            if (type == null || !services.Remove(type, out var service)) return false;
-            service.OnDestroy();
-            return true;
-        }
-
         internal void Deliver(Intent intent)
         {
             foreach (var (receiver, filter, context) in Receivers.ToList())
@@ -282,7 +275,8 @@ namespace Android
         {
             foreach (var a in activities.AsEnumerable().Reverse().ToList()) a.MoveTo(-1);
             activities.Clear();
-            foreach (var type in services.Keys.ToList()) StopService(type);
+            foreach (var service in services.Values) service.OnDestroy();
+            services.Clear();
         }
 
         // A person at the screen: prints it after every command and reads the next one.

@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget: text, fields, buttons, images, bars, layouts, lists, spinners, adapters and toasts.
+// Stand-in for Android.Widget: text, fields, buttons, images, bars, layouts, lists, spinners and adapters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -284,9 +284,10 @@ namespace Android.Widget
         public View SelectedView => GetChildAt(0);
         public long SelectedItemId => selected < 0 ? long.MinValue : Adapter.GetItemId(selected);
 
-        public virtual void SetSelection(int position) => SetSelection(position, false);
+        public virtual void SetSelection(int position) => Select(position);
+        public virtual void SetSelection(int position, bool animate) => Select(position);
 
-        public virtual void SetSelection(int position, bool animate)
+        void Select(int position)
         {
             if (position == selected || position < 0 || position >= Count) return;
             selected = position;
