@@ -74,7 +74,12 @@ namespace Square.OkHttp
         readonly HttpClient http;
         readonly Request request;
         internal Call(HttpClient http, Request request) { this.http = http; this.request = request; }
-        public Response Execute() => new Response(http.Send(request.message));
+        // A network failure is an IOException, as in OkHttp.
+        public Response Execute()
+        {
+            try { return new Response(http.Send(request.message)); }
+            catch (HttpRequestException e) { throw new Java.IO.IOException(e.Message); }
+        }
     }
 
     public class Response
