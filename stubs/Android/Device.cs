@@ -30,11 +30,14 @@ namespace Android
         {
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "android-device-" + Guid.NewGuid().ToString("N")[..12]);
             Directory.CreateDirectory(FilesDir);
-            // The app's home is its data folder, as on a phone; the app's personal folder is Documents in it.
-            Environment.SetEnvironmentVariable("HOME", DataDir);
-            Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
             Looper.MainLooper.Clear();
-            if (uiThread) Looper.MainLooper.Prepare();
+            if (uiThread)
+            {
+                // The app's home is its data folder, as on a phone; the app's personal folder is Documents in it.
+                Environment.SetEnvironmentVariable("HOME", DataDir);
+                Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
+                Looper.MainLooper.Prepare();
+            }
             current = this;
             Application = new Application();
         }

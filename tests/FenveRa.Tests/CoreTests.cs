@@ -50,12 +50,7 @@ namespace FenveRa.Tests
 
     public class CoreTests
     {
-        static readonly string personal = Path.Combine(Path.GetTempPath(), "fenvera-core-" + Guid.NewGuid().ToString("N"));
-
-        static CoreTests()
-        {
-            Environment.SetEnvironmentVariable("HOME", personal);
-        }
+        static readonly string personal = ServerFixture.DataDir;
 
         static Loopback Server() => new Loopback(new Dictionary<string, (int, string)>
         {

@@ -1,22 +1,32 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Builder;
 using Stubs.Server;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FenveRa.Tests
 {
     [CollectionDefinition(ServerFixture.Name)]
     public class ServerCollection : ICollectionFixture<ServerFixture> { }
 
-    // Starts stubs/Server in-process on a free loopback port and points the app at it (FENVERA_SERVER).
-    public class ServerFixture : IDisposable
+    // Starts stubs/Server in-process on a free loopback port and points the app at it (FENVERA_SERVER)
+    // before any test runs, since the app reads the setting once; the app's home (HOME) is one temp folder.
+    public class ServerFixture
     {
         public const string Name = "server";
-        public readonly WebApplication App = ServerApp.Start(0);
+        public static WebApplication App { get; private set; }
+        public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "fenvera-tests-" + Guid.NewGuid().ToString("N"));
         public string Url => App.Urls.First();
 
-        public ServerFixture() => Environment.SetEnvironmentVariable("FENVERA_SERVER", Url);
-
-        public void Dispose() => App.StopAsync().Wait();
+        [ModuleInitializer]
+        internal static void Start()
+        {
+            Environment.SetEnvironmentVariable("HOME", DataDir);
+            App = ServerApp.Start(0);
+            Environment.SetEnvironmentVariable("FENVERA_SERVER", App.Urls.First());
+        }
     }
 }
