@@ -13,7 +13,7 @@ using Microsoft.Extensions.Logging;
 
 namespace Stubs.Server
 {
-    public static class ServerApp
+    public static partial class ServerApp
     {
         static readonly string dataDir = Path.Combine(AppContext.BaseDirectory, "data");
         static readonly Dictionary<string, JsonNode> db = Directory.GetFiles(dataDir, "*.json")
