@@ -168,6 +168,7 @@ namespace AndroidX.Fragment.App
         }
 
         public int BackStackEntryCount => backStack.Count;
+        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.containerId == id);
         public FragmentTransaction BeginTransaction() => new(this);
         public void PopBackStack() => Enqueue(() => Pop());
 
