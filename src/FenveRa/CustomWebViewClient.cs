@@ -2,14 +2,9 @@ using Android.Content;
 using Android.Net;
 using Android.OS;
 using Android.Webkit;
-using MiriLix.Bibles;
 using FenveRa;
-using FenveRa.Activities;
-using Plugin.Share;
 using System;
 using System.Linq;
-using static Android.Graphics.ImageDecoder;
-using static Android.Provider.CallLog;
 using Exception = System.Exception;
 using Uri = Android.Net.Uri;
 

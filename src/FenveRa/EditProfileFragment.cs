@@ -299,7 +299,7 @@ namespace FenveRa
 				dialog.Show();
 
 				var profileUpdated = ProfileApi.getProfileUpdateObservable (
-									profile: profileModel,
+									data: profileModel,
 									profileId: this.currentFormData.profileId,
 									userId: User.getUserId()
 								);

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using FenveRa;
 using Utilities;
-using Xamarin.Essentials;
 using Intent = Android.Content.Intent;
 
 namespace FenveRa
@@ -15,7 +14,6 @@ namespace FenveRa
     /// </summary>
     [Service(Label = "StartupService", Exported = true)]
     [IntentFilter(new[] { Intent.ActionView })]
-    [BroadcastReceiver(Enabled = true, Exported = false)]
     public partial class StartupService : Service, StartupPresenter.IView
     {
         IBinder binder;

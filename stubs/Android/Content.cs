@@ -121,13 +121,6 @@ namespace Android.Content
         public abstract void OnReceive(Context context, Intent intent);
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class BroadcastReceiverAttribute : Attribute
-    {
-        public bool Enabled { get; set; }
-        public bool Exported { get; set; }
-    }
-
     public class ActivityNotFoundException(string message = null) : Java.Lang.RuntimeException(message);
 
     public class DialogClickEventArgs(int which) : EventArgs
@@ -222,11 +215,16 @@ namespace Android.Content
 namespace Android.Content.Res
 {
     public class AssetManager : Java.Lang.Object { }
+    public class Configuration : Java.Lang.Object { public int SmallestScreenWidthDp => 360; }
 
     // Values come from the app's Resources/values/*.xml beside its build output; ids are named by the app's Resource class.
     public class Resources : Java.Lang.Object
     {
         public class Theme : Java.Lang.Object { }
+
+        // The screen of a phone: 360 dp wide at 2 px a dp.
+        public DisplayMetrics DisplayMetrics { get; } = new();
+        public Configuration Configuration { get; } = new();
 
         Dictionary<int, string> names;
         Dictionary<string, XElement> values;

@@ -127,13 +127,14 @@ namespace Android.OS
         public byte[] GetByteArray(string key) => Get<byte[]>(key);
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, Q = 29 }
+    public enum BuildVersionCodes { Lollipop = 21, M = 23, Q = 29 }
 
     public class Build
     {
         public class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+            public static string Release => "10";
         }
     }
 
@@ -144,6 +145,7 @@ namespace Android.OS
 namespace Android.Util
 {
     public interface IAttributeSet { }
+    public class DisplayMetrics : Java.Lang.Object { public float Density => 2; }
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
 
     [Flags]
