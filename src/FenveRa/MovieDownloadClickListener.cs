@@ -44,7 +44,7 @@ namespace FenveRa
 
 
 				FilePath assetPath = downloadAsset.assetPath;
-				if (assetPath.type == FileType.LOCAL)
+				if (assetPath.type == FilePathType.File)
 					return DownloadValidateResult.ALREADY_DOWNLOADED;
 				else
 				{

@@ -4,13 +4,11 @@ using Android.Runtime;
 using System.Reactive.Subjects;
 using Android.App;
 using Android.Preferences;
-using Utilities.DownloadManager;
 using Android.Content;
 using Android.Views;
 using System.Reactive.Linq;
 using DecoupledUtilities;
 using Android.Graphics;
-using Android.Media;
 using Java.Lang;
 
 namespace FenveRa

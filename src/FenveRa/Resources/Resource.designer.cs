@@ -31,16 +31,18 @@ namespace FenveRa
 
 		public partial class Drawable
 		{
-			public const int ic_clear_search = 2131230720;
-			public const int ic_clear_search_white = 2131230721;
-			public const int ic_tab_default = 2131230722;
-			public const int ic_tab_events = 2131230723;
-			public const int ic_tab_home = 2131230724;
-			public const int ic_tab_media = 2131230725;
-			public const int ic_tab_more = 2131230726;
-			public const int norsania_xmedium_member = 2131230727;
-			public const int norsania_xmedium_notes = 2131230728;
-			public const int person_list_headshot = 2131230729;
+			public const int ic_arrow_drop_down = 2131230720;
+			public const int ic_chevron_right = 2131230721;
+			public const int ic_clear_search = 2131230722;
+			public const int ic_clear_search_white = 2131230723;
+			public const int ic_tab_default = 2131230724;
+			public const int ic_tab_events = 2131230725;
+			public const int ic_tab_home = 2131230726;
+			public const int ic_tab_media = 2131230727;
+			public const int ic_tab_more = 2131230728;
+			public const int norsania_xmedium_member = 2131230729;
+			public const int norsania_xmedium_notes = 2131230730;
+			public const int person_list_headshot = 2131230731;
 		}
 
 		public partial class Plurals

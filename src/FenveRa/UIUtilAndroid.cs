@@ -1,0 +1,25 @@
+using System;
+using AndroidX.Fragment.App;
+using Utilities;
+
+namespace FenveRa
+{
+    public static class UIUtilAndroid
+    {
+        /// <summary>
+        /// Asks for the membership number and saves it to the user's account on the current channel; the dialog stays, with its progress
+        /// hidden again, when the save fails.
+        /// </summary>
+        public static void ShowInputMembershipNoDialog(FragmentActivity activity, string title, string message, bool cancelable)
+        {
+            var dialog = new TextInputDialog(title, message, "Cancel") { SecondBtnText = "Update" };
+            dialog.setClickAction(input =>
+            {
+                dialog.SetProgressVisibility(true);
+                MembershipApi.UpdateMembershipNumber(User.GetCurrentChannelId(), User.getUserId(), input.Text).applySchedulers()
+                    .Subscribe(unit => { }, ex => dialog.SetProgressVisibility(false));
+            });
+            UtilAndroid.ShowSupportDialog(activity, dialog, cancelable);
+        }
+    }
+}
