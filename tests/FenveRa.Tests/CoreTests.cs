@@ -52,7 +52,7 @@ namespace FenveRa.Tests
     {
         static readonly string personal = Path.Combine(Path.GetTempPath(), "fenvera-core-" + Guid.NewGuid().ToString("N"));
 
-        static CoreTests()
+        public CoreTests()
         {
             Environment.SetEnvironmentVariable("HOME", personal);
         }

@@ -3,6 +3,9 @@ using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Stubs.Server;
 
+// The device stand-in and the app keep process-wide state (HOME, the UI loop), so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace FenveRa.Tests
 {
     [CollectionDefinition(ServerFixture.Name)]
