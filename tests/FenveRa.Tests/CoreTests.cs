@@ -50,8 +50,6 @@ namespace FenveRa.Tests
 
     public class CoreTests
     {
-        static readonly string personal = ServerFixture.DataDir;
-
         static Loopback Server() => new Loopback(new Dictionary<string, (int, string)>
         {
             ["/ok"] = (200, "{\"url\":\"https://give\",\"validAccessCode\":true}"),
@@ -160,6 +158,7 @@ namespace FenveRa.Tests
         [Fact]
         public void DataStoresRoundTripThroughTheDatabaseInThePersonalFolder()
         {
+            var personal = ServerFixture.DataDir;
             var pdfPath = Path.Combine(PathUtil.GetChannelPdfPath("20", false), "bulletin.pdf");
             PdfPageRepository.Instance.savePdfPage(pdfPath, "https://files/bulletin.pdf", "20", ButtonType.Pdf2).ToList().Wait();
             Assert.Equal("https://files/bulletin.pdf", PdfPageRepository.Instance.GetPdfPage(ButtonType.Pdf2, "20").Wait().url);

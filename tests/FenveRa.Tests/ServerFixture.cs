@@ -13,7 +13,8 @@ namespace FenveRa.Tests
     public class ServerCollection : ICollectionFixture<ServerFixture> { }
 
     // Starts stubs/Server in-process on a free loopback port and points the app at it (FENVERA_SERVER)
-    // before any test runs, since the app reads the setting once; the app's home (HOME) is one temp folder.
+    // before any test runs, since the app reads the setting once; the app's home (HOME) is one temp folder,
+    // which every test's Device keeps, as the app caches paths under it.
     public class ServerFixture
     {
         public const string Name = "server";

@@ -12,7 +12,7 @@ namespace FenveRa.Tests
         [Fact]
         public void GoOfflineAndGoOnlineSwitchModeAndReopenTheMainScreen()
         {
-            var device = new Device();
+            var device = new Device(ServerFixture.DataDir);
             Application.Context.StartActivity(typeof(NavigationActivity));
             device.Pump();
             var first = device.Top;

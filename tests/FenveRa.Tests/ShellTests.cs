@@ -17,7 +17,7 @@ namespace FenveRa.Tests
 
         static (Device, NavigationActivity) Start()
         {
-            var device = new Device();
+            var device = new Device(ServerFixture.DataDir);
             Application.Context.StartActivity(typeof(NavigationActivity));
             device.Pump();
             return (device, (NavigationActivity)device.Top);
