@@ -23,6 +23,8 @@ namespace Android.Content
         public Resources Resources => Device.Current.Resources;
         public AssetManager Assets { get; } = new();
         public Java.IO.File FilesDir => new(Device.Current.FilesDir);
+        public string PackageName => Device.Current.App?.GetName().Name;
+        public PM.PackageManager PackageManager { get; } = new();
 
         public Java.Lang.Object GetSystemService(string name) => name switch
         {
@@ -84,6 +86,8 @@ namespace Android.Content
             foreach (var key in extras.KeySet()) Put(key, extras[key]);
             return this;
         }
+
+        public Intent PutExtras(Intent src) => src.Extras == null ? this : PutExtras(src.Extras);
 
         public string GetStringExtra(string key) => Extras?.GetString(key);
 
@@ -209,6 +213,20 @@ namespace Android.Content
                 return true;
             }
         }
+    }
+}
+
+namespace Android.Content.PM
+{
+    [Flags] public enum PackageInfoFlags { }
+
+    public class PackageInfo : Java.Lang.Object { public string VersionName { get; init; } }
+
+    // The installed package is the app's assembly; its version is the manifest's version name.
+    public class PackageManager : Java.Lang.Object
+    {
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
+            new() { VersionName = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == packageName).GetName().Version.ToString(3) };
     }
 }
 
