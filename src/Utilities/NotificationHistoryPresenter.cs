@@ -84,12 +84,13 @@ namespace Utilities
 
                 if (!prefHelper.hasNotificationHelperBeenShown())
                 {
+                    var appName = "this app";
                     if (!BuildConfigUtil.isEzyChurch() && !BuildConfigUtil.isEzyConnect() && !BuildConfigUtil.isEzyRewards())
                     {
-                        BuildConfigUtil.getChannelName();
+                        appName = BuildConfigUtil.getChannelName();
                     }
-                    // The helper flag is set the first time a non-empty list is shown, even though
-                    // no dialog is opened here.
+                    view.showNotificationHelperDialog("Notifications", "Your notifications from " + appName + " are kept here. Choose which ones you get in Settings.");
+                    // The helper is shown once, the first time a non-empty list is shown.
                     prefHelper.updateNotificationHelperShown(true);
                 }
             }

@@ -59,6 +59,7 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionDial = "android.intent.action.DIAL";
+        public const string ActionInsert = "android.intent.action.INSERT";
 
         public Intent() { }
         public Intent(string action) => Action = action;
