@@ -4,7 +4,6 @@ using System.Linq;
 using Google.Android.Material.BottomNavigation;
 using Android.Views;
 
-using FenveRa.Utilities;
 using Android.Runtime;
 
 namespace FenveRa

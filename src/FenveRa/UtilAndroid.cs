@@ -114,6 +114,11 @@ namespace FenveRa
             context.StartActivity(new Intent(context, typeof(NavigationActivity)).AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
         }
 
+        public static void StartSplashActivity(Context context)
+        {
+            context.StartActivity(new Intent(context, typeof(SplashActivity)).AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
+        }
+
         /// <summary>
         /// Logs the user out; clearAccount also forgets the saved account.
         /// </summary>

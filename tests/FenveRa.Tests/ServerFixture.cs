@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Android;
+using Android.App;
 using Microsoft.AspNetCore.Builder;
 using Stubs.Server;
+using Utilities;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -28,6 +31,17 @@ namespace FenveRa.Tests
             Environment.SetEnvironmentVariable("HOME", DataDir);
             App = ServerApp.Start(0);
             Environment.SetEnvironmentVariable("FENVERA_SERVER", App.Urls.First());
+        }
+
+        // The main screen of channel 20, loaded as the first run loads it.
+        public static NavigationActivity StartMainScreen(Device device)
+        {
+            var loaded = false;
+            new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => loaded = true);
+            Assert.True(device.PumpUntil(() => loaded));
+            Application.Context.StartActivity(typeof(NavigationActivity));
+            device.Pump();
+            return (NavigationActivity)device.Top;
         }
     }
 }

@@ -1,11 +1,13 @@
+using System.Linq;
 using Android;
 using Android.App;
 using FenveRa;
+using Stubs.Server;
 using Utilities;
 
 namespace FenveRa.Tests
 {
-    // The shell's helpers on the device: the offline-mode dialogs (job 5).
+    // The shell's helpers on the device: the offline-mode dialogs and the offline usage upload (job 5).
     [Collection(ServerFixture.Name)]
     public class ShellHelpersTests
     {
@@ -13,12 +15,11 @@ namespace FenveRa.Tests
         public void GoOfflineAndGoOnlineSwitchModeAndReopenTheMainScreen()
         {
             var device = new Device(ServerFixture.DataDir);
-            Application.Context.StartActivity(typeof(NavigationActivity));
-            device.Pump();
-            var first = device.Top;
+            var first = ServerFixture.StartMainScreen(device);
             try
             {
                 UtilAndroid.ShowGoOfflineDialog(first, "Slow connection", Constants.SWITCH_TO_OFFLINE_MODE_MESSAGE);
+                device.Online = false;
                 device.Tap("Go Offline");
                 device.Pump();
                 Assert.True(OfflineHelper.IsOfflineMode);
@@ -26,7 +27,6 @@ namespace FenveRa.Tests
                 Assert.NotSame(first, device.Top);
                 Assert.Single(device.Activities);
 
-                device.Online = false;
                 UtilAndroid.ShowGoOnlineDialog(device.Top, Constants.PLAY_AFTER_DELETE_TITLE, Constants.PLAY_AFTER_DELETE_MESSAGE);
                 device.Tap("Go Online");
                 device.Pump();
@@ -39,6 +39,8 @@ namespace FenveRa.Tests
                 device.Tap("Go Online");
                 device.Pump();
                 Assert.False(OfflineHelper.IsOfflineMode);
+                // The launch made offline goes up once the main screen opens online again.
+                Assert.True(device.PumpUntil(() => ServerApp.OfflineUsage.Any(u => u["path"].ToString().StartsWith("/v4/notification/registerOffline"))));
             }
             finally
             {

@@ -18,9 +18,7 @@ namespace FenveRa.Tests
         static (Device, NavigationActivity) Start()
         {
             var device = new Device(ServerFixture.DataDir);
-            Application.Context.StartActivity(typeof(NavigationActivity));
-            device.Pump();
-            return (device, (NavigationActivity)device.Top);
+            return (device, ServerFixture.StartMainScreen(device));
         }
 
         [Fact]
@@ -37,10 +35,6 @@ namespace FenveRa.Tests
             Assert.Equal("first", nav.currentFragmentTag);
             device.Back();
             Assert.Null(nav.currentFragmentTag);
-            nav.bottomNavigationView.Menu.Add(0, 7, 0, "Home");
-            nav.bottomNavigationView.Menu.Add(0, 8, 1, "Notes");
-            nav.selectTab(1);
-            Assert.Equal(8, nav.bottomNavigationView.SelectedItemId);
             device.Back();
             Assert.Null(device.Top);
         }

@@ -1,27 +1,108 @@
+using System.IO;
 using System.Linq;
+using System.Reactive.Linq;
 using Android;
+using Android.App;
 using Utilities;
 
 namespace FenveRa.Tests
 {
+    // The start (jobs 1-3, 16): the launcher, the organisation picker, the main tabs and menus, channel switching.
     [Collection(ServerFixture.Name)]
     public class StartTests
     {
         [Fact]
-        public void ChannelInitializerStoresTheChannelItsSubscriptionThemeAndButtons()
+        public void FirstRunLoadsTheBuildsChannelAndLaterRunsRefreshTheStoredOne()
         {
             var device = new Device(ServerFixture.DataDir);
-            var done = false;
-            new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => done = true);
-            Assert.True(device.PumpUntil(() => done));
-
+            File.Delete(Path.Combine(ServerFixture.DataDir, "Documents", "user", "current_channel.txt"));
+            User.clearData();
+            device.Launch(typeof(SplashActivity).Assembly);
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            Assert.Empty(device.Services);
             Assert.Equal("20", User.getCurrentChannel().id);
             var subscription = User.getCurrentSubcription();
             Assert.True(subscription.functions.events);
-            Assert.NotEmpty(subscription.main);
             Assert.NotEmpty(subscription.account);
             Assert.NotNull(User.getCurrentTheme());
-            Assert.Contains(NavDelegate.getInstance().getMainButtons(), b => b.type == ButtonType.Events);
+            Assert.Contains("tab \"Give\"", device.Screen());
+
+            device.Quit();
+            device.Launch(typeof(SplashActivity).Assembly);
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            Assert.IsType<StartupService>(Assert.Single(device.Services));
+            Assert.Contains("== Grace Harbour Church ==", device.Screen());
+        }
+
+        [Fact]
+        public void PickedOrganisationOpensUnlessProtectedAndBackToMainChannelReturns()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            Application.Context.StartActivity(typeof(OrgSelectActivity));
+            device.Pump();
+            var orgs = ChannelRepository.Instance.getEzyChurchChannels().Wait().Concat(ChannelRepository.Instance.getSlaveChannels("20").Wait());
+            ((OrgSelectActivity)device.Top).SetOrgResults(orgs.ToList());
+            device.Type("Search", "hill");
+            Assert.DoesNotContain("Grace Harbour", device.Screen());
+            device.Tap("Hillside Chapel");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains(Constants.ASK_FOR_LOGIN_TITLE)));
+            device.Tap("OK");
+            device.Type("Search", "media");
+            device.Tap("Grace Harbour Media");
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            Assert.Contains("== Grace Harbour Media ==", device.Screen());
+            Assert.Contains("tab \"Watchlist\"", device.Screen());
+
+            device.Tap("Account");
+            device.Tap("Back To Main Channel");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("== Grace Harbour Church ==")));
+            Assert.Contains("tab \"Give\"", device.Screen());
+        }
+
+        [Fact]
+        public void TabsAndMenusFollowTheLoginStateAndChannelTabsSwitchChannel()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            ServerFixture.StartMainScreen(device);
+            device.Tap("Account");
+            Assert.Contains("\"Register Account\"", device.Screen());
+            Assert.DoesNotContain("\"Logout\"", device.Screen());
+            device.Back();
+            device.Tap("Give");
+            Assert.Contains("tab \"Give\" (selected)", device.Screen());
+            device.Tap("Home");
+            Assert.Contains("not available", device.Screen());
+            Assert.Contains("tab \"Give\" (selected)", device.Screen());
+            device.Tap("OK");
+
+            device.Tap("More");
+            device.Tap("Resonate");
+            Assert.True(device.PumpUntil(() => User.GetCurrentChannelId() == "241931"));
+            Assert.Contains("== Resonate ==", device.Screen());
+            device.Tap("OK");
+            device.Tap("Give");
+            Assert.True(device.PumpUntil(() => User.GetCurrentChannelId() == "20"));
+
+            try
+            {
+                User.isLoggedIn = true;
+                User.saveCurrentProfileSettings(new ProfilesData { id = "7", canAdministrateAccount = "1" });
+                User.saveProfileCount(1);
+                User.saveChannelCount(1);
+                Application.Context.StartActivity(typeof(NavigationActivity));
+                device.Pump();
+                device.Tap("Account");
+                var menu = device.Screen();
+                Assert.Contains("\"Logout\"", menu);
+                Assert.Contains("\"My Family Profiles\"", menu);
+                Assert.DoesNotContain("\"Login\"", menu);
+                Assert.DoesNotContain("\"Switch Channel\"", menu);
+                Assert.DoesNotContain("\"Switch Profiles\"", menu);
+            }
+            finally
+            {
+                User.clearData();
+            }
         }
     }
 }

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using Utilities;
+
+namespace FenveRa
+{
+    /// <summary>
+    /// What a tab, tile or menu button does: opens its page in the channel the page belongs to, opens
+    /// the organisation picker, or switches to another channel.
+    /// </summary>
+    public class NavButtonClickLogic
+    {
+        readonly NavigationActivity navActivity;
+        readonly NavButton button;
+
+        public NavButtonClickLogic(NavigationActivity navActivity, NavButton button, SystemFunction functions, SystemConfig config)
+        {
+            this.navActivity = navActivity;
+            this.button = button;
+        }
+
+        /// <summary>
+        /// True when the button's page opens, so that its tab becomes the selected one.
+        /// </summary>
+        public bool OnClick()
+        {
+            switch (button.type)
+            {
+                case ButtonType.OrgSelect:
+                    navActivity.StartActivity(typeof(OrgSelectActivity));
+                    return false;
+                case ButtonType.SwitchChannel:
+                    ChannelRepository.Instance.getCustomerChannels(User.getUserId()).applySchedulers().Subscribe(channels =>
+                        navActivity.showMenu(button.label, channels.Select(c => (c.name, (Action)(() => loadChannel(c.id, false))))));
+                    return false;
+                case ButtonType.ReturnToMasterChannel:
+                    loadChannel(BuildConfigUtil.getChannelPartnerId(), true);
+                    return false;
+            }
+            var fragment = NavButtonManager.createTab(button.type);
+            ChannelManager.getChannelObservableForTab(button.type).applySchedulers().Subscribe(channel =>
+            {
+                ChannelManager.changeChannel(navActivity, channel);
+                var tag = NavButtonManager.GetTagForButtonType(button.type);
+                if (fragment == null)
+                {
+                    UtilAndroid.showDefaultDialog(navActivity, button.label, "This page is not available in this version of the app.");
+                }
+                else if (navActivity.listBottomTabTags.Contains(tag))
+                {
+                    navActivity.showTab(fragment, tag);
+                }
+                else
+                {
+                    navActivity.replaceFragment(fragment, tag);
+                }
+            });
+            return fragment != null;
+        }
+
+        /// <summary>
+        /// Makes the channel the current one, kept as the master or the second channel, and reopens the main screen.
+        /// </summary>
+        void loadChannel(string channelId, bool master)
+        {
+            var initializer = new ChannelInitializer(channelId, PreferencesHelperAndroid.getInstance());
+            initializer.getChannelInitializeObs().applySchedulers().Subscribe(loaded =>
+            {
+                if (master)
+                {
+                    initializer.initMaster(loaded.Item1, loaded.Item2, loaded.Item3);
+                }
+                else
+                {
+                    initializer.initSecond(loaded.Item1, loaded.Item2, loaded.Item3);
+                }
+                initializer.init(loaded.Item1, loaded.Item2, loaded.Item3);
+                UtilAndroid.StartNavigationActivity(navActivity);
+            });
+        }
+    }
+}
