@@ -12,8 +12,6 @@ namespace FenveRa
     {
         const string TYPE = "web_type", URL = "web_url", FROM_NOTIFICATION = "linked_from_notification";
 
-        public WebView webView;
-
         public static WebFragment newInstance(WebFragmentType type, string url, bool linkedFromNotification)
         {
             var args = new Bundle();
@@ -26,7 +24,7 @@ namespace FenveRa
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var layout = new FrameLayout(Context);
-            webView = new WebView(Context);
+            var webView = new WebView(Context);
             var progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone };
             webView.SetWebViewClient(new CustomWebViewClient(Activity, Arguments.GetBoolean(FROM_NOTIFICATION)));
             webView.SetWebChromeClient(new CustomWebChromeClient(Activity, webView, progressBar));
