@@ -90,6 +90,9 @@ namespace Stubs.Server
             });
             g.MapGet("/theme/{id}", (HttpContext c, string id) => Send(c, ByChannel("themes", id, "{}")));
             MapStart(g);
+            MapEvents(g);
+            MapNotifications(g);
+            MapGiving(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
