@@ -94,6 +94,7 @@ namespace Utilities
                 encrypted = epNetwork.encrypted,
                 duration = epNetwork.duration,
                 synopsis = epNetwork.synopsis,
+                synopsisHtmlTags = epNetwork.synopsisHtmlTags,
                 posters = ImageModelUtil.GenerateFilePathPosters(imagesObj.large, imagesObj.retina, imagesObj.normal, imagesObj.thumb),
                 episodeThumbPath = new FilePath { type = FilePathType.Api, url = imagesObj.thumb },
                 seasonThumbPath = new FilePath { type = FilePathType.Api, url = seasonPosterThumb }

@@ -89,6 +89,7 @@ namespace Stubs.Server
                 return Send(c, new JsonObject { ["is_expired"] = expired, ["app_store_link"] = (string)platform["app_store_link"] });
             });
             g.MapGet("/theme/{id}", (HttpContext c, string id) => Send(c, ByChannel("themes", id, "{}")));
+            MapMedia(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
