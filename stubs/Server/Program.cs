@@ -93,6 +93,7 @@ namespace Stubs.Server
             MapEvents(g);
             MapNotifications(g);
             MapGiving(g);
+            MapMedia(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
