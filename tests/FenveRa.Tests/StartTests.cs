@@ -3,19 +3,21 @@ using System.Linq;
 using System.Reactive.Linq;
 using Android;
 using Android.App;
+using Android.OS;
 using Utilities;
 
 namespace FenveRa.Tests
 {
-    // The start (jobs 1-3, 16): the launcher, the organisation picker, the main tabs and menus, channel switching.
+    // The start (jobs 1-3, 16): the launcher and its launch extras (a deep link through NavUtil), the organisation picker, the main tabs and menus, channel switching.
     [Collection(ServerFixture.Name)]
     public class StartTests
     {
         [Fact]
-        public void FirstRunLoadsTheBuildsChannelAndLaterRunsRefreshTheStoredOne()
+        public void FirstRunLoadsTheBuildsChannelAndALaterRunOpensTheLaunchExtrasPage()
         {
             var device = new Device(ServerFixture.DataDir);
-            File.Delete(Path.Combine(ServerFixture.DataDir, "Documents", "user", "current_channel.txt"));
+            var stored = Directory.CreateDirectory(Path.Combine(ServerFixture.DataDir, "Documents", "user")).FullName;
+            File.Delete(Path.Combine(stored, "current_channel.txt"));
             User.clearData();
             device.Launch(typeof(SplashActivity).Assembly);
             Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
@@ -28,9 +30,13 @@ namespace FenveRa.Tests
             Assert.Contains("tab \"Give\"", device.Screen());
 
             device.Quit();
-            device.Launch(typeof(SplashActivity).Assembly);
-            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            var extras = new Bundle();
+            extras.PutString("nav_start_fragment", "movie_fragment");
+            extras.PutString("nav_start_data", "101");
+            device.Launch(typeof(SplashActivity).Assembly, extras);
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("The Long Road Home")));
             Assert.IsType<StartupService>(Assert.Single(device.Services));
+            Assert.Equal("movie_fragment", ((NavigationActivity)device.Top).currentFragmentTag);
             Assert.Contains("== Grace Harbour Church ==", device.Screen());
         }
 
