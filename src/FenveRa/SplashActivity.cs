@@ -10,7 +10,7 @@ namespace FenveRa
     /// <summary>
     /// The launcher: checks that this version of the app is still supported, then loads the build's
     /// channel on the first run (or lets the user pick an organisation), or refreshes the stored one,
-    /// and opens the main screen with the launch extras.
+    /// and opens the main screen with the launch extras (for a protected channel, only to its members).
     /// </summary>
     [Activity(Label = "FenveRa", MainLauncher = true)]
     public class SplashActivity : BaseActivity
@@ -53,7 +53,28 @@ namespace FenveRa
             }
         }
 
+        /// <summary>
+        /// A protected channel opens only for a logged-in member.
+        /// </summary>
         void openMainScreen()
+        {
+            var channel = User.getCurrentChannel();
+            if (!channel.protectedChannel.ToBool())
+            {
+                open();
+            }
+            else if (!User.isLoggedIn)
+            {
+                UtilAndroid.showDefaultDialog(this, Constants.ASK_FOR_LOGIN_TITLE, channel.name + " is for its members: please log in to open it.");
+            }
+            else
+            {
+                MembershipApi.CheckMembershipNumber(channel.id, User.getUserId()).applySchedulers().Subscribe(unit => open(),
+                    error => UtilAndroid.showDefaultDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation."));
+            }
+        }
+
+        void open()
         {
             StartActivity(new Intent(this, typeof(NavigationActivity)).PutExtras(Intent));
             Finish();

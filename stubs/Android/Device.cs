@@ -46,6 +46,7 @@ namespace Android
         public string DataDir { get; }
         public string FilesDir => Path.Combine(DataDir, "files");
         public Application Application { get; }
+        // The installed app: the assembly of the first activity started.
         public Assembly App { get; private set; }
         public Resources Resources { get; } = new();
         public bool Online { get; set; } = true;
@@ -60,7 +61,6 @@ namespace Android
         // Starts the activity of app marked [Activity(MainLauncher = true)], as the home screen does.
         public Activity Launch(Assembly app, Bundle extras = null)
         {
-            App = app;
             var type = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No activity of " + app.GetName().Name + " has MainLauncher = true");
             var intent = new Intent(Application, type) { Action = Intent.ActionMain };
@@ -78,6 +78,7 @@ namespace Android
                 Opened.Add(intent);
                 return;
             }
+            App ??= type.Assembly;
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
             activity.Title = type.GetCustomAttribute<ActivityAttribute>()?.Label ?? type.Name;

@@ -53,6 +53,11 @@ namespace FenveRa.Tests
             device.Tap("Hillside Chapel");
             Assert.True(device.PumpUntil(() => device.Screen().Contains(Constants.ASK_FOR_LOGIN_TITLE)));
             device.Tap("OK");
+            device.Launch(typeof(SplashActivity).Assembly);
+            Assert.True(device.PumpUntil(() => device.Screen().Contains(Constants.ASK_FOR_LOGIN_TITLE)));
+            device.Back();
+            device.Back();
+            Assert.IsType<OrgSelectActivity>(device.Top);
             device.Type("Search", "media");
             device.Tap("Grace Harbour Media");
             Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
