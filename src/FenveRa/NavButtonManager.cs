@@ -17,6 +17,10 @@ namespace FenveRa
                     return new MoreFragment();
                 case ButtonType.Giving:
                     return GiveFragment.NewInstance(null);
+                case ButtonType.Events:
+                    return EventsFragment.newInstance();
+                case ButtonType.Services:
+                    return ServicesFragment.newInstance();
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
                 default:

@@ -145,6 +145,11 @@ namespace Utilities
 			prefs.putString(FenveRa.PreferencesHelperAndroid.CHANNEL_COUNT, count.ToString());
 		}
 
+		public static string getSiteId()
+		{
+			return prefs.getString(SITE_ID);
+		}
+
 		public static void saveSiteId(string siteId)
 		{
 			prefs.putString(SITE_ID, siteId);
