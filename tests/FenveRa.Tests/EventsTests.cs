@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reactive.Linq;
 using Android;
 using DecoupledUtilities;
 using Utilities;
@@ -57,6 +58,7 @@ namespace FenveRa.Tests
             new EventsFileStore("202").put(new List<EventItem> { Ev("Late Sunday", monday.AddSeconds(-1), 60), Ev("Monday Dawn", monday, 60),
                 Ev("Second Sunday", monday.AddDays(7).AddSeconds(-1), 60), Ev("Far Monday", monday.AddDays(7), 60), Ev("No Length", monday.AddDays(1), 0) });
             User.saveSiteId("202");
+            ChannelRepository.Instance.getChannelSites("20").Wait();
             try
             {
                 device.Online = false;
