@@ -19,6 +19,10 @@ namespace FenveRa
                     return GiveFragment.NewInstance(null);
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.Locator:
+                    return LocatorFragment.newInstance();
+                case ButtonType.RegionLocator:
+                    return GbStoreFinderRegionLocatorFragment.newInstance(null);
                 default:
                     return null;
             }

@@ -79,6 +79,7 @@ namespace AndroidX.Fragment.App
                         OnViewCreated(View, null);
                     }
                     ViewMade();
+                    children?.SetState(state);
                     OnActivityCreated(null);
                 }
                 else if (state == 3)
