@@ -23,6 +23,10 @@ namespace FenveRa
                     return ServicesFragment.newInstance();
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.Locator:
+                    return LocatorFragment.newInstance();
+                case ButtonType.RegionLocator:
+                    return GbStoreFinderRegionLocatorFragment.newInstance(null);
                 default:
                     return null;
             }
