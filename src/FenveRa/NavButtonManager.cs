@@ -19,6 +19,17 @@ namespace FenveRa
                     return GiveFragment.NewInstance(null);
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.CommunityHome:
+                    return new CommunityHomeFragment();
+                case ButtonType.TileTwoByThree:
+                    return new TileHomeFragment();
+                case ButtonType.AppHome:
+                case ButtonType.AppHomeSeries:
+                case ButtonType.Resources:
+                case ButtonType.Resonate:
+                case ButtonType.MiriLix:
+                case ButtonType.Genre:
+                    return HomeCarouselFragment.newInstance(type);
                 default:
                     return null;
             }

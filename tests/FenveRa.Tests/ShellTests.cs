@@ -34,7 +34,7 @@ namespace FenveRa.Tests
             device.Back();
             Assert.Equal("first", nav.currentFragmentTag);
             device.Back();
-            Assert.Null(nav.currentFragmentTag);
+            Assert.Equal("tiletwobythree_fragment", nav.currentFragmentTag);
             device.Back();
             Assert.Null(device.Top);
         }

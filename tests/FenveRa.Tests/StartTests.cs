@@ -82,15 +82,12 @@ namespace FenveRa.Tests
             device.Tap("Give");
             Assert.Contains("tab \"Give\" (selected)", device.Screen());
             device.Tap("Home");
-            Assert.Contains("not available", device.Screen());
-            Assert.Contains("tab \"Give\" (selected)", device.Screen());
-            device.Tap("OK");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("Our Church")));
 
             device.Tap("More");
             device.Tap("Resonate");
             Assert.True(device.PumpUntil(() => User.GetCurrentChannelId() == "241931"));
             Assert.Contains("== Resonate ==", device.Screen());
-            device.Tap("OK");
             device.Tap("Give");
             Assert.True(device.PumpUntil(() => User.GetCurrentChannelId() == "20"));
 

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive.Linq;
+using Android;
+using Android.App;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // The home screens on the main screen of channel 20 (tile theme), with the server's banners, rows and notifications.
+    [Collection(ServerFixture.Name)]
+    public class HomeTests
+    {
+        static (Device, NavigationActivity) Start()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            return (device, ServerFixture.StartMainScreen(device));
+        }
+
+        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
+
+        static void Open(NavigationActivity nav, ButtonType type)
+        {
+            var d = NavDelegate.getInstance();
+            new NavButtonClickLogic(nav, new NavButton(type.ToString(), type), d.functions, d.config).OnClick();
+        }
+
+        [Fact]
+        public void TileHomeShowsTheThemeTilesAndTheUnreadNotifications()
+        {
+            var (device, nav) = Start();
+            var recent = PushNotificationRepository.Instance.getRecentNotifications("token", "20").Wait();
+            recent.ForEach(n => n.hasBeenRead = false);
+            PushNotificationRepository.Instance.saveRecentNotifications(recent, "20").Subscribe();
+            (device, nav) = Start();
+            Shows(device, "You have 3 recent notifications");
+            Assert.Equal("tiletwobythree_fragment", nav.currentFragmentTag);
+            Assert.Contains("/images/banner.png", device.Screen());
+            Assert.True(device.Screen().IndexOf("Our Church") < device.Screen().IndexOf("Notes"));
+            device.Tap("You have 3 recent notifications");
+            Shows(device, "Community Dinner tonight");
+            (device, nav) = Start();
+            device.Tap("Our Church");
+            Assert.True(device.PumpUntil(() => nav.currentFragmentTag == "communityhome_fragment"));
+            Assert.DoesNotContain("recent notification", device.Screen());
+        }
+
+        [Fact]
+        public void ThemeOrArticlesReplaceTheHomeSlot()
+        {
+            var d = NavDelegate.getInstance();
+            List<ButtonData> Buttons() => new List<ButtonData> { new ButtonData { type = ButtonType.CommunityHome }, new ButtonData { type = ButtonType.Events } };
+            ButtonType Home(SystemFunction f, int themeTypeId)
+            {
+                d.init(f, d.config, d.customisedMessage, Buttons(), new List<ButtonData>(), PreferencesHelperAndroid.getInstance(), new ThemeModel { themeTypeId = themeTypeId });
+                return d.getMainButtons()[0].type;
+            }
+            var functions = new SystemFunction { communityHomepage = true, events = true };
+            Assert.Equal(ButtonType.TileTwoByThree, Home(functions, 4001));
+            Assert.Equal(ButtonType.CommunityHome, Home(functions, 4999));
+            functions.articles = true;
+            Assert.Equal(ButtonType.Articles, Home(functions, 4001));
+            Start();
+        }
+
+        [Fact]
+        public void CommunityHomeShowsBannerMediaSiteEventsAndTheResourceRowsItNames()
+        {
+            var (device, nav) = Start();
+            Open(nav, ButtonType.CommunityHome);
+            Shows(device, "Premium Christian Movies");
+            Shows(device, "Hutt Campus");
+            var screen = device.Screen();
+            Assert.Contains("/images/banner.png", screen);
+            Assert.Contains("Nets on the Other Side", screen);
+            Assert.Contains("Free Small Group Resources", screen);
+            Assert.DoesNotContain("Sermon Series", screen);
+            device.Tap("City Campus");
+            Shows(device, "Upcoming events");
+            Assert.Contains("Community Dinner", device.Screen());
+            device.Tap("The Long Road Home");
+            Assert.True(device.PumpUntil(() => nav.currentFragmentTag == "movie_fragment"));
+            Shows(device, "A fisherman walks");
+        }
+
+        [Fact]
+        public void CarouselHomeShowsItsChannelsRowsAndOpensItemsAndFlexPages()
+        {
+            var (device, nav) = Start();
+            Open(nav, ButtonType.Resources);
+            Shows(device, "Easter at Grace Harbour");
+            Assert.Equal("21", User.GetCurrentChannelId());
+            Assert.Contains("Sermon Series", device.Screen());
+            device.Tap("Easter at Grace Harbour");
+            Shows(device, "Easter Sunday, 9am and 11am");
+            Assert.Equal("flex_layout_fragment", nav.currentFragmentTag);
+            device.Back();
+            device.Tap("Living Water");
+            Assert.True(device.PumpUntil(() => nav.currentFragmentTag == "season_fragment"));
+        }
+
+        [Fact]
+        public void GenreRowsPairMoviesAndSeasonsAndLeaveOutEmptyOnes()
+        {
+            var (device, nav) = Start();
+            Open(nav, ButtonType.Genre);
+            Shows(device, "Family seasons");
+            var screen = device.Screen();
+            Assert.Contains("Drama movies", screen);
+            Assert.DoesNotContain("Drama seasons", screen);
+            Assert.DoesNotContain("Kids", screen);
+            Assert.True(screen.IndexOf("Drama movies") < screen.IndexOf("Family seasons"));
+        }
+    }
+}
