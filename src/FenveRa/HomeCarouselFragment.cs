@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using Square.Picasso;
+using AndroidX.ViewPager.Widget;
 
 namespace FenveRa
 {
@@ -20,7 +21,8 @@ namespace FenveRa
         ContentDetailNavigator navigator;
         RecyclerDelegateAdapter adapter;
         ProgressBar progressBar;
-        ImageView banner;
+        ViewPager banner;
+        readonly int bannerId = View.GenerateViewId();
 
         public static HomeCarouselFragment newInstance(ButtonType type)
         {
@@ -44,7 +46,7 @@ namespace FenveRa
         {
             var layout = new LinearLayout(Context);
             layout.AddView(progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone });
-            layout.AddView(banner = new ImageView(Context) { Visibility = ViewStates.Gone });
+            layout.AddView(banner = new ViewPager(Context) { Id = bannerId, Visibility = ViewStates.Gone });
             var rows = new RecyclerView(Context);
             rows.SetLayoutManager(new LinearLayoutManager(Context));
             rows.SetAdapter(adapter = new RecyclerDelegateAdapter());
@@ -93,7 +95,7 @@ namespace FenveRa
         public void showBanner(AppBanner appBanner)
         {
             banner.Visibility = ViewStates.Visible;
-            Picasso.With(Context).Load(appBanner.path).Into(banner);
+            banner.Adapter = new PageIndicatorAdapter(ChildFragmentManager, new List<string> { appBanner.path.Path }, "banner");
         }
 
         public void hideBanners()

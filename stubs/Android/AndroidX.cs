@@ -279,6 +279,7 @@ namespace AndroidX.Fragment.App
 
     public abstract class FragmentPagerAdapter(FragmentManager fm) : ViewPager.Widget.PagerAdapter
     {
+        internal FragmentManager Manager => fm;
         public abstract Fragment GetItem(int position);
     }
 }
@@ -289,6 +290,25 @@ namespace AndroidX.ViewPager.Widget
     {
         public abstract int Count { get; }
         public void NotifyDataSetChanged() { }
+    }
+
+    // Shows every page of its adapter one after another; fragment pages take the pager's place in the adapter's manager.
+    public class ViewPager(Android.Content.Context context) : Android.Views.ViewGroup(context)
+    {
+        PagerAdapter adapter;
+
+        public PagerAdapter Adapter
+        {
+            get => adapter;
+            set
+            {
+                adapter = value;
+                if (Id == -1) Id = GenerateViewId();
+                if (value is Fragment.App.FragmentPagerAdapter pages)
+                    for (var i = 0; i < pages.Count; i++)
+                        (i == 0 ? pages.Manager.BeginTransaction().Replace(Id, pages.GetItem(i), null) : pages.Manager.BeginTransaction().Add(Id, pages.GetItem(i), null)).Commit();
+            }
+        }
     }
 }
 

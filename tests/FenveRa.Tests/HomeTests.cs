@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Linq;
 using Android;
 using Android.App;
@@ -91,6 +92,7 @@ namespace FenveRa.Tests
             Shows(device, "Easter at Grace Harbour");
             Assert.Equal("21", User.GetCurrentChannelId());
             Assert.Contains("Sermon Series", device.Screen());
+            Assert.Contains("image " + ServerFixture.App.Urls.First() + "/images/banner.png", device.Screen());
             device.Tap("Easter at Grace Harbour");
             Shows(device, "Easter Sunday, 9am and 11am");
             Assert.Equal("flex_layout_fragment", nav.currentFragmentTag);
