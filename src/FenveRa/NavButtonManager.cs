@@ -27,6 +27,17 @@ namespace FenveRa
                     return LocatorFragment.newInstance();
                 case ButtonType.RegionLocator:
                     return GbStoreFinderRegionLocatorFragment.newInstance(null);
+                case ButtonType.CommunityHome:
+                    return new CommunityHomeFragment();
+                case ButtonType.TileTwoByThree:
+                    return new TileHomeFragment();
+                case ButtonType.AppHome:
+                case ButtonType.AppHomeSeries:
+                case ButtonType.Resources:
+                case ButtonType.Resonate:
+                case ButtonType.MiriLix:
+                case ButtonType.Genre:
+                    return HomeCarouselFragment.newInstance(type);
                 default:
                     return null;
             }

@@ -95,6 +95,7 @@ namespace Stubs.Server
             MapGiving(g);
             MapMedia(g);
             MapLocator(g);
+            MapHome(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
