@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AndroidX.Fragment.App;
 using Utilities;
 
@@ -19,9 +20,43 @@ namespace FenveRa
                     return GiveFragment.NewInstance(null);
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.Articles:
+                case ButtonType.ArticleLibrary:
+                    return new NewArticlesFragment();
+                case ButtonType.Bible:
+                    return BibleContentFragment.NewInstance(null, null);
+                case ButtonType.Pdf: case ButtonType.Pdf2: case ButtonType.Pdf3: case ButtonType.Pdf4: case ButtonType.Pdf5: case ButtonType.Pdf6:
+                case ButtonType.Blog: case ButtonType.Blog2: case ButtonType.Blog3: case ButtonType.Blog4:
+                case ButtonType.Web3: case ButtonType.Web4: case ButtonType.Web5: case ButtonType.Web6: case ButtonType.Web7: case ButtonType.Web8: case ButtonType.Web9:
+                case ButtonType.Web10: case ButtonType.Web11: case ButtonType.Web12: case ButtonType.Web13: case ButtonType.Web14: case ButtonType.Web15: case ButtonType.Web16:
+                case ButtonType.Social: case ButtonType.FacebookPage: case ButtonType.External: case ButtonType.External2: case ButtonType.External3: case ButtonType.ContactUs:
+                case ButtonType.Livestream: case ButtonType.CustomLiveStream: case ButtonType.NorsaniaFormOne: case ButtonType.NorsaniaFormTwo: case ButtonType.NorsaniaFormEmbed:
+                    return createWebTab(type, NavDelegate.getInstance().config);
                 default:
                     return null;
             }
+        }
+
+        static Fragment createWebTab(ButtonType type, SystemConfig config)
+        {
+            var (webType, items) = type switch
+            {
+                ButtonType.Pdf => (WebFragmentType.Pdf, config.pdf), ButtonType.Pdf2 => (WebFragmentType.Pdf, config.pdf2),
+                ButtonType.Pdf3 => (WebFragmentType.Pdf, config.pdf3), ButtonType.Pdf4 => (WebFragmentType.Pdf, config.pdf4),
+                ButtonType.Pdf5 => (WebFragmentType.Pdf, config.pdf5), ButtonType.Pdf6 => (WebFragmentType.Pdf, config.pdf6),
+                ButtonType.Blog => (WebFragmentType.Blog, config.blog), ButtonType.Blog2 => (WebFragmentType.Blog, config.blog2),
+                ButtonType.Blog3 => (WebFragmentType.Blog, config.blog3), ButtonType.Blog4 => (WebFragmentType.Blog, config.blog4),
+                ButtonType.Social => (WebFragmentType.Social, config.facebook), ButtonType.FacebookPage => (WebFragmentType.Social, config.facebookPage),
+                ButtonType.Livestream => (WebFragmentType.LiveStream, config.stream), ButtonType.CustomLiveStream => (WebFragmentType.LiveStream, config.customlivestream),
+                ButtonType.NorsaniaFormOne => (WebFragmentType.NorsaniaTools, config.norsaniaFormone),
+                ButtonType.NorsaniaFormTwo => (WebFragmentType.NorsaniaTools, config.norsaniaFormtwo),
+                ButtonType.NorsaniaFormEmbed => (WebFragmentType.NorsaniaTools, config.norsaniaFormembed),
+                ButtonType.External => (WebFragmentType.Default, config.external), ButtonType.External2 => (WebFragmentType.Default, config.external2),
+                ButtonType.External3 => (WebFragmentType.Default, config.external3), ButtonType.ContactUs => (WebFragmentType.Default, config.contactUs),
+                _ => (WebFragmentType.Default, (List<ConfigItem>)typeof(SystemConfig).GetField(type.ToString().ToLowerInvariant()).GetValue(config))
+            };
+            var url = items?[0].configValue;
+            return url == null ? null : WebFragment.newInstance(webType, webType == WebFragmentType.Pdf ? UtilAndroid.getPdfLink(url) : url, false);
         }
 
         public static string GetTagForButtonType(ButtonType type)

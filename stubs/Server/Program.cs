@@ -42,6 +42,7 @@ namespace Stubs.Server
             });
             foreach (var prefix in new[] { "/v4", "/v1" })
                 MapApi(app.MapGroup(prefix));
+            MapArticles(app);
             app.MapGet("/images/{name}", (string name) =>
             {
                 var path = Path.Combine(dataDir, "images", Path.GetFileName(name));
