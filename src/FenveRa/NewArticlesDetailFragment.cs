@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.OS;
 using Android.Views;
@@ -46,7 +48,24 @@ namespace FenveRa
             hideMarketImage();
         }
 
-        public void showOrgLogo(string imageUrl) => Picasso.With(Context).Load(imageUrl).Into(ivLogo);
+        // A picture saved before shows from its file; otherwise it shows from the server and is saved for next time.
+        void showPicture(ImageView image, string url)
+        {
+            var channelId = User.GetCurrentChannelId();
+            ArticleRepository.Instance.getArticlePicture(null, url).applySchedulers().Subscribe(picture =>
+            {
+                if (picture != null && File.Exists(picture.filePath))
+                {
+                    Picasso.With(Context).Load(new Java.IO.File(picture.filePath)).Into(image);
+                    return;
+                }
+                Picasso.With(Context).Load(url).Into(image);
+                var path = PathUtil.GetArticlePageFilePathNew(channelId, url.Substring(url.LastIndexOf('/') + 1), false);
+                new PictureDownloader(new PictureDownloadCallback(Context, path)).download(url, url, channelId);
+            });
+        }
+
+        public void showOrgLogo(string imageUrl) => showPicture(ivLogo, imageUrl);
 
         public void showTitle(string title) => tvTitle.Text = title;
 
@@ -63,13 +82,13 @@ namespace FenveRa
         {
             foreach (var url in imgUrls)
             {
-                Picasso.With(Context).Load(url).Into(Add(new ImageView(Context), gallery));
+                showPicture(Add(new ImageView(Context), gallery), url);
             }
         }
 
         public void hideGallery() => Hide(gallery);
 
-        public void showMarketImage(string marketImageUrl) => Picasso.With(Context).Load(marketImageUrl).Into(ivMarket);
+        public void showMarketImage(string marketImageUrl) => showPicture(ivMarket, marketImageUrl);
 
         public void hideMarketImage() => Hide(ivMarket);
     }

@@ -66,7 +66,7 @@ namespace Utilities
 
             try
             {
-                wcPdf.DownloadFile(new Uri(url), pictureFilePath);
+                wcPdf.DownloadFileAsync(new Uri(url), pictureFilePath);
             }
             catch (WebException e)
             {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reactive.Linq;
 using Android;
 using Android.Content;
 using Android.Webkit;
@@ -23,22 +24,19 @@ namespace FenveRa.Tests
         public void ArticlesHomeListsLatestMediaAndArticlesAndOpensEachArticle()
         {
             var device = Open(ButtonType.Articles, "Home");
-            var screen = device.Screen();
-            Assert.Contains("button \"Anchored in Hope\"", screen);
-            Assert.Contains("Who we are and how to find us", screen);
-
+            void See(params string[] texts) => Assert.True(device.PumpUntil(() => texts.All(device.Screen().Contains)), string.Join(", ", texts));
+            See("button \"Anchored in Hope\"", "Who we are and how to find us");
             device.Tap("Welcome to Grace Harbour\nWho we are and how to find us");
-            Assert.True(device.PumpUntil(() => device.Screen().Contains("City Campus | Church Life | News | 2026-11-29")));
-            screen = device.Screen();
-            Assert.Contains("images/logo.png", screen);
-            Assert.Contains("Everyone is welcome.\nWe meet every Sunday at 10am by the harbour.", screen);
-            Assert.Contains("images/banner.png", screen);
+            See("City Campus | Church Life | News | 2026-11-29", "images/logo.png", "images/banner.png", "Everyone is welcome.\nWe meet every Sunday at 10am by the harbour.");
+            var banner = ServerFixture.App.Urls.First() + "/images/banner.png";
+            Assert.True(device.PumpUntil(() => ArticleRepository.Instance.getArticlePicture(null, banner).Wait() != null));
 
             device.Back();
-            Assert.True(device.PumpUntil(() => device.Screen().Contains("Notes on the message")));
+            device.Tap("Welcome to Grace Harbour\nWho we are and how to find us");
+            See(PathUtil.GetArticlePageFilePathNew("20", "banner.png", false));
+            device.Back();
             device.Tap("Anchored in Hope: sermon notes\nNotes on the message");
-            Assert.True(device.PumpUntil(() => device.Screen().Contains("Hope holds us steady")));
-            Assert.Contains("images/poster.png", device.Screen());
+            See("Hope holds us steady", "poster.png");
         }
 
         [Fact]
