@@ -8,10 +8,16 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        // Articles (data/articles.json), the Bible API (/v1/bibles, one small text) and the web pages the config items link to.
+        // Articles (data/articles.json, with the articles channel 25), the Bible API (/v1/bibles, one small text) and the web pages the config items link to.
         static void MapArticles(WebApplication app)
         {
             var data = db["articles"];
+            if (Channel("25") == null)
+            {
+                db["channels"].AsArray().Add(data["channel"].DeepClone());
+                db["systemFunctions"]["25"] = data["functions"].DeepClone();
+                db["buttons"]["25"] = data["buttons"].DeepClone();
+            }
             foreach (var page in data["pages"].AsObject())
                 app.MapGet("/" + page.Key, () => page.Key.EndsWith(".pdf") ? Results.Text("%PDF-1.4\n% " + page.Value + "\n%%EOF", "application/pdf")
                     : Results.Content($"<html><head><title>{page.Value}</title></head><body><a href=\"tel:+6441234567\">Call us</a></body></html>", "text/html"));
@@ -19,14 +25,14 @@ namespace Stubs.Server
             {
                 var g = app.MapGroup(prefix);
                 g.MapGet("/articles", (HttpContext c) => Send(c, Channel(Q(c, "channelPartnerId")) == null ? null
-                    : new JsonArray((data["articles"][Q(c, "channelPartnerId")]?.AsArray() ?? new JsonArray()).Select(a => (JsonNode)new JsonObject
+                    : new JsonArray(data["articles"].AsArray().Where(a => data["articleChannels"].AsArray().Any(ch => (string)ch == Q(c, "channelPartnerId"))).Select(a => (JsonNode)new JsonObject
                     {
                         ["id"] = (int)a["id"], ["title"] = (string)a["title"], ["author"] = (string)a["author"], ["publish_date"] = (string)a["publishDate"],
                         ["short_description"] = (string)a["short_description"], ["location"] = (string)a["location"], ["channel_partner_id"] = (int)a["channel_partner_id"],
                         ["categories"] = (string)a["categories"], ["firstContentType"] = (int)a["articleContent"][0]["contentTypeId"],
                     }).ToArray())));
                 g.MapGet("/articles/{id}", (HttpContext c, string id) =>
-                    Send(c, data["articles"].AsObject().SelectMany(ch => ch.Value.AsArray()).FirstOrDefault(a => (string)a["id"].ToString() == id)));
+                    Send(c, data["articles"].AsArray().FirstOrDefault(a => (string)a["id"].ToString() == id)));
                 g.MapGet("/articles/image/{id}", (HttpContext c, string id) => Send(c, data["images"][id]));
                 g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Channel(Q(c, "channelPartnerId")) == null ? Results.NotFound()
                     : Send(c, new JsonArray(Seasons().Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId"))

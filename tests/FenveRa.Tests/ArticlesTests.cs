@@ -37,6 +37,12 @@ namespace FenveRa.Tests
             device.Back();
             device.Tap("Anchored in Hope: sermon notes\nNotes on the message");
             See("Hope holds us steady", "poster.png");
+
+            var loaded = false;
+            new ChannelInitializer("25", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => loaded = true);
+            Assert.True(device.PumpUntil(() => loaded));
+            Android.App.Application.Context.StartActivity(typeof(NavigationActivity));
+            See("== Harbour Stories ==", "tab \"Home\" (selected)", "Who we are and how to find us", "tab \"Bible\"");
         }
 
         [Fact]
