@@ -52,16 +52,17 @@ namespace FenveRa
         void showPicture(ImageView image, string url)
         {
             var channelId = User.GetCurrentChannelId();
+            var context = Context;
             ArticleRepository.Instance.getArticlePicture(null, url).applySchedulers().Subscribe(picture =>
             {
                 if (picture != null && File.Exists(picture.filePath))
                 {
-                    Picasso.With(Context).Load(new Java.IO.File(picture.filePath)).Into(image);
+                    Picasso.With(context).Load(new Java.IO.File(picture.filePath)).Into(image);
                     return;
                 }
-                Picasso.With(Context).Load(url).Into(image);
+                Picasso.With(context).Load(url).Into(image);
                 var path = PathUtil.GetArticlePageFilePathNew(channelId, url.Substring(url.LastIndexOf('/') + 1), false);
-                new PictureDownloader(new PictureDownloadCallback(Context, path)).download(url, url, channelId);
+                new PictureDownloader(new PictureDownloadCallback(context, path)).download(url, url, channelId);
             });
         }
 
