@@ -96,10 +96,8 @@ namespace FenveRa
 
         public void setupDownloadButton() => btnDownload.Visibility = ViewStates.Visible;
 
-        // The player and the download are the media issues' (ExoPlayerActivity, the downloaders).
-        public void playVideo(VideoAsset asset, string name, FilePath thumbPath)
-        {
-        }
+        // The download is the downloads issue's (the downloaders).
+        public void playVideo(VideoAsset asset, string name, FilePath thumbPath) => AVPlayerUtil.playVideo(Activity, asset, name);
 
         public void startDownload(VideoAsset asset)
         {

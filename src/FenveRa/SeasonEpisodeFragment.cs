@@ -69,10 +69,8 @@ namespace FenveRa
 
         public void hideInsights() => Hide(tvInsights);
 
-        // The player and the download are the media issues' (ExoPlayerActivity, the downloaders).
-        public void playVideo(VideoAsset asset, string name, FilePath thumbPath)
-        {
-        }
+        // The download is the downloads issue's (the downloaders).
+        public void playVideo(VideoAsset asset, string name, FilePath thumbPath) => AVPlayerUtil.playVideo(Activity, asset, name, id);
 
         public void startDownload(VideoAsset asset)
         {

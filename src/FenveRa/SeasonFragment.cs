@@ -107,10 +107,7 @@ namespace FenveRa
             }
         }
 
-        // The player is the media issues' (ExoPlayerActivity).
-        public void playVideo(VideoAsset playData, string name, FilePath thumbPath)
-        {
-        }
+        public void playVideo(VideoAsset playData, string name, FilePath thumbPath) => AVPlayerUtil.playVideo(Activity, playData, name);
 
         public void registerListeners(Season translation, List<Trailer> trailers)
         {

@@ -103,9 +103,9 @@ namespace FenveRa
                 AddText(row).Text = episode.name;
                 AddText(row).Text = episode.airDate.ToShortDateString() + (string.IsNullOrEmpty(episode.author) ? "" : " | " + episode.author);
                 if (episode.hasVideo)
-                    AddButton("Watch", row);
+                    AddButton("Watch", row).SetOnClickListener(new MiniMediaVideoClickListener(navigationActivity, episode));
                 if (episode.hasAudio)
-                    AddButton("Listen", row);
+                    AddButton("Listen", row).SetOnClickListener(new MiniMediaAudioClickListener(navigationActivity, episode));
                 if (episode.showRead)
                     AddButton("Read", row);
             }

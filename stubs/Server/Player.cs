@@ -1,0 +1,89 @@
+// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions.
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+
+namespace Stubs.Server
+{
+    public static partial class ServerApp
+    {
+        static readonly ConcurrentDictionary<string, bool> entitled = new();
+        static readonly ConcurrentDictionary<string, string> liveStreams = new();
+        static readonly ConcurrentDictionary<string, int> positions = new();
+
+        public static void Entitle(string profileId, string episodeId) => entitled[profileId + "/" + episodeId] = true;
+
+        static JsonNode Player(string key) => db["player"][key];
+
+        // Episodes, trailers and extras of every season, each with its season.
+        static IEnumerable<(JsonObject season, JsonObject item)> Playable() => Seasons().SelectMany(s =>
+            new[] { "episodes", "trailers", "extras" }.SelectMany(k => s[k]?.AsArray() ?? new JsonArray()).Select(i => (s, i.AsObject())));
+
+        static JsonObject Refusal(string message) => new() { ["status_code"] = 403, ["message"] = message };
+
+        static void MapPlayer(RouteGroupBuilder g)
+        {
+            g.MapGet("/play", (HttpContext c) =>
+            {
+                string id = Q(c, "episodeId"), profile = Q(c, "profileId"), type = Q(c, "mediaType");
+                var (season, item) = Playable().FirstOrDefault(p => (string)p.item["id"] == id);
+                var assets = item?["avAssets"]?.AsArray();
+                if (item == null || assets != null && !assets.Any(a => (string)a["mediaType"] == type))
+                    return Results.NotFound();
+                if (Player("paid").AsArray().Any(p => (string)p == id) && !entitled.ContainsKey(profile + "/" + id))
+                    return Results.Json(Refusal((string)Player("refusal")), statusCode: profile == "" ? 401 : 403);
+                var url = "{server}/media/" + id + (type == "2" ? ".mp3" : ".mpd");
+                if (type == "2")
+                    return Send(c, new JsonObject { ["assetUrl"] = url });
+                var encrypted = (bool?)season["encrypted"] == true;
+                var session = profile + "-" + id;
+                var asset = new JsonObject
+                {
+                    ["name"] = (string)item["name"], ["encrypted"] = encrypted, ["assetUrl"] = url, ["entitlementId"] = "e" + id,
+                    ["lastPosition"] = positions.GetValueOrDefault(profile + "/e" + id),
+                };
+                if (encrypted)
+                    asset["drm"] = new JsonObject { ["drmAssetId"] = id, ["merchant"] = "fenvera", ["sessionId"] = session, ["assetUrl"] = url };
+                return Send(c, asset);
+            });
+            // The licence was refused: a stream limit when the profile's other streams are live.
+            g.MapGet("/play/check", (HttpContext c) =>
+            {
+                var profile = Q(c, "sessionId").Split('-')[0];
+                var others = liveStreams.Count(s => s.Value == profile && s.Key != Q(c, "sessionId"));
+                return Send(c, new JsonObject { ["is_user_at_device_limit"] = false, ["is_at_concurrent_streams_limit"] = others >= (int)Player("streamLimit") });
+            });
+            g.MapPut("/drm/streams/heartbeat", async (HttpContext c) =>
+            {
+                var session = (string)(await JsonNode.ParseAsync(c.Request.Body))["drmSessionId"];
+                liveStreams[session] = session.Split('-')[0];
+                return Results.NoContent();
+            });
+            g.MapPut("/drm/streams/heartbeat/stop", async (HttpContext c) =>
+            {
+                liveStreams.TryRemove((string)(await JsonNode.ParseAsync(c.Request.Body))["drmSessionId"], out _);
+                return Results.NoContent();
+            });
+            g.MapPost("/profiles/entitlements/position", async (HttpContext c) =>
+            {
+                var body = await JsonNode.ParseAsync(c.Request.Body);
+                positions[body["profileId"] + "/" + body["entitlementId"]] = (int)body["position"];
+                return Results.Ok();
+            });
+            g.MapDelete("/profiles/{pid}/entitlements/{eid}/position", (string pid, string eid) =>
+                positions.TryRemove(pid + "/" + eid, out _) ? Results.Ok() : Results.NotFound());
+            g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Send(c, new JsonArray(Seasons()
+                .Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId") && (int)s["typeId"] == 46002)
+                .SelectMany(s => s["episodes"].AsArray().Select(e => Episode(s, e, Includes(c), ""))).ToArray())));
+            g.MapGet("/users/profiles", (HttpContext c) => Send(c, new JsonObject
+            {
+                ["id"] = int.TryParse(Q(c, "profileId"), out var id) ? id : 0,
+                ["restrictions"] = Player("restrictions")[Q(c, "profileId")]?.DeepClone() ?? new JsonArray(),
+            }));
+        }
+    }
+}
