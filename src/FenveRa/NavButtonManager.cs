@@ -19,6 +19,8 @@ namespace FenveRa
                     return GiveFragment.NewInstance(null);
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.Media:
+                    return new MediaFragment();
                 default:
                     return null;
             }

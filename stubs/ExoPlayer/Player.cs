@@ -1,4 +1,4 @@
-// Stand-in for ExoPlayer 2's player and DRM session manager: renders nothing; keeps the media, the position and the licence that the DRM callback gave.
+// Stand-in for ExoPlayer 2's player and DRM session manager: renders nothing; keeps the media and the position, and asks the DRM callback for the licence.
 using System.Text;
 using System.Threading.Tasks;
 using Com.Google.Android.Exoplayer2.Drm;
@@ -23,7 +23,6 @@ namespace Com.Google.Android.Exoplayer2
         public MediaItem MediaItem { get; private set; }
         public long CurrentPosition { get; private set; }
         public bool PlayWhenReady { get; set; }
-        public Task<byte[]> Licence { get; private set; }
         DefaultDrmSessionManager drm;
 
         public void SetMediaItem(MediaItem item) => MediaItem = item;
@@ -34,7 +33,7 @@ namespace Com.Google.Android.Exoplayer2
         public void Prepare()
         {
             if (drm != null)
-                Licence = Task.Run(() => drm.Callback.ExecuteKeyRequest(drm.Uuid, new KeyRequest(Encoding.ASCII.GetBytes(MediaItem.Uri)), null));
+                Task.Run(() => drm.Callback.ExecuteKeyRequest(drm.Uuid, new KeyRequest(Encoding.ASCII.GetBytes(MediaItem.Uri)), null));
         }
 
         class KeyRequest(byte[] data) : IExoMediaDrmKeyRequest

@@ -1,4 +1,4 @@
-// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions.
+// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions, watchlist adds.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,7 @@ namespace Stubs.Server
         static readonly ConcurrentDictionary<string, bool> entitled = new();
         static readonly ConcurrentDictionary<string, string> liveStreams = new();
         static readonly ConcurrentDictionary<string, int> positions = new();
+        static readonly ConcurrentBag<JsonNode> watchlist = new();
 
         public static void Entitle(string profileId, string episodeId) => entitled[profileId + "/" + episodeId] = true;
 
@@ -79,6 +80,14 @@ namespace Stubs.Server
             g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Send(c, new JsonArray(Seasons()
                 .Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId") && (int)s["typeId"] == 46002)
                 .SelectMany(s => s["episodes"].AsArray().Select(e => Episode(s, e, Includes(c), ""))).ToArray())));
+            g.MapPost("/users/profiles/watchlist", async (HttpContext c) =>
+            {
+                var item = await JsonNode.ParseAsync(c.Request.Body);
+                if (string.IsNullOrEmpty((string)item["profileId"]))
+                    return Results.BadRequest();
+                watchlist.Add(item);
+                return Results.Ok();
+            });
             g.MapGet("/users/profiles", (HttpContext c) => Send(c, new JsonObject
             {
                 ["id"] = int.TryParse(Q(c, "profileId"), out var id) ? id : 0,

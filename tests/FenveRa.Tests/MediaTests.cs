@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using System.Reactive.Linq;
+using Android;
+using Android.Views;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using Stubs.Server;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // Playing media from its screens through the presenters, /play and the player, with every refusal on the way.
+    [Collection(ServerFixture.Name)]
+    public class MediaTests : IDisposable
+    {
+        readonly Device device = new Device(ServerFixture.DataDir);
+        NavigationActivity nav;
+
+        void Open(string profileId, Fragment screen, string shows)
+        {
+            nav ??= ServerFixture.StartMainScreen(device);
+            User.isLoggedIn = true;
+            User.setAccount(new Account { userId = "u1", authToken = "t" });
+            User.saveCurrentProfileSettings(new ProfilesData { id = profileId });
+            nav.replaceFragment(screen, "screen");
+            Shows(shows);
+        }
+
+        void Shows(string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
+
+        ExoPlayerActivity Plays(string asset)
+        {
+            Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity), device.Screen());
+            Shows(asset);
+            return (ExoPlayerActivity)device.Top;
+        }
+
+        void TapIn(string row, string button)
+        {
+            var parent = device.Find(row).Parent;
+            device.Tap(Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).OfType<Button>().First(b => b.Text == button));
+        }
+
+        public void Dispose() => User.clearData();
+
+        [Fact]
+        public void MovieAndItsExtraPlayAndTheMovieResumesWhereTheProfileLeftIt()
+        {
+            Open("5", MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Play");
+            Plays("/media/1011.mpd").player.SeekTo(90000);
+            device.Back();
+            device.Tap("Play");
+            Assert.Equal(90000, Plays("/media/1011.mpd").player.CurrentPosition);
+            device.Back();
+            device.Tap("Behind the Scenes 12");
+            Plays("/media/1092.mpd");
+        }
+
+        [Fact]
+        public void MovieRefusalsRestrictedNotEntitledAndTheLicenceWithItsStreamLimit()
+        {
+            Open("7", MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Play");
+            Shows("Sorry, You are not allowed to play this title.");
+            device.Back();
+
+            Open("5", MovieFragment.newInstance("102"), "Harbour Lights");
+            device.Tap("Play");
+            Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
+            Assert.IsNotType<ExoPlayerActivity>(device.Top);
+
+            ServerApp.Entitle("5", "1021");
+            device.Back();
+            device.Tap("Play");
+            Plays("/media/1021.mpd");
+            Shows("License not found");
+            device.Tap("Ok");
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+
+            PlayerApi.getHeartbeatObservable(true, "5-other").DefaultIfEmpty().Wait();
+            device.Tap("Play");
+            Plays("/media/1021.mpd");
+            Shows("Streaming Limit Reached");
+        }
+
+        [Fact]
+        public void SeasonTrailerAndEpisodesPlayAPaidEpisodeIsRefusedAndTheSeasonGoesOnTheWatchlist()
+        {
+            Open("5", SeasonFragment.newInstance("201", false), "Living Water");
+            device.Tap("Trailer");
+            Plays("/media/2091.mpd");
+            device.Back();
+            TapIn("1. Thirst", "Play");
+            Plays("/media/2011.mpd");
+            device.Back();
+            TapIn("3. Home", "Play");
+            Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
+            device.Back();
+            device.Tap("Add to Watchlist");
+            Shows("Successfully added to your Watchlist");
+            device.Back();
+
+            Open("5", SeasonEpisodeFragment.newInstance("2012"), "A gift that cannot be earned.");
+            device.Tap("Play");
+            Plays("/media/2012.mpd");
+        }
+
+        [Fact]
+        public void SeriesWatchAndListenAPaidAudioIsRefusedAndTheSeriesGoesOnTheWatchlist()
+        {
+            Open("5", SeriesFragment.NewInstance("301"), "Sunday Sermons");
+            device.Tap("Watch");
+            Plays("/media/3011.mpd");
+            device.Back();
+            TapIn("Anchored in Hope", "Listen");
+            Plays("/media/3011.mp3");
+            Assert.Equal("Pastor Ana Reyes", AudioPlayState.getInstance().author);
+            device.Back();
+            TapIn("Nets on the Other Side", "Listen");
+            Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
+            device.Back();
+            device.Tap("Add to Watchlist");
+            Shows("Successfully added to your Watchlist");
+        }
+
+        [Fact]
+        public void MediaTabListsTheLatestEpisodesAndOpensTheirSeries()
+        {
+            Open("5", new MoreFragment(), "");
+            Assert.True(new NavButtonClickLogic(nav, new NavButton("Media", ButtonType.Media), null, null).OnClick());
+            Shows("Sunday Sermons | Pastor Ana Reyes");
+            device.Tap("Watch");
+            Plays("/media/3011.mpd");
+            device.Back();
+            device.Tap("Nets on the Other Side");
+            Shows("Messages from our Sunday services.");
+        }
+    }
+}
