@@ -1,6 +1,7 @@
 using System;
 using Android.App;
 using Android.Content;
+using Com.Google.Android.Exoplayer2;
 using Newtonsoft.Json;
 using Utilities;
 
@@ -36,14 +37,39 @@ namespace FenveRa
                 }, ex => UtilAndroid.HandleUnauthorizeOrForbiddenError(navActivity, voucherOnly, ex as ApiException));
         }
 
+        static SimpleExoPlayer audioPlayer;
+
         public static void playAudio(NavigationActivity navActivity, AudioPlayModel model)
         {
             var state = AudioPlayState.getInstance();
             state.title = model.episode.name;
             state.author = model.episode.author;
             state.thumbUrl = model.thumbUrl;
-            var path = new FilePath { type = model.filePathType, url = model.contentUrl, filePath = model.contentFilePath };
-            playVideo(navActivity, new VideoAsset { name = model.episode.name, assetPath = path }, model.episode.name, model.episode.id, model.episode.donationInfo);
+            audioPlayer?.Release();
+            audioPlayer = new SimpleExoPlayer { PlayWhenReady = true };
+            audioPlayer.SetMediaItem(MediaItem.FromUri(model.filePathType == FilePathType.File ? model.contentFilePath : model.contentUrl));
+            audioPlayer.Prepare();
+            navActivity.SendBroadcast(new Intent("broadcast_show_controller"));
+            sendPlayState(navActivity);
+        }
+
+        public static void toggleAudio(Context context)
+        {
+            audioPlayer.PlayWhenReady = !audioPlayer.PlayWhenReady;
+            sendPlayState(context);
+        }
+
+        public static void stopAudio(Context context)
+        {
+            audioPlayer.Release();
+            context.SendBroadcast(new Intent("broadcast_hide_controller"));
+        }
+
+        static void sendPlayState(Context context)
+        {
+            context.SendBroadcast(new Intent("broadcast_toggle_play_pause").PutExtra("args_is_playing", audioPlayer.PlayWhenReady));
+            context.SendBroadcast(new Intent("broadcast_update_progress_bar").PutExtra("args_current_progress_out_of_1000", 0)
+                .PutExtra("args_current_position_ms", audioPlayer.CurrentPosition));
         }
     }
 

@@ -35,6 +35,9 @@ namespace FenveRa
             root.AddView(menuBar);
             fragmentContainer = new FrameLayout(this) { Id = View.GenerateViewId() };
             root.AddView(fragmentContainer, new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, 0, 1f));
+            var audioController = new AudioControllerBar(this);
+            root.AddView(audioController);
+            RegisterReceiver(new AudioControllerBroadcastReceiver(audioController), AudioControllerBroadcastReceiver.GetFilter());
             bottomNavigationView = new BottomNavigationView(this);
             root.AddView(bottomNavigationView);
             SetContentView(root);

@@ -108,16 +108,18 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void SeriesWatchAndListenAPaidAudioIsRefusedAndTheSeriesGoesOnTheWatchlist()
+        public void SeriesWatchAndListenWithTheAudioControlsAPaidAudioIsRefusedAndTheSeriesGoesOnTheWatchlist()
         {
             Open("5", SeriesFragment.NewInstance("301"), "Sunday Sermons");
             device.Tap("Watch");
             Plays("/media/3011.mpd");
             device.Back();
             TapIn("Anchored in Hope", "Listen");
-            Plays("/media/3011.mp3");
-            Assert.Equal("Pastor Ana Reyes", AudioPlayState.getInstance().author);
-            device.Back();
+            Shows("\"Anchored in Hope | Pastor Ana Reyes\"");
+            device.Tap("Pause");
+            Shows("button \"Play\"");
+            device.Tap("Stop");
+            Assert.DoesNotContain("Anchored in Hope | Pastor", device.Screen());
             TapIn("Nets on the Other Side", "Listen");
             Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
             device.Back();
