@@ -20,7 +20,7 @@ namespace FenveRa.Tests
         void Open(string profileId, Fragment screen, string shows)
         {
             nav ??= ServerFixture.StartMainScreen(device);
-            User.isLoggedIn = true;
+            User.isLoggedIn = profileId != null;
             User.setAccount(new Account { userId = "u1", authToken = "t" });
             User.saveCurrentProfileSettings(new ProfilesData { id = profileId });
             nav.replaceFragment(screen, "screen");
@@ -128,11 +128,14 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void MediaTabListsTheLatestEpisodesAndOpensTheirSeries()
+        public void MediaTabListsTheLatestEpisodesPlaysAFreeOneAsksForALoginForAPaidOneAndOpensTheirSeries()
         {
-            Open("5", new MoreFragment(), "");
+            Open(null, new MoreFragment(), "");
             Assert.True(new NavButtonClickLogic(nav, new NavButton("Media", ButtonType.Media), null, null).OnClick());
             Shows("Sunday Sermons | Pastor Ana Reyes");
+            device.Tap("Listen");
+            Shows(Constants.ASK_FOR_LOGIN_PLAYER_MSG);
+            device.Back();
             device.Tap("Watch");
             Plays("/media/3011.mpd");
             device.Back();
