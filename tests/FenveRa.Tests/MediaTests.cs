@@ -108,11 +108,15 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void SeriesWatchAndListenWithTheAudioControlsAPaidAudioIsRefusedAndTheSeriesGoesOnTheWatchlist()
+        public void SeriesWatchWithADonationPromptAndListenWithTheAudioControlsAPaidAudioIsRefusedAndTheSeriesGoesOnTheWatchlist()
         {
             Open("5", SeriesFragment.NewInstance("301"), "Sunday Sermons");
             device.Tap("Watch");
             Plays("/media/3011.mpd");
+            Shows("Support this ministry.");
+            device.Tap("Give now");
+            Shows("Building Fund");
+            device.Back();
             device.Back();
             TapIn("Anchored in Hope", "Listen");
             Shows("\"Anchored in Hope | Pastor Ana Reyes\"");
