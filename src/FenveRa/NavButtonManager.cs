@@ -51,6 +51,8 @@ namespace FenveRa
                 case ButtonType.Social: case ButtonType.FacebookPage: case ButtonType.External: case ButtonType.External2: case ButtonType.External3: case ButtonType.ContactUs:
                 case ButtonType.Livestream: case ButtonType.CustomLiveStream: case ButtonType.NorsaniaFormOne: case ButtonType.NorsaniaFormTwo: case ButtonType.NorsaniaFormEmbed:
                     return createWebTab(type, NavDelegate.getInstance().config);
+                case ButtonType.Media:
+                    return new MediaFragment();
                 default:
                     return null;
             }

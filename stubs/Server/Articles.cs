@@ -34,9 +34,6 @@ namespace Stubs.Server
                 g.MapGet("/articles/{id}", (HttpContext c, string id) =>
                     Send(c, data["articles"].AsArray().FirstOrDefault(a => (string)a["id"].ToString() == id)));
                 g.MapGet("/articles/image/{id}", (HttpContext c, string id) => Send(c, data["images"][id]));
-                g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Channel(Q(c, "channelPartnerId")) == null ? Results.NotFound()
-                    : Send(c, new JsonArray(Seasons().Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId"))
-                        .SelectMany(s => s["episodes"].AsArray().Select(e => Episode(s, e, Includes(c), ""))).ToArray()))).WithOrder(1);
             }
             var bibles = app.MapGroup("/v1/bibles/{bid}");
             bibles.AddEndpointFilter(async (f, next) => f.HttpContext.Request.Headers["api-key"].ToString() == "" ? Results.StatusCode(401)

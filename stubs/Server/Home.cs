@@ -27,7 +27,7 @@ namespace Stubs.Server
             g.MapGet("/carousels/rows/{id}", (HttpContext c, string id) =>
                 Send(c, data["rows"][id] == null ? null : new JsonArray(data["rows"][id]["items"].AsArray().Select(Item).ToArray())));
             g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Channel(Q(c, "channelPartnerId")) == null ? Results.NotFound()
-                : Send(c, new JsonArray(Seasons().Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId"))
+                : Send(c, new JsonArray(Seasons().Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId") && (int)s["typeId"] == 46002)
                     .SelectMany(s => s["episodes"].AsArray().Select(e => Episode(s, e, Includes(c), ""))).ToArray())));
         }
 

@@ -97,6 +97,7 @@ namespace Stubs.Server
             MapMedia(g);
             MapLocator(g);
             MapHome(g);
+            MapPlayer(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
