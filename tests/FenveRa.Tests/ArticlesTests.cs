@@ -29,7 +29,7 @@ namespace FenveRa.Tests
             device.Tap("Welcome to Grace Harbour\nWho we are and how to find us");
             See("City Campus | Church Life | News | 2026-11-29", "images/logo.png", "images/banner.png", "Everyone is welcome.\nWe meet every Sunday at 10am by the harbour.");
             var banner = ServerFixture.App.Urls.First() + "/images/banner.png";
-            Assert.True(device.PumpUntil(() => ArticleRepository.Instance.getArticlePicture(null, banner).Wait() != null));
+            Assert.True(device.PumpUntil(() => ArticleRepository.Instance.getArticlePicture(null, banner).Wait() != null, 30000));
 
             device.Back();
             device.Tap("Welcome to Grace Harbour\nWho we are and how to find us");

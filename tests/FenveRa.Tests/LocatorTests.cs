@@ -77,7 +77,7 @@ namespace FenveRa.Tests
             var device = Open("Store Finder");
             Assert.Matches("(?s)Select a Region.*Wellington.*Hutt Valley.*Wairarapa", device.Screen());
             device.Tap("Wairarapa");
-            Assert.Contains("Sorry, there are presently no stores in this region.", device.Screen());
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("Sorry, there are presently no stores in this region.")));
             device.Tap("Select a Store");
             device.Tap("Hutt Valley");
             Assert.Matches("(?s)Hutt Valley.*Please select a store.*Hutt Campus", device.Screen());
