@@ -38,10 +38,11 @@ namespace FenveRa
         }
 
         /// <summary>
-        /// Opens the login dialog, which reports back through loginSuccess or registerSuccess; the login screens' issue fills it.
+        /// Opens the login dialog, which reports back through loginSuccess.
         /// </summary>
-        protected virtual void showLoginDialog()
+        public void showLoginDialog()
         {
+            UtilAndroid.ShowSupportDialog(activity, new LoginDialogFragment(this), true);
         }
     }
 }

@@ -36,6 +36,14 @@ namespace FenveRa
                 case ButtonType.ReturnToMasterChannel:
                     loadChannel(BuildConfigUtil.getChannelPartnerId(), true);
                     return false;
+                case ButtonType.Login:
+                    LoginHelper.createLoginHelper(navActivity, BuildConfig.productType, false).showLoginDialog();
+                    return false;
+                case ButtonType.Logout:
+                    UtilAndroid.resetUserSettings(true);
+                    CarouselApi.clearCache();
+                    UtilAndroid.StartNavigationActivity(navActivity);
+                    return false;
             }
             var fragment = NavButtonManager.createTab(button.type);
             ChannelManager.getChannelObservableForTab(button.type).applySchedulers().Subscribe(channel =>

@@ -2,7 +2,6 @@ using System;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Content;
-using Com.Google.Android.Exoplayer2.UI;
 using Android.Provider;
 using Android.Util;
 using Android.App;
@@ -10,8 +9,6 @@ using Android.Webkit;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics.Drawables;
-using static Com.Google.Android.Exoplayer2.UI.PlayerControlView;
-using Xamarin.Essentials;
 using System.Net.Http;
 
 namespace FenveRa

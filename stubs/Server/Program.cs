@@ -94,6 +94,7 @@ namespace Stubs.Server
             MapNotifications(g);
             MapGiving(g);
             MapMedia(g);
+            MapAccount(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();

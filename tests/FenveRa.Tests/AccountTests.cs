@@ -1,0 +1,110 @@
+using System;
+using Android;
+using Android.App;
+using Stubs.Server;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // Account jobs 6-10 and 13 on the device, from the account menu, against the server's users.
+    [Collection(ServerFixture.Name)]
+    public class AccountTests
+    {
+        static bool warm;
+
+        static Device Start()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            UtilAndroid.resetUserSettings(true);
+            if (!warm)
+            {
+                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
+                Assert.True(device.PumpUntil(() => warm, 60000));
+            }
+            ServerFixture.StartMainScreen(device);
+            return device;
+        }
+
+        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
+
+        static void LogIn(Device device, string email, string password)
+        {
+            device.Tap("Account");
+            device.Tap("Login");
+            device.Type("Email", email);
+            device.Type("Password", password);
+            device.Tap("Log in");
+        }
+
+        [Fact]
+        public void LogInRefusesAWrongPasswordKeepsTheRightOneAndLogsOut()
+        {
+            var device = Start();
+            LogIn(device, "ana@example.com", "wrong");
+            Shows(device, "Your email or password is incorrect.");
+            Assert.False(User.isLoggedIn);
+            device.Type("Password", "harbour1");
+            device.Tap("Log in");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            device.Pump();
+            Assert.Equal(("9001", "Ana"), (User.getUserId(), User.getCurrentProfile().firstName));
+            Assert.Equal(("ana@example.com", "harbour1"), new AndroidLoginKeystore(UtilAndroid.GetEncryptionRoutine(Application.Context)).getLoginDetails());
+            device.Tap("Account");
+            Assert.DoesNotContain("Login", device.Screen());
+            device.Tap("Logout");
+            Assert.False(User.isLoggedIn);
+            Assert.Null(User.getAccount());
+            device.Tap("Account");
+            Assert.Contains("Login", device.Screen());
+        }
+
+        [Fact]
+        public void AnAccountWithSeveralProfilesAsksForTheChosenProfilesPin()
+        {
+            var device = Start();
+            LogIn(device, "ben@example.com", "harbour2");
+            Shows(device, "Mia");
+            device.Tap("Mia");
+            device.Type("PIN", "0000");
+            device.Tap("OK");
+            Assert.Contains("Incorrect PIN", device.Screen());
+            Assert.False(User.isLoggedIn);
+            device.Type("PIN", "5678");
+            device.Tap("OK");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            Assert.Equal("9202", User.getCurrentProfileId());
+        }
+
+        [Fact]
+        public void PasswordResetNeedsARegisteredEmailAndAFreshCode()
+        {
+            var device = Start();
+            LogIn(device, "cal@example.com", "");
+            device.Tap("Forgot password?");
+            device.Type("Email", "nobody@example.com");
+            device.Tap("Send Security Code");
+            Assert.Contains("Sorry, this email isn't registered.", device.Screen());
+            device.Tap("OK");
+            device.Type("Email", "cal@example.com");
+            device.Tap("Send Security Code");
+            Shows(device, "Enter Security Code");
+            var code = ServerApp.ResetCodes["cal@example.com"].code;
+            device.Type("Security code", "x" + code);
+            device.Type("New password", "newharbour");
+            device.Tap("Reset Password");
+            Assert.Contains("Security code is expired", device.Screen());
+            device.Tap("OK");
+            ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddSeconds(-1));
+            device.Type("Security code", code);
+            device.Tap("Reset Password");
+            Assert.Contains("Security code is expired", device.Screen());
+            device.Tap("OK");
+            ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddMinutes(1));
+            device.Tap("Reset Password");
+            Assert.Contains("Your password has been successfully reset.", device.Screen());
+            device.Tap("OK");
+            LogIn(device, "cal@example.com", "newharbour");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+        }
+    }
+}
