@@ -19,6 +19,10 @@ namespace FenveRa
                     return GiveFragment.NewInstance(null);
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
+                case ButtonType.Register:
+                    return new DynamicRegisterFragment();
+                case ButtonType.AccountInfo:
+                    return new DynamicAccountUpdateFragment();
                 default:
                     return null;
             }

@@ -20,7 +20,7 @@ namespace Stubs.Server
         static JsonObject UserByEmail(string email) =>
             Users.Select(u => u.AsObject()).FirstOrDefault(u => string.Equals((string)u["email"], email?.Trim(), StringComparison.OrdinalIgnoreCase));
 
-        static JsonObject Pick(JsonObject o, params string[] keys) => new(keys.Select(k => KeyValuePair.Create(k, o[k]?.DeepClone())));
+        static JsonObject Pick(JsonObject o, params string[] keys) => new(keys.Where(o.ContainsKey).Select(k => KeyValuePair.Create(k, o[k]?.DeepClone())));
 
         static IResult Status(int code, string message) => Results.Content(new JsonObject { ["message"] = message }.ToJsonString(), "application/json", null, code);
 

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
 using Android;
 using Android.App;
 using Stubs.Server;
@@ -55,7 +58,7 @@ namespace FenveRa.Tests
             Assert.False(User.isLoggedIn);
             Assert.Null(User.getAccount());
             device.Tap("Account");
-            Assert.Contains("Login", device.Screen());
+            Shows(device, "Login");
         }
 
         [Fact]
@@ -67,7 +70,7 @@ namespace FenveRa.Tests
             device.Tap("Mia");
             device.Type("PIN", "0000");
             device.Tap("OK");
-            Assert.Contains("Incorrect PIN", device.Screen());
+            Shows(device, "Incorrect PIN");
             Assert.False(User.isLoggedIn);
             device.Type("PIN", "5678");
             device.Tap("OK");
@@ -83,7 +86,7 @@ namespace FenveRa.Tests
             device.Tap("Forgot password?");
             device.Type("Email", "nobody@example.com");
             device.Tap("Send Security Code");
-            Assert.Contains("Sorry, this email isn't registered.", device.Screen());
+            Shows(device, "Sorry, this email isn't registered.");
             device.Tap("OK");
             device.Type("Email", "cal@example.com");
             device.Tap("Send Security Code");
@@ -92,19 +95,67 @@ namespace FenveRa.Tests
             device.Type("Security code", "x" + code);
             device.Type("New password", "newharbour");
             device.Tap("Reset Password");
-            Assert.Contains("Security code is expired", device.Screen());
+            Shows(device, "Security code is expired");
             device.Tap("OK");
             ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddSeconds(-1));
             device.Type("Security code", code);
             device.Tap("Reset Password");
-            Assert.Contains("Security code is expired", device.Screen());
+            Shows(device, "Security code is expired");
             device.Tap("OK");
             ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddMinutes(1));
             device.Tap("Reset Password");
-            Assert.Contains("Your password has been successfully reset.", device.Screen());
+            Shows(device, "Your password has been successfully reset.");
             device.Tap("OK");
             LogIn(device, "cal@example.com", "newharbour");
             Assert.True(device.PumpUntil(() => User.isLoggedIn));
+        }
+
+        [Fact]
+        public void RegisterRefusesATakenEmailAndLogsTheNewUserIn()
+        {
+            var device = Start();
+            device.Tap("Account");
+            device.Tap("Register Account");
+            foreach (var (field, text) in new[] { ("First Name", "Dan"), ("Last Name", "Hale"), ("Email", "ana@example.com"), ("Password", "pw1"), ("Confirm Password", "pw1") })
+                device.Type(field, text);
+            device.Pick("Country", "Australia");
+            device.Tap("I accept the terms and conditions");
+            device.Tap("Register");
+            Shows(device, "The email has already been taken.");
+            device.Tap("OK");
+            device.Type("Email", "dan@example.com");
+            device.Tap("Register");
+            Shows(device, "Your account has been created and we've logged you in.");
+            device.Tap("OK");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            Assert.Equal("Dan", User.getCurrentProfile().firstName);
+            Assert.Equal("36", AccountApi.getAccountInfo(User.getUserId()).Wait().attributes.Single(a => a.id == 9).value);
+        }
+
+        [Fact]
+        public void MyDetailsKeepsAChangedNameAndTheMembershipNumberPassesTheCheck()
+        {
+            var device = Start();
+            LogIn(device, "ana@example.com", "harbour1");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            device.Tap("Account");
+            device.Tap("My Details");
+            Shows(device, "021 555 0101");
+            device.Type("First Name", "Anna");
+            device.Tap("Save");
+            Shows(device, "Your account details have been updated");
+            device.Tap("OK");
+            Assert.Throws<ApiException>(() => MembershipApi.CheckMembershipNumber("22", "9001").Wait());
+            device.Tap("Update Membership Number");
+            device.Type("Enter your membership number.", "HC-1002");
+            device.Tap("Update");
+            Assert.True(device.PumpUntil(() => MembershipApi.CheckMembershipNumber("22", "9001").Catch(Observable.Return(Unit.Default).Skip(1)).Any().Wait()));
+
+            device = new Device(ServerFixture.DataDir);
+            ServerFixture.StartMainScreen(device);
+            device.Tap("Account");
+            device.Tap("My Details");
+            Shows(device, "\"Anna\"");
         }
     }
 }
