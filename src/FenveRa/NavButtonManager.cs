@@ -20,9 +20,9 @@ namespace FenveRa
                 case ButtonType.Notifications:
                     return NotificationHistoryFragment.newInstance();
                 case ButtonType.Register:
-                    return new DynamicRegisterFragment();
+                    return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
-                    return new DynamicAccountUpdateFragment();
+                    return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
                 default:
                     return null;
             }

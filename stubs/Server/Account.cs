@@ -113,8 +113,8 @@ namespace Stubs.Server
                     return Results.NotFound();
                 if (UserByEmail((string)body["email"]) is { } other && other != user)
                     return Status(400, "This email address has already been taken.");
-                foreach (var key in new[] { "firstName", "lastName", "email" })
-                    user[key] = (string)body[key] ?? (string)user[key];
+                foreach (var key in new[] { "firstName", "lastName", "email" }.Where(k => !string.IsNullOrEmpty((string)body[k])))
+                    user[key] = (string)body[key];
                 if (body["attributes"] is JsonArray attributes)
                     user["attributes"] = new JsonArray(attributes.Select(a => (JsonNode)Pick(a.AsObject(), "id", "label", "value")).ToArray());
                 return Results.Ok();

@@ -62,6 +62,20 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void TheProductBuildsLoginKeepsTheAccountWithNoProfileToPick()
+        {
+            var device = Start();
+            new ProductLoginHelper((NavigationActivity)device.Top).showLoginDialog();
+            device.Pump();
+            device.Type("Email", "ben@example.com");
+            device.Type("Password", "harbour2");
+            device.Tap("Log in");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            Assert.Equal("9002", User.getUserId());
+            Assert.Null(User.getCurrentProfile());
+        }
+
+        [Fact]
         public void AnAccountWithSeveralProfilesAsksForTheChosenProfilesPin()
         {
             var device = Start();
@@ -156,6 +170,34 @@ namespace FenveRa.Tests
             device.Tap("Account");
             device.Tap("My Details");
             Shows(device, "\"Anna\"");
+        }
+
+        [Fact]
+        public void TheGroceryBuildsRegisterAndMyDetailsKeepPhoneAccountNumberAndCompany()
+        {
+            var device = Start();
+            var nav = (NavigationActivity)device.Top;
+            nav.replaceFragment(new GbRegisterFragment(), "register_fragment");
+            device.Pump();
+            foreach (var (field, text) in new[] { ("First Name", "Eve"), ("Last Name", "Tan"), ("Email", "ana@example.com"), ("Phone", "04 555 0199"),
+                ("Account Number", "A-77"), ("Company", "Tan Foods"), ("Password", "pw2"), ("Confirm Password", "pw2") })
+                device.Type(field, text);
+            device.Tap("I accept the terms and conditions");
+            device.Tap("Register");
+            Shows(device, "The email has already been taken.");
+            device.Tap("OK");
+            device.Type("Email", "eve@example.com");
+            device.Tap("Register");
+            Shows(device, "Your account has been created");
+            device.Tap("OK");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            nav = (NavigationActivity)device.Top;
+            nav.replaceFragment(new AccountInfoFragment(), "accountinfo_fragment");
+            Shows(device, "Tan Foods");
+            device.Type("Company", "Tan Fresh Foods");
+            device.Tap("Save");
+            Shows(device, "Your account details have been updated");
+            Assert.Equal(("Eve", "eve@example.com", "Tan Fresh Foods"), AccountApi.getAccountInfo(User.getUserId()).Select(a => (a.firstName, a.email, a.attributes.Single(x => x.id == 8).value)).Wait());
         }
     }
 }
