@@ -38,6 +38,10 @@ namespace FenveRa
                 case ButtonType.MiriLix:
                 case ButtonType.Genre:
                     return HomeCarouselFragment.newInstance(type);
+                case ButtonType.Register:
+                    return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
+                case ButtonType.AccountInfo:
+                    return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
                 default:
                     return null;
             }

@@ -96,6 +96,7 @@ namespace Stubs.Server
             MapMedia(g);
             MapLocator(g);
             MapHome(g);
+            MapAccount(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
