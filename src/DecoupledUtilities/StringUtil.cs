@@ -39,6 +39,11 @@ namespace DecoupledUtilities
             AppendString(builder, value, "\n");
         }
 
+        public static string NorsaniaColourUrlSuffix(string primary, string secondary, string tertiary)
+        {
+            return "&primary=" + primary?.TrimStart('#') + "&secondary=" + secondary?.TrimStart('#') + "&tertiary=" + tertiary?.TrimStart('#');
+        }
+
         public static string CapitaliseFirstLetter(string text)
         {
             if (string.IsNullOrEmpty(text))

@@ -38,6 +38,10 @@ namespace FenveRa
                 case ButtonType.MiriLix:
                 case ButtonType.Genre:
                     return HomeCarouselFragment.newInstance(type);
+                case ButtonType.NorsaniaPeopleSearch:
+                    return NorsaniaUser.isLoggedIn() ? new NorsaniaSearchFragment() : NorsaniaAuthFragment.NewInstance();
+                case ButtonType.NorsaniaRoster:
+                    return NorsaniaRosterFragment.NewInstance();
                 case ButtonType.Register:
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:

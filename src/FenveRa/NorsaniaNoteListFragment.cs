@@ -101,7 +101,7 @@ namespace FenveRa
 					if (Utilities.BuildConfigUtil.IsNorsania())
 					{
 						((NavigationActivity)Activity).selectTab(0);
-						LoginHelper.ShowLoginDialog((BaseActivity)Activity);
+						LoginHelper.createLoginHelper((BaseActivity)Activity, Utilities.BuildConfig.productType, false).showLoginDialog();
 					}
 					else
 					{

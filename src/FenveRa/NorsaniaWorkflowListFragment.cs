@@ -84,7 +84,7 @@ namespace FenveRa
                     if (BuildConfigUtil.IsNorsania())
                     {
                         ((NavigationActivity)Activity).selectTab(0);
-                        LoginHelper.ShowLoginDialog((BaseActivity) Activity);
+                        LoginHelper.createLoginHelper((BaseActivity) Activity, BuildConfig.productType, false).showLoginDialog();
                     }
                     else
                     {

@@ -47,6 +47,7 @@ namespace Stubs.Server
                 var path = Path.Combine(dataDir, "images", Path.GetFileName(name));
                 return File.Exists(path) ? Results.File(path, "image/png") : Results.NotFound();
             });
+            MapNorsania(app.MapGroup("/norsania/apiv2"));
             app.MapPost("/license-proxy-widevine/cenc/", () => Results.StatusCode(403));
             app.Start();
             return app;

@@ -62,8 +62,10 @@ namespace Utilities.FileStore
 
         public void evict()
         {
-            // File.Delete does nothing when the file is absent.
-            File.Delete(filePath);
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
         }
     }
 }
