@@ -11,7 +11,7 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        public static int NorsaniaTokenSeconds = 3600;
+        const int NorsaniaTokenSeconds = 3600;
         static readonly Dictionary<string, DateTime> norsaniaTokens = new();
         static readonly Dictionary<string, string> norsaniaRefresh = new();
         static readonly Dictionary<string, int> norsaniaFailures = new();
