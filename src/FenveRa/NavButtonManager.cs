@@ -53,6 +53,14 @@ namespace FenveRa
                     return createWebTab(type, NavDelegate.getInstance().config);
                 case ButtonType.Media:
                     return new MediaFragment();
+                case ButtonType.NorsaniaPeopleSearch:
+                    return NorsaniaUser.isLoggedIn() ? new NorsaniaSearchFragment() : NorsaniaAuthFragment.NewInstance();
+                case ButtonType.NorsaniaRoster:
+                    return NorsaniaRosterFragment.NewInstance();
+                case ButtonType.Register:
+                    return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
+                case ButtonType.AccountInfo:
+                    return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
                 default:
                     return null;
             }
