@@ -1,11 +1,12 @@
 using System;
 using Android.Content;
 using Android.Preferences;
+using Utilities;
 
 namespace FenveRa
 {
     /// <summary>
-    /// Stands in for the push service's registration: the device's token is made once and kept in the preferences.
+    /// Stands in for the push service's registration: the device's token is made once, kept in the preferences and registered with the server.
     /// </summary>
     public static class FirebaseRegistrationHelper
     {
@@ -21,6 +22,7 @@ namespace FenveRa
                 var editor = prefs.Edit();
                 editor.PutString(REGISTRATION_TOKEN, token);
                 editor.Apply();
+                PushNotificationRepository.Instance.sendRegistrationTokenToServer(token, BuildConfigUtil.getChannelPartnerId(), BuildConfig.productType).applySchedulers().Subscribe();
             }
             return token;
         }

@@ -56,8 +56,11 @@ namespace FenveRa
 
         class NotificationAdapter : TwoLinesWithChevronAdapter<PushNotification>
         {
+            readonly Context context;
+
             public NotificationAdapter(Context context, List<PushNotification> items) : base(context, items)
             {
+                this.context = context;
             }
 
             public override void BindViewHolder(TwoLinesWithChevronViewHolder holder, PushNotification item)
@@ -65,6 +68,12 @@ namespace FenveRa
                 holder.line1.Text = (item.hasBeenRead ? "" : "New: ") + item.title;
                 holder.line2.Text = item.message + "\n" + DateTimeUtil.FormatDate(item.sentTime, "d MMM yyyy, h:mm tt");
                 holder.line2.Visibility = ViewStates.Visible;
+                var link = PushMessagingService.linkIntent(context, item);
+                if (link != null)
+                {
+                    holder.chevron.Visibility = ViewStates.Visible;
+                    holder.rootView.Click += (s, e) => context.StartActivity(link);
+                }
             }
         }
     }

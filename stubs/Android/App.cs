@@ -31,7 +31,10 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class IntentFilterAttribute(string[] actions) : Attribute;
+    public sealed class IntentFilterAttribute(string[] actions) : Attribute
+    {
+        public string[] Actions => actions;
+    }
 
     public class Application : Context
     {

@@ -119,6 +119,22 @@ namespace Android
             service.OnStartCommand(intent, 0, ++startId);
         }
 
+        // The push service: hands a data message ("key=value&key=value") to the app's service for its messaging action.
+        public void Push(string data)
+        {
+            var type = App?.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(MessagingEvent)))
+                ?? throw new InvalidOperationException("The app takes no push messages");
+            var intent = new Intent(Application, type) { Action = MessagingEvent };
+            foreach (var pair in data.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var kv = pair.Split('=', 2);
+                intent.PutExtra(System.Uri.UnescapeDataString(kv[0]), kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1]) : "");
+            }
+            Post(() => StartService(intent));
+        }
+
+        public const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
+
         internal void Deliver(Intent intent)
         {
             foreach (var (receiver, filter, context) in Receivers.ToList())
@@ -291,7 +307,7 @@ namespace Android
         // A person at the screen: prints it after every command and reads the next one.
         public void Run(TextReader input, TextWriter output)
         {
-            output.WriteLine("Commands: tap <n|text>, type <n|field> = <text>, enter <n|field>, pick <n|spinner> = <item>, slide <n|bar> = <value>, back, wait, quit");
+            output.WriteLine("Commands: tap <n|text>, type <n|field> = <text>, enter <n|field>, pick <n|spinner> = <item>, slide <n|bar> = <value>, push <key=value&...>, back, wait, quit");
             while (true)
             {
                 try
@@ -329,6 +345,7 @@ namespace Android
                         case "pick": Pick(what, value); break;
                         case "slide": Slide(what, int.Parse(value)); break;
                         case "back": Back(); break;
+                        case "push": Push(rest); break;
                         case "wait": Pump(1000, 30000); break;
                         default: output.WriteLine("Unknown command: " + verb); break;
                     }

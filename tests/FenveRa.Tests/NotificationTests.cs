@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reactive.Linq;
+using Android;
+using Android.App;
+using Android.Content;
+using Android.Preferences;
+using Stubs.Server;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // Push messages, the notification history and analytics (jobs 69-71) on the device against the server.
+    [Collection(ServerFixture.Name)]
+    public class NotificationTests
+    {
+        // The main screen opened at a start page, as a notification's link opens it.
+        static void Show(Device device, string fragment, string data = null)
+        {
+            var intent = new Intent(Application.Context, typeof(NavigationActivity));
+            intent.PutExtra("nav_start_fragment", fragment);
+            intent.PutExtra("nav_start_data", data);
+            var before = device.Top;
+            Application.Context.StartActivity(intent);
+            Assert.True(device.PumpUntil(() => device.Top != before && (device.Top as NavigationActivity)?.currentFragmentTag == fragment));
+        }
+
+        [Fact]
+        public void PushedMessagesAreKeptReadInTheHistoryAndOpenTheirLink()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            ServerFixture.StartMainScreen(device);
+            device.Pump(500);
+            PreferencesHelperAndroid.getInstance().updateNotificationHelperShown(true);
+            device.Push("id=8001&title=New film&message=Watch it now&action=movie&seasonId=101&sentTime=2026-01-02 10:00:00");
+            device.Push("id=8002&title=Prayer night&message=Friday 7pm&sentTime=2026-01-03 10:00:00");
+            var store = new PushNotificationDataStore();
+            Assert.True(device.PumpUntil(() => store.getRecentNotifications("20").Wait().Count(n => n.id > 8000) == 2));
+
+            Show(device, "notification_history_fragment");
+            Assert.Matches("(?s)New: Prayer night.*New: New film.*New: This week's bulletin", device.Screen());
+            Assert.True(device.PumpUntil(() => PushNotificationRepository.Instance.getUnreadNotificationsCount("20").Wait() == 0));
+            Show(device, "notification_history_fragment");
+            Assert.DoesNotContain("New:", device.Screen());
+            device.Tap("New film");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("The Long Road Home")));
+            Assert.Equal("movie_fragment", ((NavigationActivity)device.Top).currentFragmentTag);
+            using (var db = UtilitiesClass.getDatabaseConnection())
+                db.DeleteAll<PushNotificationLocal>();
+        }
+
+        [Fact]
+        public void MessageParametersPickTheScreenTheyOpen()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            ServerFixture.StartMainScreen(device);
+            foreach (var (action, key, screen) in new[] { ("movie", "seasonId", typeof(MovieFragment)), ("season", "seasonId", typeof(SeasonFragment)),
+                ("episode", "episodeId", typeof(SeasonEpisodeFragment)), ("pdf", "pdfUrl", typeof(WebFragment)), ("event", "eventId", typeof(EventDetailFragment)),
+                ("coupon", "couponId", null), ("article", "articleId", null), (null, null, null) })
+            {
+                var p = new CloudMessageParams { action = action, seasonId = "x", episodeId = "x", pdfUrl = "x", eventId = "x", couponId = "x", articleId = "x" };
+                var n = PushNotificationMapper.naoToPresenter(new PushNotificationNetwork { id = 1, sentTime = "2025-11-02 09:00:00", parameters = p });
+                Assert.Equal(action == null ? null : "x", n.actionData);
+                var link = PushMessagingService.linkIntent(Application.Context, n);
+                Assert.Equal(screen, link == null ? null : NavUtil.getStartingData(link.Extras, 0).Wait().Item1.GetType());
+            }
+        }
+
+        [Fact]
+        public void NewTokenIsRegisteredAndTopicsLeftAreKept()
+        {
+            new Device(ServerFixture.DataDir);
+            PreferenceManager.GetDefaultSharedPreferences(Application.Context).Edit().Remove("firebase_registration_token").Commit();
+            var token = FirebaseRegistrationHelper.getRegistrationToken(Application.Context);
+            Assert.True(Device.Current.PumpUntil(() => ServerApp.Devices.GetValueOrDefault(token) == "20"));
+            Assert.Equal(new[] { "Church news", "Events", "Youth" }, NotificationApi.getNotificationTopics("20").Wait().Select(t => t.name));
+            NotificationApi.unsubscribeFromTopic(token, new[] { "9002" }).Wait();
+            Assert.Equal(9002, NotificationApi.getUnsubscribedNotificationTopics(token).Wait().Single().id);
+        }
+
+        [Fact]
+        public void AnalyticsLogsScreenViewsAndEvents()
+        {
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                var device = new Device(ServerFixture.DataDir);
+                ServerFixture.StartMainScreen(device);
+                Show(device, "event_detail_fragment", "5003");
+                Assert.True(device.PumpUntil(() => device.Screen().Contains("Youth Games Night")));
+                device.Tap("Add to Calendar");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Matches("(?s)screen: EventInfo.*event: .*Youth Games Night", log.ToString());
+        }
+    }
+}
