@@ -47,6 +47,7 @@ namespace FenveRa.Tests
             device.Tap("New film");
             Assert.True(device.PumpUntil(() => device.Screen().Contains("The Long Road Home")));
             Assert.Equal("movie_fragment", ((NavigationActivity)device.Top).currentFragmentTag);
+            device.Quit();
             using (var db = UtilitiesClass.getDatabaseConnection())
                 db.DeleteAll<PushNotificationLocal>();
         }
@@ -93,6 +94,7 @@ namespace FenveRa.Tests
                 Show(device, "event_detail_fragment", "5003");
                 Assert.True(device.PumpUntil(() => device.Screen().Contains("Youth Games Night")));
                 device.Tap("Add to Calendar");
+                device.Quit();
             }
             finally
             {
