@@ -142,7 +142,7 @@ namespace Android
         }
 
         // Runs the UI loop on this thread until no message has come for quietMillis (at most timeoutMillis in all).
-        public void Pump(int quietMillis = 100, int timeoutMillis = 10000)
+        public void Pump(int quietMillis = 250, int timeoutMillis = 10000)
         {
             Looper.MainLooper.Prepare();
             var end = Environment.TickCount64 + timeoutMillis;

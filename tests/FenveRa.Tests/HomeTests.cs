@@ -71,10 +71,10 @@ namespace FenveRa.Tests
             Open(nav, ButtonType.CommunityHome);
             Shows(device, "Premium Christian Movies");
             Shows(device, "Hutt Campus");
+            Shows(device, "/images/banner.png");
+            Shows(device, "Nets on the Other Side");
+            Shows(device, "Free Small Group Resources");
             var screen = device.Screen();
-            Assert.Contains("/images/banner.png", screen);
-            Assert.Contains("Nets on the Other Side", screen);
-            Assert.Contains("Free Small Group Resources", screen);
             Assert.DoesNotContain("Sermon Series", screen);
             device.Tap("City Campus");
             Shows(device, "Upcoming events");

@@ -34,9 +34,8 @@ namespace FenveRa.Tests
         {
             var url = ServerFixture.App.Urls.First() + "/files/gone.pdf";
             var device = Open(WebFragment.newInstance(WebFragmentType.Pdf, UtilAndroid.getPdfLink(url), true), "web_fragment_Pdf");
-            var screen = device.Screen();
-            Assert.Contains("web " + url, screen);
-            Assert.Contains("Sorry, this document is no longer available.", screen);
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("Sorry, this document is no longer available.")));
+            Assert.Contains("web " + url, device.Screen());
         }
 
         [Fact]
