@@ -191,6 +191,7 @@ namespace FenveRa.Tests
             Shows(device, "Your account has been created");
             device.Tap("OK");
             Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            device.Pump(1000);
             nav = (NavigationActivity)device.Top;
             nav.replaceFragment(new AccountInfoFragment(), "accountinfo_fragment");
             Shows(device, "Tan Foods");

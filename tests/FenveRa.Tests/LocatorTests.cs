@@ -75,7 +75,7 @@ namespace FenveRa.Tests
             RestClient.setAuthenticationTokenHeader("");
             ServerApp.FavouriteStores.Clear();
             var device = Open("Store Finder");
-            Assert.Matches("(?s)Select a Region.*Wellington.*Hutt Valley.*Wairarapa", device.Screen());
+            Assert.True(device.PumpUntil(() => System.Text.RegularExpressions.Regex.IsMatch(device.Screen(), "(?s)Select a Region.*Wellington.*Hutt Valley.*Wairarapa")));
             device.Tap("Wairarapa");
             Assert.True(device.PumpUntil(() => device.Screen().Contains("Sorry, there are presently no stores in this region.")));
             device.Tap("Select a Store");

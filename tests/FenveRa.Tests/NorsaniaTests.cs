@@ -109,11 +109,13 @@ namespace FenveRa.Tests
             device.Pick("Visible to", "anyone");
             device.Type("Note", "Called in");
             device.Tap("Save");
+            device.Pump(1000);
             Wait(device, Today);
             device.Tap(Today);
             Wait(device, "Called in");
             device.Type("Called in", "Called twice");
             device.Tap("Save");
+            device.Pump(1000);
             Wait(device, Today);
             device.Tap(Today);
             Wait(device, "Called twice");
