@@ -18,6 +18,10 @@ namespace FenveRa
                     return new MoreFragment();
                 case ButtonType.Giving:
                     return GiveFragment.NewInstance(null);
+                case ButtonType.TransactionHistory:
+                    return TransactionHistoryFragment.NewInstance();
+                case ButtonType.RecurringGiving:
+                    return RecurringTransactionHistoryFragment.NewInstance();
                 case ButtonType.Events:
                     return EventsFragment.newInstance();
                 case ButtonType.Services:

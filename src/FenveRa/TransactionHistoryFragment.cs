@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.OS;
-using FenveRa.Adapters;
 using Utilities;
 
 namespace FenveRa
