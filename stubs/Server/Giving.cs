@@ -67,7 +67,7 @@ namespace Stubs.Server
         // The checkout page a gift's token opens: a plain page that charges nothing; it records the gift, once.
         static void MapCheckout(WebApplication app)
         {
-            app.MapGet("/", (HttpContext c) =>
+            app.MapGet("", (HttpContext c) =>
             {
                 if (!giftsByToken.TryGetValue(Q(c, "tk"), out var gift) || (string)gift["channelId"] != Q(c, "channelPartnerId"))
                     return Results.Content("<html><head><title>Checkout link not valid</title></head><body>This gift link is not valid.</body></html>", "text/html", null, 404);
