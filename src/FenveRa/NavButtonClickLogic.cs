@@ -44,6 +44,11 @@ namespace FenveRa
                     CarouselApi.clearCache();
                     UtilAndroid.StartNavigationActivity(navActivity);
                     return false;
+                case ButtonType.Note:
+                    navActivity.showMenu(button.label, new (string, Action)[] { ("Published Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.Published), NoteListFragment.TAG)),
+                        ("My Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.MyNote), NoteListFragment.TAG)),
+                        (TextConstants.NEW_NOTE, () => navActivity.replaceFragment(NoteEditFragment.NewInstance(CreateNoteType.Create, null), "note_edit_fragment")) });
+                    return false;
             }
             var fragment = NavButtonManager.createTab(button.type);
             ChannelManager.getChannelObservableForTab(button.type).applySchedulers().Subscribe(channel =>

@@ -61,6 +61,8 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Note:
+                    return NoteListFragment.NewInstance(NoteType.Published);
                 default:
                     return null;
             }

@@ -44,10 +44,10 @@ namespace FenveRa
         
         public void SetupTable(List<NoteModel> noteList)
         {
-            // Casts 0 or 2 straight to CreateNoteType, so a SelfNote list opens its notes with
+            // Casts 0 or 2 straight to CreateNoteType, so a Published list opens its notes with
             // whichever member has value 0 and any other list with value 2; renumbering the enum
             // changes this.
-            CreateNoteType noteEditType = (CreateNoteType)(noteType == NoteType.SelfNote ? 0 : 2);
+            CreateNoteType noteEditType = (CreateNoteType)(noteType == NoteType.Published ? 0 : 2);
             LinearLayoutManager layoutManager = new LinearLayoutManager(navigationActivity);
             NoteAdapter noteAdapter = new NoteAdapter(navigationActivity, presenter, noteList, noteEditType);
             recyclerView.SetAdapter(noteAdapter);
@@ -63,11 +63,12 @@ namespace FenveRa
         {
             base.SetupEmptyTable(emptyPrompt, buttonText);
 
-            // Hides the create button only for SelfNote lists, after the base class has set it up.
-            if(noteType == NoteType.SelfNote)
+            // Hides the create button only for Published lists, after the base class has set it up.
+            if(noteType == NoteType.Published)
             {
                 btnEmptyAction.Visibility = ViewStates.Gone;
             }
+            recyclerView.SetAdapter(null);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using Android;
 using Android.App;
 using FenveRa;
+using Utilities;
 
 namespace FenveRa.Tests
 {
@@ -9,12 +10,6 @@ namespace FenveRa.Tests
     [Collection(ServerFixture.Name)]
     public class ShellTests
     {
-        class Rows : CustomListFragment
-        {
-            public int taps;
-            protected override EventHandler EmptyButtonClickHandler() => (s, e) => taps++;
-        }
-
         static (Device, NavigationActivity) Start()
         {
             var device = new Device(ServerFixture.DataDir);
@@ -25,9 +20,9 @@ namespace FenveRa.Tests
         public void PagesStackAndBackPopsThem()
         {
             var (device, nav) = Start();
-            nav.replaceFragment(new Rows(), "first");
+            nav.replaceFragment(NoteListFragment.NewInstance(NoteType.Published), "first");
             device.Pump();
-            nav.ReplaceFragment(new Rows(), "second", SwitchPageAnimationType.FromBottom);
+            nav.ReplaceFragment(NoteListFragment.NewInstance(NoteType.Published), "second", SwitchPageAnimationType.FromBottom);
             device.Pump();
             Assert.Equal("second", nav.currentFragmentTag);
             Assert.Equal(2, nav.SupportFragmentManager.BackStackEntryCount);
@@ -42,20 +37,23 @@ namespace FenveRa.Tests
         [Fact]
         public void ListPageShowsProgressAndEmptyState()
         {
+            UtilAndroid.resetUserSettings(true);
             var (device, nav) = Start();
-            var rows = new Rows();
+            var rows = NoteListFragment.NewInstance(NoteType.MyNote);
             nav.replaceFragment(rows, "rows");
             device.Pump();
+            device.Tap("Close");
             Assert.DoesNotContain("loading", device.Screen());
             rows.showProgress();
             Assert.Contains("loading...", device.Screen());
             rows.hideProgress();
             rows.SetupEmptyTable("No notes yet", "Add a note");
             Assert.DoesNotContain("loading", device.Screen());
-            device.Tap("Add a note");
-            Assert.Equal(1, rows.taps);
             rows.HideEmptyTable();
             Assert.DoesNotContain("No notes yet", device.Screen());
+            rows.SetupEmptyTable("No notes yet", "Add a note");
+            device.Tap("Add a note");
+            Assert.Equal("note_edit_fragment", nav.currentFragmentTag);
         }
 
         [Fact]
