@@ -61,6 +61,10 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Coupons:
+                    return GarvanexCouponListFragment.NewInstance(null, null);
+                case ButtonType.SubscriptionCoupons:
+                    return EntertainBookFragment.NewInstance();
                 default:
                     return null;
             }

@@ -256,6 +256,11 @@ namespace Utilities
 			return load<List<GarvanexCouponModel>>("favourite_coupons");
 		}
 
+		public static void saveFavouriteCoupons(List<GarvanexCouponModel> coupons)
+		{
+			save("favourite_coupons", coupons);
+		}
+
 		public static List<string> getFilteredCities()
 		{
 			return load<List<string>>("filtered_cities");

@@ -69,6 +69,14 @@ namespace Utilities
 			return profileInsights.All(limit => !levels.TryGetValue(limit.measurement_category_id, out var level) || level <= limit.value);
 		}
 
+		/// <summary>
+		/// The account's channel: the one the app shows now.
+		/// </summary>
+		public static string getChannelIdForLogin(SystemFunction functions, SystemConfig config)
+		{
+			return User.GetCurrentChannelId();
+		}
+
 		public static int getIndexOfButtonInMenu(ButtonType type, List<NavButton> buttons)
 		{
 			return buttons.FindIndex(button => button.type == type);

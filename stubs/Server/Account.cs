@@ -128,12 +128,13 @@ namespace Stubs.Server
                 user["membershipNo"] = (string)body["membershipNo"];
                 return Results.Ok();
             });
-            // Only a number on the channel's member list passes; every other answer refuses.
+            // Only a number on the channel's member list passes; one on its on-hold list is refused as on hold, every other as not found.
             g.MapGet("/users/membership-no/check", (HttpContext c) =>
             {
                 var number = (string)User(Q(c, "userId"))?["membershipNo"];
                 var members = db["account"]["members"][Q(c, "channelPartnerId")]?.AsArray().Select(m => (string)m);
-                return members != null && members.Contains(number) ? Results.Ok() : Status(404, "Membership number not found");
+                return members != null && members.Contains(number) ? Results.Ok()
+                    : db["account"]["onHold"][Q(c, "channelPartnerId")]?.AsArray().Any(m => (string)m == number) == true ? Status(406, "Membership on hold") : Status(404, "Membership number not found");
             });
         }
     }

@@ -1,0 +1,105 @@
+using System.Linq;
+using System.Reactive.Linq;
+using Android;
+using Stubs.Server;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // Coupons (job 50) and the entertainment book behind its membership and access-code checks (job 51), from the More page of channel 20.
+    [Collection(ServerFixture.Name)]
+    public class CouponsTests
+    {
+        static bool warm;
+
+        static Device Start(bool logIn)
+        {
+            var device = new Device(ServerFixture.DataDir);
+            UtilAndroid.resetUserSettings(true);
+            if (!warm)
+            {
+                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
+                Assert.True(device.PumpUntil(() => warm, 60000));
+            }
+            ServerFixture.StartMainScreen(device);
+            if (logIn)
+            {
+                device.Tap("Account");
+                device.Tap("Login");
+                device.Type("Email", "ana@example.com");
+                device.Type("Password", "harbour1");
+                device.Tap("Log in");
+                Assert.True(device.PumpUntil(() => User.isLoggedIn));
+                device.Pump();
+            }
+            device.Tap("More");
+            return device;
+        }
+
+        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
+
+        [Fact]
+        public void CategoriesNeedALoginThenListCouponsWhoseDetailFavouritesThemOrAsksForTheMembershipNumber()
+        {
+            var device = Start(false);
+            device.Tap("Discounts");
+            Shows(device, "Outdoors");
+            device.Tap("Dining");
+            Shows(device, "Access to this feature is restricted.");
+            Assert.DoesNotContain("Harbour Cafe", device.Screen());
+
+            MembershipApi.UpdateMembershipNumber("20", "9001", "").Wait();
+            device = Start(true);
+            device.Tap("Discounts");
+            Shows(device, "Dining");
+            device.Tap("Favourites");
+            Shows(device, "No favourites selected");
+            device.Tap("Offers");
+            Shows(device, "there are currently no discounts in this category");
+            device.Tap("All discounts");
+            Shows(device, "Outdoors");
+            device.Tap("Outdoors");
+            Shows(device, "Trail Gear");
+            Assert.DoesNotContain("Harbour Cafe", device.Screen());
+            device.Tap("Kayak Hire");
+            Shows(device, "Your membership number is not valid.");
+            device.Tap("Cancel");
+            device.Tap("Trail Gear");
+            Shows(device, "Code: TRAIL15");
+            device.Tap("Add to favourites");
+            device.Back();
+            device.Tap("Favourites");
+            Shows(device, "15% off walking boots");
+            Assert.Equal(503, User.getFavouriteCoupons().Single().id);
+        }
+
+        [Fact]
+        public void TheEntertainmentBookRefusesUntilTheMembershipAndAnAccessCodeAreValid()
+        {
+            var device = Start(false);
+            Shows(device, "Subscription Coupons");
+            device.Tap("Subscription Coupons");
+            Shows(device, "Please login to use this feature.");
+
+            device = Start(true);
+            device.Tap("Subscription Coupons");
+            Shows(device, "Your membership number is not valid.");
+            device.Type("Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", "GH-2001");
+            device.Tap("Update");
+            Assert.True(device.PumpUntil(() => MembershipApi.CheckMembershipNumber("20", "9001").Select(u => 0).Catch((ApiException e) => Observable.Return((int)e.getStatusCode())).Wait() == 406));
+            device.Back();
+            device.Tap("Subscription Coupons");
+            Shows(device, "Your membership is currently on hold.");
+            device.Tap("Close");
+
+            MembershipApi.UpdateMembershipNumber("20", "9001", "GH-1001").Wait();
+            device.Tap("Subscription Coupons");
+            Shows(device, "Sorry, we aren't able to authorise access at the moment.");
+            device.Tap("Close");
+
+            ServerApp.GrantAccessCode("9001", ServerFixture.App.Urls.First() + "/book");
+            device.Tap("Subscription Coupons");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("/book")), device.Screen());
+        }
+    }
+}
