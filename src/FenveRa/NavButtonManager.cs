@@ -67,6 +67,10 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
                 case ButtonType.Note:
                     return NoteListFragment.NewInstance(NoteType.Published);
+                case ButtonType.Coupons:
+                    return GarvanexCouponListFragment.NewInstance(null, null);
+                case ButtonType.SubscriptionCoupons:
+                    return EntertainBookFragment.NewInstance();
                 default:
                     return null;
             }

@@ -102,6 +102,7 @@ namespace Stubs.Server
             MapPlayer(g);
             MapAccount(g);
             MapNotes(g);
+            MapCoupons(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
