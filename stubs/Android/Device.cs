@@ -1,10 +1,12 @@
 // Stand-in for the phone itself: the UI loop's owner, the activity stack and services, and the screen as text with a touch screen of typed commands.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics.Metrics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
@@ -18,6 +20,8 @@ namespace Android
     public class Device
     {
         static Device current;
+        static long requests, lastRequest;
+        static readonly MeterListener http = Listen();
         readonly List<Activity> activities = new();
         readonly Dictionary<Type, Service> services = new();
         readonly List<View> numbered = new();
@@ -141,12 +145,33 @@ namespace Android
                 if (filter.HasAction(intent.Action)) receiver.OnReceive(context, intent);
         }
 
-        // Runs the UI loop on this thread until no message has come for quietMillis (at most timeoutMillis in all).
+        // The app's HTTP requests still open, counted from the runtime's own HTTP metrics: the network is busy while one is.
+        static MeterListener Listen()
+        {
+            var listener = new MeterListener
+            {
+                InstrumentPublished = (i, l) =>
+                {
+                    if (i.Meter.Name == "System.Net.Http" && i.Name == "http.client.active_requests") l.EnableMeasurementEvents(i);
+                },
+            };
+            listener.SetMeasurementEventCallback<long>((i, change, tags, state) =>
+            {
+                Interlocked.Add(ref requests, change);
+                Interlocked.Exchange(ref lastRequest, Environment.TickCount64);
+            });
+            listener.Start();
+            return listener;
+        }
+
+        // Runs the UI loop on this thread until no message has come, and no HTTP request was open, for quietMillis (at most timeoutMillis in all).
         public void Pump(int quietMillis = 250, int timeoutMillis = 10000)
         {
             Looper.MainLooper.Prepare();
             var end = Environment.TickCount64 + timeoutMillis;
-            while (Environment.TickCount64 < end && Looper.MainLooper.RunOne(quietMillis)) { }
+            while (Environment.TickCount64 < end)
+                if (!Looper.MainLooper.RunOne(quietMillis) && Interlocked.Read(ref requests) <= 0
+                    && Environment.TickCount64 - Interlocked.Read(ref lastRequest) >= quietMillis) break;
         }
 
         // Runs the UI loop on this thread until condition holds; false when it still doesn't after timeoutMillis.

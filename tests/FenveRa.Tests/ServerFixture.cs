@@ -38,7 +38,7 @@ namespace FenveRa.Tests
         {
             var loaded = false;
             new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => loaded = true);
-            Assert.True(device.PumpUntil(() => loaded));
+            Assert.True(device.PumpUntil(() => loaded, 60000));
             Application.Context.StartActivity(typeof(NavigationActivity));
             device.Pump();
             return (NavigationActivity)device.Top;
