@@ -18,6 +18,10 @@ namespace FenveRa
                     return new MoreFragment();
                 case ButtonType.Giving:
                     return GiveFragment.NewInstance(null);
+                case ButtonType.TransactionHistory:
+                    return TransactionHistoryFragment.NewInstance();
+                case ButtonType.RecurringGiving:
+                    return RecurringTransactionHistoryFragment.NewInstance();
                 case ButtonType.Events:
                     return EventsFragment.newInstance();
                 case ButtonType.Services:
@@ -61,6 +65,8 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Note:
+                    return NoteListFragment.NewInstance(NoteType.Published);
                 default:
                     return null;
             }
