@@ -164,13 +164,13 @@ namespace Android
             return listener;
         }
 
-        // Runs the UI loop on this thread until no message has come, and no HTTP request was open, for quietMillis (at most timeoutMillis in all).
+        // Runs the UI loop on this thread until no message has come, no HTTP request was open and no background work waited to start, for quietMillis (at most timeoutMillis in all).
         public void Pump(int quietMillis = 250, int timeoutMillis = 10000)
         {
             Looper.MainLooper.Prepare();
             var end = Environment.TickCount64 + timeoutMillis;
             while (Environment.TickCount64 < end)
-                if (!Looper.MainLooper.RunOne(quietMillis) && Interlocked.Read(ref requests) <= 0
+                if (!Looper.MainLooper.RunOne(quietMillis) && Interlocked.Read(ref requests) <= 0 && ThreadPool.PendingWorkItemCount == 0
                     && Environment.TickCount64 - Interlocked.Read(ref lastRequest) >= quietMillis) break;
         }
 
