@@ -39,6 +39,8 @@ namespace FenveRa
                 case ButtonType.Login:
                     LoginHelper.createLoginHelper(navActivity, BuildConfig.productType, false).showLoginDialog();
                     return false;
+                case ButtonType.ShoppingList when !LoginHelper.IsLoggedInOrPopDialog(navActivity, "Please login to use this feature."):
+                    return false;
                 case ButtonType.Logout:
                     UtilAndroid.resetUserSettings(true);
                     CarouselApi.clearCache();

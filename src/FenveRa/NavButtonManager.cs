@@ -28,6 +28,8 @@ namespace FenveRa
                     return LocatorFragment.newInstance();
                 case ButtonType.RegionLocator:
                     return GbStoreFinderRegionLocatorFragment.newInstance(null);
+                case ButtonType.ShoppingList:
+                    return new GbOrderListFragment();
                 case ButtonType.CommunityHome:
                     return new CommunityHomeFragment();
                 case ButtonType.TileTwoByThree:

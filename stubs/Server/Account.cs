@@ -53,7 +53,7 @@ namespace Stubs.Server
                 var profile = User((string)body["userId"])?["profiles"].AsArray().FirstOrDefault(p => (string)p["id"] == (string)body["profileId"]);
                 return profile != null && (string)profile["pin"] == (string)body["pin"] ? Results.Ok() : Status(401, "Incorrect PIN");
             });
-            g.MapGet("/attribute", (HttpContext c) => Send(c, Channel(Q(c, "channelId")) == null ? null : db["account"]["attributes"][Q(c, "channelId")] ?? new JsonArray()));
+            g.MapGet("/attribute", (HttpContext c) => Send(c, Channel(Q(c, "channelId")) == null ? null : (Q(c, "attributeTypeId") == "5004" ? db["grocery"][Q(c, "channelId")]?["attributes"] : db["account"]["attributes"][Q(c, "channelId")]) ?? new JsonArray()));
             g.MapGet("/countries", (HttpContext c) => Send(c, db["account"]["countries"]));
             g.MapPost("/register/{id}", async (HttpContext c, string id) =>
             {
