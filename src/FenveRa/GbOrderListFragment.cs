@@ -168,11 +168,6 @@ namespace FenveRa
             Activity?.RunOnUiThread(() => progressBar.Visibility = ViewStates.Gone);
         }
 
-        public override void showDefaultDialog(string title, string message)
-        {
-            Activity?.RunOnUiThread(() => base.showDefaultDialog(title, message));
-        }
-
         class QuantitySelected : Java.Lang.Object, AdapterView.IOnItemSelectedListener
         {
             readonly GbOrderItem item;

@@ -320,10 +320,10 @@ namespace FenveRa
 
             public void OnItemSelected(AdapterView parent, View view, int position, long id)
             {
-                if (!IsQuantity && position > 0)
+                if (position >= First)
                 {
                     label.Text = header;
-                    picked(position - 1, items[position - 1]);
+                    picked(position - First, items[position - First]);
                 }
             }
 

@@ -20,6 +20,7 @@ namespace Utilities
 					throw new ApiException(response);
 				}
 				User.setAccount(JsonUtil.ParseObjectFromJson<Account>(response.Content.ReadAsStringAsync().Result));
+				RestClient.setAuthenticationTokenHeader(User.getToken());
 			});
 		}
 

@@ -42,7 +42,7 @@ namespace Stubs.Server
                 lock (FavouriteProducts)
                     return Send(c, new JsonArray(FavouriteProducts.Where(f => (string)f["userId"] == userId).Select(f =>
                     {
-                        var p = Product((int)f["productId"]).AsObject();
+                        var p = Product(int.Parse((string)f["productId"])).AsObject();
                         p["id"] = (string)f["id"];
                         return (JsonNode)p;
                     }).ToArray()));
