@@ -87,6 +87,7 @@ namespace Stubs.Server
                         order["id"] = Orders.Count + 1;
                         Orders.Add(order);
                     }
+                    Console.WriteLine("Order " + order["id"] + " held: " + order.ToJsonString());
                     return Results.Created("/order/" + order["id"], null);
                 });
             });
