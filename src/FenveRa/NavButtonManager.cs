@@ -18,6 +18,10 @@ namespace FenveRa
                     return new MoreFragment();
                 case ButtonType.Giving:
                     return GiveFragment.NewInstance(null);
+                case ButtonType.TransactionHistory:
+                    return TransactionHistoryFragment.NewInstance();
+                case ButtonType.RecurringGiving:
+                    return RecurringTransactionHistoryFragment.NewInstance();
                 case ButtonType.Events:
                     return EventsFragment.newInstance();
                 case ButtonType.Services:
@@ -63,6 +67,12 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Note:
+                    return NoteListFragment.NewInstance(NoteType.Published);
+                case ButtonType.Coupons:
+                    return GarvanexCouponListFragment.NewInstance(null, null);
+                case ButtonType.SubscriptionCoupons:
+                    return EntertainBookFragment.NewInstance();
                 default:
                     return null;
             }
