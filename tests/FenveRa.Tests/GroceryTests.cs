@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Android;
 using Stubs.Server;
@@ -7,8 +8,15 @@ namespace FenveRa.Tests
 {
     // Grocery orders (jobs 55-58) from the More page of channel 20 as ana, against the server's products and stores.
     [Collection(ServerFixture.Name)]
-    public class GroceryTests
+    public class GroceryTests : IDisposable
     {
+        public void Dispose()
+        {
+            RestClient.setAuthenticationTokenHeader("");
+            UtilAndroid.resetUserSettings(true);
+            PreferencesHelperAndroid.getInstance().setFavouriteStore(null, null);
+        }
+
         static Device Open(bool logIn = true)
         {
             var device = new Device(ServerFixture.DataDir);
@@ -36,6 +44,12 @@ namespace FenveRa.Tests
 
         static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
+        static void AddToOrder(Device device)
+        {
+            Assert.True(device.PumpUntil(() => !device.Screen().Contains("\"Add to order\" (disabled)")));
+            device.Tap("Add to order");
+        }
+
         static void Add(Device device, string category, string subCategory)
         {
             device.Tap("Add a product");
@@ -55,7 +69,7 @@ namespace FenveRa.Tests
             Assert.Contains("\"Add to order\" (disabled)", device.Screen());
             device.Pick("Colour", "Charcoal");
             device.Pick("Size", "4L");
-            device.Tap("Add to order");
+            AddToOrder(device);
             Shows(device, "Sorry, this combination of options doesn't exist.");
             device.Back();
             device.Pick("Size", "1L");
@@ -64,7 +78,7 @@ namespace FenveRa.Tests
             device.Tap("Set as Favourite Product");
             Shows(device, "Remove from Favourites");
             Assert.Equal(1101, int.Parse((string)ServerApp.FavouriteProducts.Single(f => (string)f["userId"] == "9001")["productId"]));
-            device.Tap("Add to order");
+            AddToOrder(device);
             Shows(device, "Wall Paint, Charcoal, 1L, matt");
             Assert.Contains("spinner \"2\"", device.Screen());
             Assert.Equal((1113, 2), GbOrderStateSingleton.Instance.getOrders().Select(o => (o.productTuple.Item1.productId, o.productTuple.Item2)).Single());
@@ -90,7 +104,7 @@ namespace FenveRa.Tests
             device.Tap("Deck Stain (Exterior)");
             Shows(device, "Select Product Details");
             device.Pick("Colour", "Walnut");
-            device.Tap("Add to order");
+            AddToOrder(device);
             Shows(device, "Deck Stain, Walnut");
         }
 
@@ -103,7 +117,7 @@ namespace FenveRa.Tests
             device.Back();
             Add(device, "Garden", null);
             Shows(device, "Heirloom cherry tomato.");
-            device.Tap("Add to order");
+            AddToOrder(device);
             device.Tap("Add a comment");
             device.Type("A note for the store", "Ring on arrival");
             device.Tap("Add");
@@ -146,7 +160,6 @@ namespace FenveRa.Tests
                 (int)order["orderDetails"][0]["productId"], (int)order["orderDetails"][0]["quantity"]));
             Assert.Equal("021 555 0101", (string)order["attributes"].AsArray().Single(a => (int)a["id"] == 5101)["value"]);
             Assert.Empty(GbOrderStateSingleton.Instance.getOrders());
-            PreferencesHelperAndroid.getInstance().setFavouriteStore(null, null);
         }
     }
 }
