@@ -101,6 +101,7 @@ namespace Stubs.Server
             MapHome(g);
             MapPlayer(g);
             MapAccount(g);
+            MapGrocery(g);
             MapNotes(g);
             MapCoupons(g);
         }
