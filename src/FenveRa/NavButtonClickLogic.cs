@@ -39,7 +39,7 @@ namespace FenveRa
                 case ButtonType.Login:
                     LoginHelper.createLoginHelper(navActivity, BuildConfig.productType, false).showLoginDialog();
                     return false;
-                case ButtonType.ShoppingList when !LoginHelper.IsLoggedInOrPopDialog(navActivity, "Please login to use this feature."):
+                case ButtonType.ShoppingList when !LoginHelper.IsLoggedInOrPopDialog(navActivity, TextConstants.MESSAGE_LOGIN_TO_USE_FEATURE):
                     return false;
                 case ButtonType.Logout:
                     UtilAndroid.resetUserSettings(true);
