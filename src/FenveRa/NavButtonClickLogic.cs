@@ -44,6 +44,12 @@ namespace FenveRa
                     CarouselApi.clearCache();
                     UtilAndroid.StartNavigationActivity(navActivity);
                     return false;
+                case ButtonType.FamilyProfiles:
+                    navActivity.StartActivity(typeof(ProfileSettingsActivity));
+                    return false;
+                case ButtonType.SwitchProfile:
+                    new VodLoginHelper(navActivity, true).switchProfiles();
+                    return false;
             }
             var fragment = NavButtonManager.createTab(button.type);
             ChannelManager.getChannelObservableForTab(button.type).applySchedulers().Subscribe(channel =>

@@ -61,6 +61,10 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Settings:
+                    return new SettingsFragment();
+                case ButtonType.Redeem:
+                    return new RedeemFragment();
                 default:
                     return null;
             }

@@ -1,4 +1,4 @@
-// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions, watchlist adds.
+// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, watchlist adds.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,11 +85,6 @@ namespace Stubs.Server
                 watchlist.Add(item);
                 return Results.Ok();
             });
-            g.MapGet("/users/profiles", (HttpContext c) => Send(c, new JsonObject
-            {
-                ["id"] = int.TryParse(Q(c, "profileId"), out var id) ? id : 0,
-                ["restrictions"] = Player("restrictions")[Q(c, "profileId")]?.DeepClone() ?? new JsonArray(),
-            }));
         }
     }
 }
