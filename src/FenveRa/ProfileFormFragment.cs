@@ -89,7 +89,7 @@ namespace FenveRa
         void onBirthdayPicked(DateTime date)
         {
             tvBday.Text = DateTimeUtil.FormatDate(date, "yyyy/MM/dd");
-            var age = DateTime.Today.Year - date.Year - (DateTime.Today.DayOfYear < date.DayOfYear ? 1 : 0);
+            var age = DateTime.Today.Year - date.Year - (date > DateTime.Today.AddYears(date.Year - DateTime.Today.Year) ? 1 : 0);
             addSubscription(ProfileApi.GetRestrictionsRecommendationObservable(age).applySchedulers().Subscribe(entries =>
             {
                 foreach (var entry in entries)

@@ -12,7 +12,8 @@ namespace Stubs.Server
     public static partial class ServerApp
     {
         // Voucher codes the server holds (data/profiles.json "vouchers": code -> {voucherType, titleId, message}); a redeemed code is gone.
-        public static readonly Dictionary<string, JsonObject> Vouchers = db["profiles"]["vouchers"].AsObject().ToDictionary(v => v.Key, v => v.Value.AsObject());
+        static Dictionary<string, JsonObject> vouchers;
+        public static Dictionary<string, JsonObject> Vouchers => vouchers ??= db["profiles"]["vouchers"].AsObject().ToDictionary(v => v.Key, v => v.Value.AsObject());
         static readonly Dictionary<string, int> qualities = new();
 
         static JsonNode Profiles(string key) => db["profiles"][key];
@@ -77,7 +78,7 @@ namespace Stubs.Server
                 var key = Q(c, "titleType") switch { "45001" => "movie", "45002" => "episode", "45003" => "minimedia", _ => null };
                 if (key == null || Channel(Q(c, "channelPartnerId")) == null)
                     return Results.BadRequest();
-                var items = Profiles("history")[Q(c, "profileId")]?.AsArray().Where(h => (string)h["titleType"] == Q(c, "titleType")).Select(h =>
+                var items = Profiles("history")[Q(c, "profileId")]?.AsArray().Where(h => h["titleType"].ToString() == Q(c, "titleType")).Select(h =>
                 {
                     var item = Pick(h.AsObject(), "name", "watchedAt", "posters");
                     item[key + "Id"] = (string)h["id"];
