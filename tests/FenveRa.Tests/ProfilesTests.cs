@@ -13,9 +13,11 @@ namespace FenveRa.Tests
 {
     // Family profiles, switch profile, settings and vouchers (jobs 11, 12, 14, 15) from the account menu against the server.
     [Collection(ServerFixture.Name)]
-    public class ProfilesTests
+    public class ProfilesTests : IDisposable
     {
         static bool warm;
+
+        public void Dispose() => UtilAndroid.resetUserSettings(true);
 
         static Device Start()
         {
