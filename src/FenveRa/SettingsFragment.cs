@@ -71,7 +71,6 @@ namespace FenveRa
         {
             SettingsApi.getDeleteUserObservable(User.getUserId()).applySchedulers().Subscribe(result =>
             {
-                showDefaultDialog("Delete Account", result.message);
                 UtilAndroid.resetUserSettings(true);
                 UtilAndroid.StartNavigationActivity(Activity);
             });

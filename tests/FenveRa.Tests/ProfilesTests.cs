@@ -43,6 +43,15 @@ namespace FenveRa.Tests
             device.Tap("Log in");
         }
 
+        static void NewUser(Device device, string email)
+        {
+            var body = "{\"firstName\":\"Dee\",\"lastName\":\"Moss\",\"email\":\"" + email + "\",\"password\":\"harbour4\",\"password_confirmation\":\"harbour4\"}";
+            new HttpClient().PostAsync(ServerFixture.App.Urls.First() + "/v4/register/20", new StringContent(body)).Wait();
+            LogIn(device, email, "harbour4");
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            device.Pump();
+        }
+
         static void Open(Device device, string button)
         {
             device.Tap("Account");
@@ -52,12 +61,8 @@ namespace FenveRa.Tests
         [Fact]
         public void AnAdminAddsAProfileWithAPinAndChangesItsRestrictions()
         {
-            var body = "{\"firstName\":\"Dee\",\"lastName\":\"Moss\",\"email\":\"dee@example.com\",\"password\":\"harbour4\",\"password_confirmation\":\"harbour4\"}";
-            new HttpClient().PostAsync(ServerFixture.App.Urls.First() + "/v4/register/20", new StringContent(body)).Wait();
             var device = Start();
-            LogIn(device, "dee@example.com", "harbour4");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            device.Pump();
+            NewUser(device, "dee@example.com");
             Open(device, "My Family Profiles");
             Shows(device, "Add Profile");
             device.Tap("Add Profile");
@@ -113,17 +118,17 @@ namespace FenveRa.Tests
             device.Type("PIN", "5678");
             device.Tap("OK");
             Assert.True(device.PumpUntil(() => User.getCurrentProfileId() == "9202"));
+            device.Tap("Account");
+            Assert.DoesNotContain("My Family Profiles", device.Screen());
         }
 
         [Fact]
-        public void SettingsKeepTheTopicsLeftAndTheVideoQuality()
+        public void SettingsKeepTheTopicsLeftAndTheVideoQualityAndDeleteTheAccount()
         {
             var device = Start();
             var token = FirebaseRegistrationHelper.getRegistrationToken(Android.App.Application.Context);
             Assert.True(device.PumpUntil(() => ServerApp.Devices.ContainsKey(token)));
-            LogIn(device, "cal@example.com", "harbour3");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            device.Pump();
+            NewUser(device, "eve@example.com");
             Open(device, "Settings");
             Shows(device, "Youth");
             var was = device.Find<CheckBox>(c => c.Text == "Youth").Checked;
@@ -137,6 +142,13 @@ namespace FenveRa.Tests
             Assert.True(device.PumpUntil(() => device.Find<CheckBox>(c => c.Text == "Youth")?.Checked == !was && device.Find<RadioButton>(r => r.Text == "Best").Checked), device.Screen());
             device.Tap("Reset Devices");
             Shows(device, "Your devices have been reset.");
+            device.Tap("OK");
+            device.Tap("Delete Account");
+            device.Tap("Delete");
+            Assert.True(device.PumpUntil(() => !User.isLoggedIn));
+            device.Pump();
+            LogIn(device, "eve@example.com", "harbour4");
+            Shows(device, "Your email or password is incorrect.");
         }
 
         [Fact]
