@@ -39,6 +39,8 @@ namespace FenveRa
                 case ButtonType.Login:
                     LoginHelper.createLoginHelper(navActivity, BuildConfig.productType, false).showLoginDialog();
                     return false;
+                case ButtonType.ShoppingList when !LoginHelper.IsLoggedInOrPopDialog(navActivity, TextConstants.MESSAGE_LOGIN_TO_USE_FEATURE):
+                    return false;
                 case ButtonType.Logout:
                     UtilAndroid.resetUserSettings(true);
                     CarouselApi.clearCache();
@@ -49,6 +51,11 @@ namespace FenveRa
                     return false;
                 case ButtonType.SwitchProfile:
                     new VodLoginHelper(navActivity, true).switchProfiles();
+                    return false;
+                case ButtonType.Note:
+                    navActivity.showMenu(button.label, new (string, Action)[] { ("Published Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.Published), NoteListFragment.TAG)),
+                        ("My Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.MyNote), NoteListFragment.TAG)),
+                        (TextConstants.NEW_NOTE, () => navActivity.replaceFragment(NoteEditFragment.NewInstance(CreateNoteType.Create, null), "note_edit_fragment")) });
                     return false;
             }
             var fragment = NavButtonManager.createTab(button.type);

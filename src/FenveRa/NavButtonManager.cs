@@ -18,6 +18,10 @@ namespace FenveRa
                     return new MoreFragment();
                 case ButtonType.Giving:
                     return GiveFragment.NewInstance(null);
+                case ButtonType.TransactionHistory:
+                    return TransactionHistoryFragment.NewInstance();
+                case ButtonType.RecurringGiving:
+                    return RecurringTransactionHistoryFragment.NewInstance();
                 case ButtonType.Events:
                     return EventsFragment.newInstance();
                 case ButtonType.Services:
@@ -28,6 +32,8 @@ namespace FenveRa
                     return LocatorFragment.newInstance();
                 case ButtonType.RegionLocator:
                     return GbStoreFinderRegionLocatorFragment.newInstance(null);
+                case ButtonType.ShoppingList:
+                    return new GbOrderListFragment();
                 case ButtonType.CommunityHome:
                     return new CommunityHomeFragment();
                 case ButtonType.TileTwoByThree:
@@ -65,6 +71,12 @@ namespace FenveRa
                     return new SettingsFragment();
                 case ButtonType.Redeem:
                     return new RedeemFragment();
+                case ButtonType.Note:
+                    return NoteListFragment.NewInstance(NoteType.Published);
+                case ButtonType.Coupons:
+                    return GarvanexCouponListFragment.NewInstance(null, null);
+                case ButtonType.SubscriptionCoupons:
+                    return EntertainBookFragment.NewInstance();
                 default:
                     return null;
             }
