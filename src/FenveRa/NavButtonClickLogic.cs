@@ -46,6 +46,12 @@ namespace FenveRa
                     CarouselApi.clearCache();
                     UtilAndroid.StartNavigationActivity(navActivity);
                     return false;
+                case ButtonType.FamilyProfiles:
+                    navActivity.StartActivity(typeof(ProfileSettingsActivity));
+                    return false;
+                case ButtonType.SwitchProfile:
+                    new VodLoginHelper(navActivity, true).switchProfiles();
+                    return false;
                 case ButtonType.Note:
                     navActivity.showMenu(button.label, new (string, Action)[] { ("Published Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.Published), NoteListFragment.TAG)),
                         ("My Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.MyNote), NoteListFragment.TAG)),

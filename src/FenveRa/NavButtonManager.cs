@@ -67,6 +67,10 @@ namespace FenveRa
                     return BuildConfigUtil.IsProductApp() ? new GbRegisterFragment() : new DynamicRegisterFragment();
                 case ButtonType.AccountInfo:
                     return BuildConfigUtil.IsProductApp() ? new AccountInfoFragment() : new DynamicAccountUpdateFragment();
+                case ButtonType.Settings:
+                    return new SettingsFragment();
+                case ButtonType.Redeem:
+                    return new RedeemFragment();
                 case ButtonType.Note:
                     return NoteListFragment.NewInstance(NoteType.Published);
                 case ButtonType.Coupons:
