@@ -11,6 +11,11 @@ namespace FenveRa
     {
         public static void playVideo(Activity activity, VideoAsset asset, string name, string episodeId = null, DonationInfo donationInfo = null)
         {
+            if (asset.chromecast != null && CastContext.getInstance().IsChromecastConnected())
+            {
+                castVideo((NavigationActivity)activity, asset, name);
+                return;
+            }
             var intent = new Intent(activity, typeof(ExoPlayerActivity));
             intent.PutExtra(ExoPlayerActivity.EXTRA_ASSET, JsonConvert.SerializeObject(asset));
             intent.PutExtra(ExoPlayerActivity.EXTRA_NAME, name);
@@ -22,6 +27,17 @@ namespace FenveRa
                 intent.PutExtra(ConstAndroid.PLAYER_DONATE_APPEAL_ID, donationInfo.appealId);
             }
             activity.StartActivity(intent);
+        }
+
+        // Casts the title's cast copy to the selected cast device: the receiver app is launched once the API client connects.
+        static void castVideo(NavigationActivity activity, VideoAsset asset, string name)
+        {
+            var model = new CastMediaModel { title = name, contentUrl = asset.chromecast.assetUrl, sessionId = asset.chromecast.sessionId, merchant = asset.drm?.merchant, userId = User.getUserId() };
+            new CastReconnectionManager(activity).saveCastMediaInfo(model);
+            var dialog = CastDialogFragment.newInstance(model);
+            var listener = new GoogleApiConnectionListener(asset.encrypted ? new VideoDrmCastInfoHelper(model) : new VideoCastInfoHelper(model));
+            CastContext.getInstance().connectToGoogleApiClient(listener, listener, new CastListener(dialog));
+            UtilAndroid.showDialog(activity, dialog, true);
         }
 
         public static void playMiniMediaVideo(NavigationActivity navActivity, string channelId, string episodeId, string name, string thumbUrl, bool voucherOnly, string registrationToken, DonationInfo donationInfo)

@@ -93,7 +93,7 @@ namespace FenveRa
 
         public void showAddWatchlistSuccessDialog(string name)
         {
-            showDefaultDialog(name, "Successfully added to your Watchlist");
+            new WatchlistHelper(navigationActivity, name).addToWatchlistSuccess();
         }
     }
 }

@@ -53,6 +53,11 @@ namespace FenveRa
                     return createWebTab(type, NavDelegate.getInstance().config);
                 case ButtonType.Media:
                     return new MediaFragment();
+                case ButtonType.Search:
+                case ButtonType.SearchHome:
+                    return new SearchFragment();
+                case ButtonType.Watchlist:
+                    return WatchlistFragment.newInstance();
                 case ButtonType.NorsaniaPeopleSearch:
                     return NorsaniaUser.isLoggedIn() ? new NorsaniaSearchFragment() : NorsaniaAuthFragment.NewInstance();
                 case ButtonType.NorsaniaRoster:

@@ -60,6 +60,7 @@ namespace FenveRa
             var account = new Button(this) { Text = "Account" };
             account.Click += (s, e) => showMenu("Account", itemsOf(navDelegate.getAccountButtons()));
             menuBar.AddView(account);
+            initCast(menuBar);
             changeChannelColours();
 
             OfflineHelper.RecordOfflineLaunch(User.GetCurrentChannelId(), User.getUserId());

@@ -108,6 +108,7 @@ namespace FenveRa
                     AddButton("Listen", row).SetOnClickListener(new MiniMediaAudioClickListener(navigationActivity, episode));
                 if (episode.showRead)
                     AddButton("Read", row);
+                AddButton("Share", row).SetOnClickListener(new MiniMediaShareClickListener(navigationActivity, episode));
             }
         }
 

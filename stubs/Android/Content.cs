@@ -56,7 +56,7 @@ namespace Android.Content
 
     public enum IntentUriType { Scheme = 1 }
 
-    public class Intent : Java.Lang.Object
+    public partial class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";

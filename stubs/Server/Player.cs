@@ -1,4 +1,4 @@
-// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions, watchlist adds.
+// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, profile restrictions, watchlist adds; the cast copy of each video.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +46,7 @@ namespace Stubs.Server
                 {
                     ["name"] = (string)item["name"], ["encrypted"] = encrypted, ["assetUrl"] = url, ["entitlementId"] = "e" + id,
                     ["lastPosition"] = positions.GetValueOrDefault(profile + "/e" + id),
+                    ["chromecast"] = new JsonObject { ["assetUrl"] = "{server}/media/" + id + ".mp4", ["sessionId"] = session },
                 };
                 if (encrypted)
                     asset["drm"] = new JsonObject { ["drmAssetId"] = id, ["merchant"] = "fenvera", ["sessionId"] = session, ["assetUrl"] = url };

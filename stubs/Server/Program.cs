@@ -100,6 +100,7 @@ namespace Stubs.Server
             MapHome(g);
             MapPlayer(g);
             MapAccount(g);
+            MapSearch(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
