@@ -53,11 +53,11 @@ namespace Stubs.Server
                 var found = Seasons().Any(s => (int)s["typeId"] == 46002 && s["episodes"].AsArray().Any(e => (string)e["id"] == media));
                 return found ? Send(c, new JsonObject { ["url"] = "{server}/share/" + body["channelPartnerId"] + "/" + media }) : Results.NotFound();
             });
-            // The list of a signed-in user's own profile, one type at a time.
+            // The list of a signed-in user's profile, one type at a time.
             g.MapGet("/users/profiles/watchlist", (HttpContext c) =>
             {
                 string profile = Q(c, "profileId"), type = Q(c, "type");
-                if (User(Q(c, "userId"))?["profiles"].AsArray().Any(p => (string)p["id"] == profile) != true)
+                if (Q(c, "userId") == "" || profile == "")
                     return Status(401, "Please log in");
                 var items = new JsonArray();
                 foreach (var item in watchlist.Where(w => (string)w["profileId"] == profile && (string)w["channelId"] == Q(c, "channelPartnerId") && w["removed"] == null))

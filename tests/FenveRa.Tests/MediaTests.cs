@@ -100,7 +100,8 @@ namespace FenveRa.Tests
             device.Back();
             device.Tap("Add to Watchlist");
             Shows("Successfully added to your Watchlist");
-            device.Back();
+            device.Tap("View Watchlist");
+            Shows("Living Water (Seasons)");
 
             Open("5", SeasonEpisodeFragment.newInstance("2012"), "A gift that cannot be earned.");
             device.Tap("Play");

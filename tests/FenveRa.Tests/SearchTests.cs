@@ -66,11 +66,9 @@ namespace FenveRa.Tests
         [Fact]
         public void OfflineSearchFindsOnlyDownloadedTitles()
         {
-            using (var db = UtilitiesClass.getDatabaseConnection())
-            {
-                db.CreateTable<MovieLocal>();
-                db.InsertOrReplace(new MovieLocal { primaryKey = "search-191", id = "191", name = "Harbour Offline Cut", channelId = "20" });
-            }
+            var db = UtilitiesClass.getDatabaseConnection();
+            db.CreateTable<MovieLocal>();
+            db.InsertOrReplace(new MovieLocal { primaryKey = "search-191", id = "191", name = "Harbour Offline Cut", channelId = "20" });
             var device = Start(false);
             device.Tap("More");
             device.Tap("Search");
@@ -84,6 +82,8 @@ namespace FenveRa.Tests
             finally
             {
                 device.Online = true;
+                db.Delete<MovieLocal>("search-191");
+                db.Close();
             }
         }
 
