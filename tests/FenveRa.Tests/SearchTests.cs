@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Android;
 using Android.Content;
@@ -7,8 +8,10 @@ namespace FenveRa.Tests
 {
     // Search, watchlist, share and cast (jobs 33, 35, 36, 38) on the main screen of channel 20 against the server.
     [Collection(ServerFixture.Name)]
-    public class SearchTests
+    public class SearchTests : IDisposable
     {
+        public void Dispose() => UtilAndroid.resetUserSettings(true);
+
         static bool warm;
 
         static Device Start(bool logIn)
