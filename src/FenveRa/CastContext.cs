@@ -60,7 +60,8 @@ namespace FenveRa
             IObservable<long> timer =
                 Observable.Interval(Constants.ONE_SECOND).StartWith(-1).ObserveOn(new AndroidScheduler(new Handler()));
             // token is assigned before any tick can run, because ticks are posted to the handler
-            // and not run inline, so the callbacks can dispose it.
+            // and not run inline, so the callbacks can dispose it. A lookup left from an earlier init stops first.
+            token?.Dispose();
             token = timer.Subscribe(x =>
             {
                 var savedRoute = reconnectManager.getSavedRoute(mediaRouter);

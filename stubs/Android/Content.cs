@@ -111,7 +111,7 @@ namespace Android.Content
             return intent.SetData(Uri.Parse(target));
         }
 
-        public override string ToString() => ComponentType?.Name ?? $"{Action} {Data}";
+        public override string ToString() => ComponentType?.Name ?? $"{Action} {Data}{GetStringExtra(ExtraText)}";
     }
 
     public class IntentFilter : Java.Lang.Object

@@ -1,4 +1,4 @@
-// Stands in for Android's share intent (ACTION_SEND): its action, text extra and MIME type; the device records it as opened outside the app.
+// Stands in for Android's share intent (ACTION_SEND): its action, text extra and MIME type; the device records it (with its text) as opened outside the app.
 namespace Android.Content
 {
     public partial class Intent
