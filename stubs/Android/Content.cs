@@ -56,7 +56,7 @@ namespace Android.Content
 
     public enum IntentUriType { Scheme = 1 }
 
-    public class Intent : Java.Lang.Object
+    public partial class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
@@ -111,7 +111,7 @@ namespace Android.Content
             return intent.SetData(Uri.Parse(target));
         }
 
-        public override string ToString() => ComponentType?.Name ?? $"{Action} {Data}";
+        public override string ToString() => ComponentType?.Name ?? $"{Action} {Data}{GetStringExtra(ExtraText)}";
     }
 
     public class IntentFilter : Java.Lang.Object

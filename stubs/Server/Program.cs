@@ -105,6 +105,7 @@ namespace Stubs.Server
             MapGrocery(g);
             MapNotes(g);
             MapCoupons(g);
+            MapSearch(g);
         }
 
         static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
