@@ -7,43 +7,20 @@ using Android.App;
 using Stubs.Server;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Account jobs 6-10 and 13 on the device, from the account menu, against the server's users.
     [Collection(ServerFixture.Name)]
     public class AccountTests
     {
-        static bool warm;
-
-        static Device Start()
-        {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
-            return device;
-        }
-
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
-
-        static void LogIn(Device device, string email, string password)
-        {
-            device.Tap("Account");
-            device.Tap("Login");
-            device.Type("Email", email);
-            device.Type("Password", password);
-            device.Tap("Log in");
-        }
 
         [Fact]
         public void LogInRefusesAWrongPasswordKeepsTheRightOneAndLogsOut()
         {
             var device = Start();
-            LogIn(device, "ana@example.com", "wrong");
+            LogIn(device, "ana@example.com", "wrong", false);
             Shows(device, "Your email or password is incorrect.");
             Assert.False(User.isLoggedIn);
             device.Type("Password", "harbour1");
@@ -79,7 +56,7 @@ namespace FenveRa.Tests
         public void AnAccountWithSeveralProfilesAsksForTheChosenProfilesPin()
         {
             var device = Start();
-            LogIn(device, "ben@example.com", "harbour2");
+            LogIn(device, "ben@example.com", "harbour2", false);
             Shows(device, "Mia");
             device.Tap("Mia");
             device.Type("PIN", "0000");
@@ -96,7 +73,7 @@ namespace FenveRa.Tests
         public void PasswordResetNeedsARegisteredEmailAndAFreshCode()
         {
             var device = Start();
-            LogIn(device, "cal@example.com", "");
+            LogIn(device, "cal@example.com", "", false);
             device.Tap("Forgot password?");
             device.Type("Email", "nobody@example.com");
             device.Tap("Send Security Code");
@@ -121,7 +98,6 @@ namespace FenveRa.Tests
             Shows(device, "Your password has been successfully reset.");
             device.Tap("OK");
             LogIn(device, "cal@example.com", "newharbour");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
         }
 
         [Fact]
@@ -151,7 +127,6 @@ namespace FenveRa.Tests
         {
             var device = Start();
             LogIn(device, "ana@example.com", "harbour1");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
             device.Tap("Account");
             device.Tap("My Details");
             Shows(device, "021 555 0101");

@@ -4,39 +4,22 @@ using Android;
 using Stubs.Server;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Coupons (job 50) and the entertainment book behind its membership and access-code checks (job 51), from the More page of channel 20.
     [Collection(ServerFixture.Name)]
     public class CouponsTests
     {
-        static bool warm;
-
         static Device Start(bool logIn)
         {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
-            if (logIn)
-            {
-                device.Tap("Account");
-                device.Tap("Login");
-                device.Type("Email", "ana@example.com");
-                device.Type("Password", "harbour1");
-                device.Tap("Log in");
-                Assert.True(device.PumpUntil(() => User.isLoggedIn));
-                device.Pump();
-            }
+            var device = ServerFixture.Start();
+            if (logIn) LogIn(device, "ana@example.com", "harbour1");
             device.Tap("More");
             return device;
         }
 
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         [Fact]
         public void CategoriesNeedALoginThenListCouponsWhoseDetailFavouritesThemOrAsksForTheMembershipNumber()

@@ -2,39 +2,27 @@ using System;
 using Android;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Giving jobs 46-49 on the device, logged in from the account menu, against the server's checkout page and gifts.
     [Collection(ServerFixture.Name)]
     public class GivingTests
     {
-        static bool warm;
-
         static Device Start()
         {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
+            var device = ServerFixture.Start();
             device.Tap("Account");
             Assert.DoesNotContain("Transaction History", device.Screen());
-            device.Tap("Login");
-            device.Type("Email", "cal@example.com");
-            device.Type("Password", "harbour3");
-            device.Tap("Log in");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            device.Pump();
+            device.Back();
+            LogIn(device, "cal@example.com", "harbour3");
             device.Tap("Give");
             Shows(device, "Giving number: 20-9003");
             device.Pick("Building Fund", "General Offering");
             return device;
         }
 
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         static void Continue(Device device, string refusal)
         {

@@ -4,6 +4,8 @@ using Android;
 using Stubs.Server;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Grocery orders (jobs 55-58) from the More page of channel 20 as ana, against the server's products and stores.
@@ -19,30 +21,14 @@ namespace FenveRa.Tests
 
         static Device Open(bool logIn = true)
         {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
+            var device = ServerFixture.Start();
             PreferencesHelperAndroid.getInstance().setFavouriteStore(null, null);
             GbOrderStateSingleton.Instance.clearData();
-            var warm = false;
-            new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-            Assert.True(device.PumpUntil(() => warm, 60000));
-            ServerFixture.StartMainScreen(device);
-            if (logIn)
-            {
-                device.Tap("Account");
-                device.Tap("Login");
-                device.Type("Email", "ana@example.com");
-                device.Type("Password", "harbour1");
-                device.Tap("Log in");
-                Assert.True(device.PumpUntil(() => User.isLoggedIn));
-                device.Pump();
-            }
+            if (logIn) LogIn(device, "ana@example.com", "harbour1");
             device.Tap("More");
             device.Tap("Shopping List");
             return device;
         }
-
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         static void AddToOrder(Device device)
         {

@@ -6,6 +6,8 @@ using Android;
 using Android.App;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // The home screens on the main screen of channel 20 (tile theme), with the server's banners, rows and notifications.
@@ -17,8 +19,6 @@ namespace FenveRa.Tests
             var device = new Device(ServerFixture.DataDir);
             return (device, ServerFixture.StartMainScreen(device));
         }
-
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         static void Open(NavigationActivity nav, ButtonType type)
         {

@@ -2,34 +2,20 @@ using Android;
 using DecoupledUtilities;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Notes jobs 67-68 from the More page's Notes menu: published notes, my notes written, edited and deleted.
     [Collection(ServerFixture.Name)]
     public class NotesTests
     {
-        static bool warm;
-
-        static Device Start()
-        {
-            var device = new Device(ServerFixture.DataDir);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
-            return device;
-        }
-
         static void Open(Device device, string item)
         {
             device.Tap("More");
             device.Tap("Notes");
             device.Tap(item);
         }
-
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         static void Write(Device device, string title, string text)
         {
@@ -41,7 +27,6 @@ namespace FenveRa.Tests
         [Fact]
         public void PublishedNotesShowWithoutLoginAndWritingOrMyNotesAskForIt()
         {
-            UtilAndroid.resetUserSettings(true);
             var device = Start();
             Open(device, "Published Notes");
             Shows(device, "Advent reading plan");
@@ -64,14 +49,8 @@ namespace FenveRa.Tests
         [Fact]
         public void MyNotesAreWrittenEditedDeletedAndStayAfterARestart()
         {
-            UtilAndroid.resetUserSettings(true);
             var device = Start();
-            device.Tap("Account");
-            device.Tap("Login");
-            device.Type("Email", "cal@example.com");
-            device.Type("Password", "harbour3");
-            device.Tap("Log in");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            LogIn(device, "cal@example.com", "harbour3");
             Open(device, "My Notes");
             Shows(device, "You don't have any notes yet.");
             device.Tap("Get Started");
@@ -92,7 +71,7 @@ namespace FenveRa.Tests
             device.Tap("Delete");
             Assert.True(device.PumpUntil(() => !device.Screen().Contains("Advent plan, mine")), device.Screen());
 
-            device = Start();
+            device = Start(loggedIn: true);
             Assert.True(User.isLoggedIn);
             Open(device, "My Notes");
             Shows(device, "Second thoughts");

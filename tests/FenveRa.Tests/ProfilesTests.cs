@@ -9,47 +9,21 @@ using Android.Widget;
 using Stubs.Server;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Family profiles, switch profile, settings and vouchers (jobs 11, 12, 14, 15) from the account menu against the server.
     [Collection(ServerFixture.Name)]
     public class ProfilesTests : IDisposable
     {
-        static bool warm;
-
         public void Dispose() => UtilAndroid.resetUserSettings(true);
-
-        static Device Start()
-        {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
-            return device;
-        }
-
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
-
-        static void LogIn(Device device, string email, string password)
-        {
-            device.Tap("Account");
-            device.Tap("Login");
-            device.Type("Email", email);
-            device.Type("Password", password);
-            device.Tap("Log in");
-        }
 
         static void NewUser(Device device, string email)
         {
             var body = "{\"firstName\":\"Dee\",\"lastName\":\"Moss\",\"email\":\"" + email + "\",\"password\":\"harbour4\",\"password_confirmation\":\"harbour4\"}";
             new HttpClient().PostAsync(ServerFixture.App.Urls.First() + "/v4/register/20", new StringContent(body)).Wait();
             LogIn(device, email, "harbour4");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            device.Pump();
         }
 
         static void Open(Device device, string button)
@@ -101,7 +75,7 @@ namespace FenveRa.Tests
         public void SwitchingProfileNeedsTheChosenProfilesPin()
         {
             var device = Start();
-            LogIn(device, "ben@example.com", "harbour2");
+            LogIn(device, "ben@example.com", "harbour2", false);
             Shows(device, "Mia");
             device.Tap("Ben");
             device.Type("PIN", "4321");
@@ -147,7 +121,7 @@ namespace FenveRa.Tests
             device.Tap("Delete");
             Assert.True(device.PumpUntil(() => !User.isLoggedIn));
             device.Pump();
-            LogIn(device, "eve@example.com", "harbour4");
+            LogIn(device, "eve@example.com", "harbour4", false);
             Shows(device, "Your email or password is incorrect.");
         }
 
@@ -159,8 +133,6 @@ namespace FenveRa.Tests
             Assert.DoesNotContain("Redeem", device.Screen());
             device.Back();
             LogIn(device, "ana@example.com", "harbour1");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            device.Pump();
             Open(device, "Redeem");
             device.Type("Voucher code", "GIFT-1021");
             device.Tap("Redeem");

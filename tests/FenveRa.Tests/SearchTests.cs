@@ -4,6 +4,8 @@ using Android;
 using Android.Content;
 using Utilities;
 
+using static FenveRa.Tests.ServerFixture;
+
 namespace FenveRa.Tests
 {
     // Search, watchlist, share and cast (jobs 33, 35, 36, 38) on the main screen of channel 20 against the server.
@@ -12,32 +14,13 @@ namespace FenveRa.Tests
     {
         public void Dispose() => UtilAndroid.resetUserSettings(true);
 
-        static bool warm;
-
         static Device Start(bool logIn)
         {
-            var device = new Device(ServerFixture.DataDir);
-            UtilAndroid.resetUserSettings(true);
-            if (!warm)
-            {
-                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
-                Assert.True(device.PumpUntil(() => warm, 60000));
-            }
-            ServerFixture.StartMainScreen(device);
-            if (logIn)
-            {
-                device.Tap("Account");
-                device.Tap("Login");
-                device.Type("Email", "ana@example.com");
-                device.Type("Password", "harbour1");
-                device.Tap("Log in");
-                Assert.True(device.PumpUntil(() => User.isLoggedIn));
-                device.Pump();
-            }
+            var device = ServerFixture.Start();
+            if (logIn) LogIn(device, "ana@example.com", "harbour1");
             return device;
         }
 
-        static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
 
         static void Open(Device device, AndroidX.Fragment.App.Fragment screen, string shows)
         {

@@ -26,7 +26,7 @@ namespace FenveRa.Tests
         public string Url => App.Urls.First();
 
         [ModuleInitializer]
-        internal static void Start()
+        internal static void StartServer()
         {
             Environment.SetEnvironmentVariable("HOME", DataDir);
             App = ServerApp.Start(0);
@@ -43,5 +43,29 @@ namespace FenveRa.Tests
             device.Pump();
             return (NavigationActivity)device.Top;
         }
+
+        // A device showing that main screen; loggedIn keeps the login the app has stored, else it starts logged out.
+        public static Device Start(bool loggedIn = false)
+        {
+            var device = new Device(DataDir);
+            if (!loggedIn) UtilAndroid.resetUserSettings(true);
+            StartMainScreen(device);
+            return device;
+        }
+
+        // Logs in from the account menu as a user does; with wait, until the app holds the login.
+        public static void LogIn(Device device, string email, string password, bool wait = true)
+        {
+            device.Tap("Account");
+            device.Tap("Login");
+            device.Type("Email", email);
+            device.Type("Password", password);
+            device.Tap("Log in");
+            if (!wait) return;
+            Assert.True(device.PumpUntil(() => User.isLoggedIn));
+            device.Pump();
+        }
+
+        public static void Shows(Device device, string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text)), device.Screen());
     }
 }
