@@ -30,6 +30,8 @@ namespace FenveRa
 
         protected virtual void RefreshUIAfterDelete(View v)
         {
+            if (v is Android.Widget.TextView button)
+                button.Text = "Download";
         }
 
         public void OnClick(View v)

@@ -3,7 +3,6 @@ using System.Net;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using Android.Content;
-using Android.Media;
 using Android.Views;
 using Utilities;
 

@@ -96,7 +96,6 @@ namespace FenveRa
 
         public void setupDownloadButton() => btnDownload.Visibility = ViewStates.Visible;
 
-        // The download is the downloads issue's (the downloaders).
         public void playVideo(VideoAsset asset, string name, FilePath thumbPath) => AVPlayerUtil.playVideo(Activity, asset, name);
 
         public void startDownload(VideoAsset asset)
@@ -108,7 +107,9 @@ namespace FenveRa
             var os = UtilAndroid.getOsVersion();
             btnPlay.Click += (s, e) => presenter.playFeature(User.isLoggedIn, translation, os, true);
             btnTrailer.Click += (s, e) => presenter.playMainTrailer(translation, trailers, os, true);
-            btnDownload.Click += (s, e) => presenter.startDownload(User.isLoggedIn, translation, os, true);
+            var downloaded = MovieRepository.Instance.MovieIsDownloaded(translation.id, User.GetCurrentChannelId());
+            btnDownload.Text = downloaded ? "Delete download" : "Download";
+            btnDownload.SetOnClickListener(downloaded ? new MovieDeleteListener(navigationActivity, translation) : new MovieDownloadClickListener(navigationActivity, translation));
             btnWatchlist.Click += (s, e) => presenter.addToWatchlist(User.isLoggedIn, translation.name);
         }
     }

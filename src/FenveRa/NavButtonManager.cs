@@ -53,6 +53,9 @@ namespace FenveRa
                     return createWebTab(type, NavDelegate.getInstance().config);
                 case ButtonType.Media:
                     return new MediaFragment();
+                case ButtonType.Library:
+                case ButtonType.Downloads:
+                    return LibraryFragment.newInstance(type == ButtonType.Downloads);
                 case ButtonType.NorsaniaPeopleSearch:
                     return NorsaniaUser.isLoggedIn() ? new NorsaniaSearchFragment() : NorsaniaAuthFragment.NewInstance();
                 case ButtonType.NorsaniaRoster:

@@ -107,7 +107,10 @@ namespace FenveRa
                 if (episode.hasAudio)
                     AddButton("Listen", row).SetOnClickListener(new MiniMediaAudioClickListener(navigationActivity, episode));
                 if (episode.showRead)
-                    AddButton("Read", row);
+                    AddButton("Read", row).SetOnClickListener(new ReadClickListener(navigationActivity, episode));
+                var downloaded = MiniMediaRepository.Instance.MiniMediaIsDownloaded(episode.id, User.GetCurrentChannelId());
+                AddButton(downloaded ? "Delete download" : "Download", row).SetOnClickListener(downloaded
+                    ? new MiniMediaDeleteListener(navigationActivity, episode) : new MiniMediaDownloadClickListener(navigationActivity, episode));
             }
         }
 

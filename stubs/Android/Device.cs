@@ -347,6 +347,7 @@ namespace Android
                         case "back": Back(); break;
                         case "push": Push(rest); break;
                         case "wait": Pump(1000, 30000); break;
+                        case "network": Online = what == "on" || (what == "off" ? false : throw new FormatException("network on|off")); break;
                         default: output.WriteLine("Unknown command: " + verb); break;
                     }
                 }

@@ -43,6 +43,7 @@ namespace Stubs.Server
             foreach (var prefix in new[] { "/v4", "/v1" })
                 MapApi(app.MapGroup(prefix));
             MapArticles(app);
+            MapDownloads(app);
             app.MapGet("/images/{name}", (string name) =>
             {
                 var path = Path.Combine(dataDir, "images", Path.GetFileName(name));
