@@ -42,10 +42,10 @@ namespace FenveRa
             presenter.initializeLibrary(isDownloadPage);
         }
 
-        public override void OnDestroy()
+        public override void OnDestroyView()
         {
             presenter?.unsubscribe();
-            base.OnDestroy();
+            base.OnDestroyView();
         }
 
         public override GaConst.ScreenName getScreenName()

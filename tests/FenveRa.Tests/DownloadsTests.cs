@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reactive.Linq;
+using Android;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using Stubs.Server;
+using Utilities;
+
+namespace FenveRa.Tests
+{
+    // Downloads, offline mode, the library and reading an episode, on the device against the server's files.
+    [Collection(ServerFixture.Name)]
+    public class DownloadsTests : IDisposable
+    {
+        readonly Device device = new Device(ServerFixture.DataDir);
+        NavigationActivity nav;
+        static bool warm;
+
+        void Open(string profileId, Fragment screen, string shows)
+        {
+            if (!warm)
+                new ChannelInitializer("20", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => warm = true);
+            Assert.True(device.PumpUntil(() => warm, 60000));
+            nav = device.Top as NavigationActivity ?? ServerFixture.StartMainScreen(device);
+            User.isLoggedIn = profileId != null;
+            User.setAccount(new Account { userId = "u1", authToken = "t" });
+            User.saveCurrentProfileSettings(new ProfilesData { id = profileId });
+            nav.replaceFragment(screen, "screen");
+            Shows(shows);
+        }
+
+        void Shows(string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text), 30000), device.Screen());
+
+        void TapIn(string row, string button)
+        {
+            var parent = device.Find(row).Parent;
+            device.Tap(Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).OfType<Button>().First(b => b.Text == button));
+        }
+
+        void Menu(string item)
+        {
+            device.Tap("Account");
+            device.Tap(item);
+        }
+
+        public void Dispose()
+        {
+            device.Quit();
+            OfflineHelper.IsOfflineMode = false;
+            device.Online = true;
+            OfflineHelper.Instance.DownloadingItems.Clear();
+            AvAssetRepository.Instance.DeleteAllAssets().Wait();
+            MovieRepository.Instance.DeleteAllMovies().Wait();
+            MiniMediaRepository.Instance.DeleteAllEpisodes().Wait();
+            User.clearData();
+        }
+
+        [Fact]
+        public void MovieDownloadsShowsUnderDownloadsPlaysOfflineReportsThePlayAndIsDeleted()
+        {
+            var file = PathUtil.GetMovieVideoFilePath("20", "101", false);
+            Open("12", MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Download");
+            Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            Assert.Equal("FENVERA SAMPLE VIDEO\n", File.ReadAllText(file));
+            device.Tap("OK");
+            Shows("button \"Delete download\"");
+
+            Open("12", MovieFragment.newInstance("102"), "Harbour Lights");
+            device.Online = false;
+            device.Tap("Play");
+            device.Tap("Go Offline");
+            Assert.True(device.PumpUntil(() => device.Top != nav && device.Top is NavigationActivity));
+            Assert.True(OfflineHelper.IsOfflineMode);
+            Assert.DoesNotContain("tab \"Giving\"", device.Screen());
+            Menu("Downloads");
+            Shows("The Long Road Home");
+            device.Tap("The Long Road Home");
+            Shows("button \"Delete download\"");
+            device.Tap("Play");
+            Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity));
+            Shows(file);
+            device.Back();
+
+            device.Online = true;
+            device.Tap("Trailer");
+            device.Tap("Go Online");
+            Assert.True(device.PumpUntil(() => !OfflineHelper.IsOfflineMode && ServerApp.OfflineUsage.Any(u => u["path"].ToString().Contains("offlinePlay") && u["body"].ToJsonString().Contains("1011"))));
+
+            Menu("Downloads");
+            device.Tap("The Long Road Home");
+            device.Tap("Delete download");
+            device.Tap("Delete");
+            Shows("Download Deleted");
+            Assert.False(File.Exists(file));
+            Assert.False(MovieRepository.Instance.MovieIsDownloaded("101", "20"));
+        }
+
+        [Fact]
+        public void MovieDownloadIsRefusedToAGuestARestrictedProfileAndForADrmTitle()
+        {
+            Open(null, MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Download");
+            Shows("Please login or create an account to play this content");
+            device.Tap("Close");
+
+            Open("7", MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Download");
+            Shows(Constants.RESTRICTED_DOWNLOAD_TITLE);
+            device.Tap("OK");
+
+            ServerApp.Entitle("12", "1021");
+            Open("12", MovieFragment.newInstance("102"), "Harbour Lights");
+            device.Tap("Download");
+            Shows(Constants.DRM_DOWNLOAD_TITLE);
+            Assert.False(MovieRepository.Instance.MovieIsDownloaded("102", "20"));
+        }
+
+        [Fact]
+        public void EpisodeDownloadsWithItsDocumentReadsThemAndIsDeletedAPaidOnesDocumentIsRefused()
+        {
+            var pdf = PathUtil.GetPdfFilePath("20", "3011", "Sermon notes", false);
+            Open("12", SeriesFragment.NewInstance("301"), "Anchored in Hope");
+            TapIn("Anchored in Hope", "Download");
+            Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            Assert.Contains("sermon notes", File.ReadAllText(pdf));
+            Assert.True(File.Exists(PathUtil.GetAudioFilePath("20", "3011", false)));
+            Assert.True(MiniMediaRepository.Instance.PdfIsDownloaded("3011", "20"));
+            device.Tap("OK");
+
+            TapIn("Anchored in Hope", "Read");
+            device.Tap("Sermon notes");
+            Shows("/media/notes-3011.pdf\n");
+            device.Back();
+            TapIn("Anchored in Hope", "Read");
+            device.Tap("John 3:16-17");
+            Shows("For God so loved the world");
+            device.Back();
+
+            TapIn("Anchored in Hope", "Delete download");
+            device.Tap("Delete");
+            Shows("Download Deleted");
+            Assert.False(File.Exists(pdf));
+            Assert.False(MiniMediaRepository.Instance.MiniMediaIsDownloaded("3011", "20"));
+
+            device.Tap("OK");
+            TapIn("Nets on the Other Side", "Read");
+            Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
+        }
+
+        [Fact]
+        public void LibraryListsOnlyTheProfilesOwnedTitlesByKindAndOpensOne()
+        {
+            Open("13", LibraryFragment.newInstance(false), "You don’t have any movies in your library yet.");
+            Assert.Contains("button \"Movie\"", device.Screen());
+            Assert.Contains("button \"Season\"", device.Screen());
+            Assert.Contains("button \"Media\"", device.Screen());
+
+            ServerApp.Entitle("13", "3012");
+            ServerApp.Entitle("13", "1021");
+            Open("13", LibraryFragment.newInstance(false), "Harbour Lights");
+            Assert.DoesNotContain("The Long Road Home", device.Screen());
+            device.Tap("Media");
+            Shows("Sunday Sermons");
+            device.Tap("Sunday Sermons");
+            Shows("Messages from our Sunday services.");
+        }
+    }
+}
