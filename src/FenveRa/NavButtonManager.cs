@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reactive.Linq;
 using AndroidX.Fragment.App;
 using Utilities;
 
@@ -88,7 +89,25 @@ namespace FenveRa
                 _ => (WebFragmentType.Default, (List<ConfigItem>)typeof(SystemConfig).GetField(type.ToString().ToLowerInvariant()).GetValue(config))
             };
             var url = items?[0].configValue;
+            if (url != null && webType == WebFragmentType.Pdf)
+                return createPdfTab(type, url);
             return url == null ? null : WebFragment.newInstance(webType, webType == WebFragmentType.Pdf ? UtilAndroid.getPdfLink(url) : url, false);
+        }
+
+        /// <summary>
+        /// Offline, a PDF button opens its stored copy; online, an offline-capable app stores the PDF while it is shown.
+        /// </summary>
+        static Fragment createPdfTab(ButtonType type, string url)
+        {
+            var channelId = User.GetCurrentChannelId();
+            if (OfflineHelper.IsOfflineMode)
+                return PdfViewFragment.NewInstance(PdfPageRepository.Instance.GetPdfPage(type, channelId).Wait()?.filePath, false);
+            if (NavDelegate.getInstance().functions.offlineApp)
+            {
+                var path = PathUtil.GetPdfPageFilePathNew(channelId, url.Substring(url.LastIndexOf('/') + 1), false);
+                new PdfPageDownloader(new AndroidDownloadCallback(Android.App.Application.Context, path)).download(type, url, channelId);
+            }
+            return PdfViewFragment.NewInstance(UtilAndroid.getPdfLink(url), false);
         }
 
         public static string GetTagForButtonType(ButtonType type)

@@ -68,13 +68,21 @@ namespace FenveRa.Tests
             device.Tap("OK");
             Shows("button \"Delete download\"");
 
+            device.Tap("More");
+            device.Tap("Weekly Bulletin");
+            Assert.True(device.PumpUntil(() => !UtilitiesClass.isPdfMissing(ButtonType.Pdf, "20"), 30000));
             Open("12", MovieFragment.newInstance("102"), "Harbour Lights");
             device.Online = false;
             device.Tap("Play");
             device.Tap("Go Offline");
             Assert.True(device.PumpUntil(() => device.Top != nav && device.Top is NavigationActivity));
             Assert.True(OfflineHelper.IsOfflineMode);
-            Assert.DoesNotContain("tab \"Giving\"", device.Screen());
+            Assert.DoesNotContain("tab \"Give\"", device.Screen());
+            device.Tap("More");
+            Shows("Weekly Bulletin");
+            Assert.DoesNotContain("Pastor's Blog", device.Screen());
+            device.Tap("Weekly Bulletin");
+            Shows("web file://");
             Menu("Downloads");
             Shows("The Long Road Home");
             device.Tap("The Long Road Home");
