@@ -81,10 +81,13 @@ namespace Utilities
 
         protected virtual IObservable<AsyncCompletedEventArgs> convertDownloadFileCompletedEventToObservable(WebClient wc)
         {
-            return Observable.FromEventPattern<AsyncCompletedEventHandler, AsyncCompletedEventArgs>(
+            // Listens from now on, so a download that completes before the caller's (new-thread) subscription is not missed.
+            var completed = Observable.FromEventPattern<AsyncCompletedEventHandler, AsyncCompletedEventArgs>(
                     handler => new AsyncCompletedEventHandler(handler.Invoke), h => wc.DownloadFileCompleted += h,
                     h => wc.DownloadFileCompleted -= h)
-                .Select(e => e.EventArgs);
+                .Select(e => e.EventArgs).Replay(1);
+            completed.Connect();
+            return completed;
         }
 
         protected virtual IObservable<DownloadProgressChangedEventArgs> convertProgressUpdatedEventToObservable(
@@ -124,7 +127,7 @@ namespace Utilities
 
         protected IEnumerable<IObservable<AsyncCompletedEventArgs>> ConvertToCompleteEventArgsObservable(IEnumerable<WebClient> webClients)
         {
-            return webClients.Select(convertDownloadFileCompletedEventToObservable);
+            return webClients.Select(convertDownloadFileCompletedEventToObservable).ToList();
         }
     }
 }

@@ -50,8 +50,7 @@ namespace Utilities
             });
             callback.OnDownloadStarted();
 
-            // Subscribed before the download starts, so a quick download's completion is not missed.
-            subscriptions.Add(downloadCompleted.Subscribe((args) =>
+            subscriptions.Add(downloadCompleted.SubscribeOn(NewThreadScheduler.Default).Subscribe((args) =>
             {
                 var eventArgs = args as AsyncCompletedEventArgs;
                 // A cancelled or failed download leaves a partial file, which is removed so it is

@@ -159,7 +159,7 @@ namespace FenveRa.Tests
         public void DataStoresRoundTripThroughTheDatabaseInThePersonalFolder()
         {
             var personal = ServerFixture.DataDir;
-            var pdfPath = Path.Combine(PathUtil.GetChannelPdfPath("20", false), "bulletin.pdf");
+            var pdfPath = Path.Combine(PathUtil.GetChannelPdfPath("20", false), "pdf2.pdf");
             PdfPageRepository.Instance.savePdfPage(pdfPath, "https://files/bulletin.pdf", "20", ButtonType.Pdf2).ToList().Wait();
             Assert.Equal("https://files/bulletin.pdf", PdfPageRepository.Instance.GetPdfPage(ButtonType.Pdf2, "20").Wait().url);
             Assert.True(UtilitiesClass.isPdfMissing(ButtonType.Pdf2, "20"));
