@@ -44,6 +44,7 @@ namespace Stubs.Server
                 MapApi(app.MapGroup(prefix));
             MapArticles(app);
             MapCheckout(app);
+            MapDownloads(app);
             app.MapGet("/images/{name}", (string name) =>
             {
                 var path = Path.Combine(dataDir, "images", Path.GetFileName(name));
