@@ -45,8 +45,8 @@ namespace Utilities
 
             // On cancel or error the partial file is removed and the callback is told. Otherwise
             // the file is recorded against contentType. The client is disposed in both cases.
-            // Subscribed before the download starts, so a quick download's completion is not missed.
             subscriptions.Add(completed
+              .SubscribeOn(NewThreadScheduler.Default)
               .Subscribe((args) =>
               {
                   var arg = args;
