@@ -112,7 +112,7 @@ namespace FenveRa
             var url = items?[0].configValue;
             if (url != null && webType == WebFragmentType.Pdf)
                 return createPdfTab(type, url);
-            return url == null ? null : WebFragment.newInstance(webType, webType == WebFragmentType.Pdf ? UtilAndroid.getPdfLink(url) : url, false);
+            return url == null ? null : WebFragment.newInstance(webType, url, false);
         }
 
         /// <summary>
