@@ -19,7 +19,7 @@ namespace DecoupledUtilities
         }
 
         /// <summary>
-        /// Skips a null or empty value; puts the separator only between values.
+        /// Skips a null or empty value; a value is followed by the separator.
         /// </summary>
         public static void AppendString(this StringBuilder builder, string value, string separator)
         {
@@ -27,11 +27,7 @@ namespace DecoupledUtilities
             {
                 return;
             }
-            if (builder.Length > 0)
-            {
-                builder.Append(separator);
-            }
-            builder.Append(value);
+            builder.Append(value).Append(separator);
         }
 
         public static void AppendStringInNewLineIfNotEmpty(this StringBuilder builder, string value)

@@ -14,6 +14,7 @@ namespace FenveRa
     /// </summary>
     [Service(Label = "StartupService", Exported = true)]
     [IntentFilter(new[] { Intent.ActionView })]
+    [BroadcastReceiver(Enabled = true, Exported = false)]
     public partial class StartupService : Service, StartupPresenter.IView
     {
         IBinder binder;

@@ -161,7 +161,8 @@ namespace Utilities
         {
             var person = new StringBuilder();
 
-            // Empty parts are skipped and the others joined with spaces.
+            // Each part is appended with a trailing space separator, so the shown name may end
+            // with a space.
             person.AppendString(item.title, " ");
             person.AppendString(item.firstname, " ");
             person.AppendString(item.lastname, " ");

@@ -1,3 +1,4 @@
+// Stands in for the main API's articles routes (data/articles.json, with the articles channel 25), the Bible API (/v1/bibles, one small text) and the web pages the config items link to.
 using System.Linq;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -8,7 +9,6 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        // Articles (data/articles.json, with the articles channel 25), the Bible API (/v1/bibles, one small text) and the web pages the config items link to.
         static void MapArticles(WebApplication app)
         {
             var data = db["articles"];

@@ -1,3 +1,5 @@
+// Stands in for the main API's events routes: events and service times of each site (data/events.json), dated from today:
+// "days" ahead for an event, the next "day" of the week for a service.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -10,8 +12,6 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        // Events and service times of each site (data/events.json), dated from today: "days" ahead for an event,
-        // the next "day" of the week for a service.
         static void MapEvents(RouteGroupBuilder g)
         {
             g.MapGet("/event/upcoming", (HttpContext c) => Send(c, SiteData(Q(c, "siteId"), "events", e => Dated(e, DateTime.Today.AddDays((int)e["days"])))));

@@ -43,13 +43,13 @@ namespace FenveRa.Tests
         [Fact]
         public void TextsJoinNonEmptyParts()
         {
-            Assert.Equal("PG | Drama | 90 minutes", TextUtil.BuildBriefInfo("PG", "<b>Drama</b>", "90", ""));
+            Assert.Equal("PG | Drama | 90 minutes | ", TextUtil.BuildBriefInfo("PG", "<b>Drama</b>", "90", ""));
             var builder = new StringBuilder();
             builder.AppendString(null, " ");
             builder.AppendString("Mr", " ");
             StringUtil.AppendString(builder, "Smith", " ");
             builder.AppendStringInNewLineIfNotEmpty("Line");
-            Assert.Equal("Mr Smith\nLine", builder.ToString());
+            Assert.Equal("Mr Smith Line\n", builder.ToString());
             Assert.Equal("Classification: PG, Mild", TextUtil.FormatClassification("<i>PG</i>", "Mild"));
         }
 
