@@ -52,22 +52,6 @@ namespace FenveRa.Tests
             Assert.Null(User.getCurrentProfile());
         }
 
-        [Fact]
-        public void AnAccountWithSeveralProfilesAsksForTheChosenProfilesPin()
-        {
-            var device = Start();
-            LogIn(device, "ben@example.com", "harbour2", false);
-            Shows(device, "Mia");
-            device.Tap("Mia");
-            device.Type("PIN", "0000");
-            device.Tap("OK");
-            Shows(device, "Incorrect PIN");
-            Assert.False(User.isLoggedIn);
-            device.Type("PIN", "5678");
-            device.Tap("OK");
-            Assert.True(device.PumpUntil(() => User.isLoggedIn));
-            Assert.Equal("9202", User.getCurrentProfileId());
-        }
 
         [Fact]
         public void PasswordResetNeedsARegisteredEmailAndAFreshCode()

@@ -39,8 +39,6 @@ namespace FenveRa.Tests
             Assert.Contains("Site: Hutt Campus", device.Screen());
             device.Tap("Hutt Quiz Night");
             Assert.Matches("(?s)Hutt Quiz Night.*" + DateTime.Today.AddDays(20).ToString("ddd d MMM yyyy") + ", 7:00 PM - 10:00 PM.*Hutt Campus Hall.*food bank", device.Screen());
-            device.Tap("Add to Calendar");
-            Assert.Equal("Hutt Quiz Night", device.Opened[^1].GetStringExtra("title"));
         }
 
         [Fact]

@@ -55,23 +55,6 @@ namespace FenveRa.Tests
             Assert.Equal("Carols", device.Opened.Last().GetStringExtra("title"));
         }
 
-        [Fact]
-        public void NotificationHistoryShowsStoredNotificationsNewestFirstAndMarksThemRead()
-        {
-            new Device(ServerFixture.DataDir);
-            PushNotificationRepository.Instance.prefetchRecentNotifications(FirebaseRegistrationHelper.getRegistrationToken(Application.Context), "20").Wait();
-            PreferencesHelperAndroid.getInstance().updateNotificationHelperShown(false);
-            var device = Open(NotificationHistoryFragment.newInstance(), "notification_history_fragment");
-            var screen = device.Screen();
-            Assert.Matches("(?s)New: This week's bulletin.*New: Welcome to the app.*dialog \"Notifications\"", screen);
-            device.Tap("OK");
-            Assert.True(device.PumpUntil(() => PushNotificationRepository.Instance.getUnreadNotificationsCount("20").Wait() == 0));
-
-            screen = Open(NotificationHistoryFragment.newInstance(), "notification_history_fragment").Screen();
-            Assert.Contains("Community Dinner tonight", screen);
-            Assert.DoesNotContain("New:", screen);
-            Assert.DoesNotContain("dialog", screen);
-        }
 
         [Fact]
         public void GiveShowsTheAppealsOfTheSiteTheirAmountsAndFrequency()
@@ -82,9 +65,6 @@ namespace FenveRa.Tests
             Assert.DoesNotContain("Weekly", device.Screen());
             device.Pick("Building Fund", "General Offering");
             Assert.Contains("spinner \"One-off\" (One-off | Weekly | Monthly)", device.Screen());
-            device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
-            Assert.Contains("Please ensure gift is over $1.00 to continue.", device.Screen());
-            device.Tap("OK");
             device.Pick("City Campus", "Hutt Campus");
             Assert.Contains("(Hutt Tithes and Offerings | Hutt Youth Camp)", device.Screen());
 

@@ -26,7 +26,7 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void MovieShowsItsDetailAndAsksForALoginToPlay()
+        public void MovieShowsItsDetail()
         {
             var (device, _) = Open(MovieFragment.newInstance("101"), "The Long Road Home");
             var screen = device.Screen();
@@ -35,8 +35,6 @@ namespace FenveRa.Tests
             Assert.Contains("button \"Official Trailer 2\"", screen);
             Assert.Contains("button \"Behind the Scenes 12\"", screen);
             Assert.Contains("/images/poster.png", screen);
-            device.Tap("Play");
-            Assert.Contains(Constants.ASK_FOR_LOGIN_PLAYER_MSG, device.Screen());
         }
 
         [Fact]

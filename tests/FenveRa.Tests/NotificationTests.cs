@@ -33,17 +33,19 @@ namespace FenveRa.Tests
             var device = new Device(ServerFixture.DataDir);
             ServerFixture.StartMainScreen(device);
             device.Pump(500);
-            PreferencesHelperAndroid.getInstance().updateNotificationHelperShown(true);
+            PreferencesHelperAndroid.getInstance().updateNotificationHelperShown(false);
             device.Push("id=8001&title=New film&message=Watch it now&action=movie&seasonId=101&sentTime=2026-01-02 10:00:00");
             device.Push("id=8002&title=Prayer night&message=Friday 7pm&sentTime=2026-01-03 10:00:00");
             var store = new PushNotificationDataStore();
             Assert.True(device.PumpUntil(() => store.getRecentNotifications("20").Wait().Count(n => n.id > 8000) == 2));
 
             Show(device, "notification_history_fragment");
-            Assert.Matches("(?s)New: Prayer night.*New: New film.*New: This week's bulletin", device.Screen());
+            Assert.Matches("(?s)New: Prayer night.*New: New film.*New: This week's bulletin.*dialog \"Notifications\"", device.Screen());
+            device.Tap("OK");
             Assert.True(device.PumpUntil(() => PushNotificationRepository.Instance.getUnreadNotificationsCount("20").Wait() == 0));
             Show(device, "notification_history_fragment");
             Assert.DoesNotContain("New:", device.Screen());
+            Assert.DoesNotContain("dialog", device.Screen());
             device.Tap("New film");
             Assert.True(device.PumpUntil(() => device.Screen().Contains("The Long Road Home")));
             Assert.Equal("movie_fragment", ((NavigationActivity)device.Top).currentFragmentTag);

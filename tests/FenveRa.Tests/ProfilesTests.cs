@@ -78,6 +78,10 @@ namespace FenveRa.Tests
             LogIn(device, "ben@example.com", "harbour2", false);
             Shows(device, "Mia");
             device.Tap("Ben");
+            device.Type("PIN", "5678");
+            device.Tap("OK");
+            Shows(device, "Incorrect PIN");
+            Assert.False(User.isLoggedIn);
             device.Type("PIN", "4321");
             device.Tap("OK");
             Assert.True(device.PumpUntil(() => User.isLoggedIn && User.getCurrentProfileId() == "9201"));
