@@ -54,8 +54,19 @@ namespace FenveRa
             authenticator.SignInAsync();
         }
 
+        /// <summary>
+        /// The sign-in page gives way to the search page and leaves no back stack entry of its own, as it would open the
+        /// search page again whenever a pop brought it back: a tab's sign-in page is replaced as the tab's page, one
+        /// opened over another page is popped first.
+        /// </summary>
         public void goToSearchPage()
         {
+            if (FragmentManager.BackStackEntryCount == 0)
+            {
+                ((NavigationActivity)Activity).showTab(new NorsaniaSearchFragment(), "norsania_search_fragment");
+                return;
+            }
+            FragmentManager.PopBackStack();
             ((NavigationActivity)Activity).ReplaceFragment(new NorsaniaSearchFragment(), "norsania_search_fragment", SwitchPageAnimationType.RightToLeft);
         }
 
