@@ -9,8 +9,8 @@ using AndroidX.RecyclerView.Widget;
 namespace FenveRa
 {
     /// <summary>
-    /// The discounts page: the channel's coupon categories (with the favourites and offers lists), or,
-    /// for isCategory "yes", one category's coupons; a coupon opens its detail, which can favourite it.
+    /// The discounts page: the channel's coupon categories (with the favourites, offers and favourite offers lists), or,
+    /// for isCategory "yes", one category's coupons; a coupon or an offer opens its detail, which can favourite it.
     /// </summary>
     public class GarvanexCouponListFragment : CustomListFragment, GarvanexCouponListPresenter.IView
     {
@@ -43,6 +43,7 @@ namespace FenveRa
                 AddTab(tabs, "All discounts", () => presenter.FetchAllCoupons(User.GetCurrentChannelId()));
                 AddTab(tabs, "Favourites", () => presenter.FetchFavrouiteCoupons(User.GetCurrentChannelId()));
                 AddTab(tabs, "Offers", () => presenter.FetchOffers(User.GetCurrentChannelId(), User.getUserId(), null));
+                AddTab(tabs, "Favourite offers", () => presenter.FetchFavrouiteOffers(User.GetCurrentChannelId()));
                 mainLayout.AddView(tabs, 0);
             }
             return view;
@@ -126,7 +127,25 @@ namespace FenveRa
 
         public void ShowOfferDetail(GarvanexGalraRoCouponOffers coupon)
         {
-            UtilAndroid.showDefaultDialog(Activity, coupon?.merchant?.name, coupon?.description);
+            var favourites = User.getFavouriteOffers() ?? new List<GarvanexGalraRoCouponOffers>();
+            var isFavourite = favourites.Any(o => o.id == coupon.id);
+            var address = coupon.locations?.FirstOrDefault()?.address;
+            UtilAndroid.ShowSupportDialog(Activity, new BaseCustomDialogFragment
+            {
+                Title = coupon.merchant?.name,
+                Message = coupon.description + (address == null ? "" : "\n" + address.streetAddress + ", " + address.city),
+                FirstBtnText = isFavourite ? "Remove from favourites" : "Add to favourites",
+                FirstBtnListener = () =>
+                {
+                    favourites.RemoveAll(o => o.id == coupon.id);
+                    if (!isFavourite)
+                    {
+                        favourites.Add(coupon);
+                    }
+                    User.saveFavouriteOffers(favourites);
+                },
+                SecondBtnText = "Close"
+            }, true);
         }
 
         public void ShowUpdateMembershipNoDialog(string title, string message)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
 
 namespace Utilities
 {
@@ -18,6 +20,20 @@ namespace Utilities
 		public static IObservable<GarvanexCouponModel> fetchCouponDetails(int couponId, string channelId, string userId)
 		{
 			return ApiUtil.GetApiCallObservable<GarvanexCouponModel>(Constants.api + "/coupons/" + couponId + query(channelId, userId) + "&" + AppTypeConfig.getAppType(), ErrorHandleType.ToObserver);
+		}
+
+		public static IObservable<List<GarvanexGalraRoCouponOffers>> getGarvanexOffersObservable(string channelId, string userId)
+		{
+			return getGarvanexOffersObservable(Constants.api + "/coupons/offers" + query(channelId, userId) + "&" + AppTypeConfig.getAppType());
+		}
+
+		/// <summary>
+		/// The offers of a page and of every page its paging's next link leads to.
+		/// </summary>
+		static IObservable<List<GarvanexGalraRoCouponOffers>> getGarvanexOffersObservable(string url)
+		{
+			return ApiUtil.GetApiCallObservable<GarvanexGalraRoCoupon>(url).SelectMany(page => page.paging?.next == null ? Observable.Return(page.data.offers)
+				: getGarvanexOffersObservable(page.paging.next).Select(rest => page.data.offers.Concat(rest).ToList()));
 		}
 
 		/// <summary>

@@ -7,8 +7,8 @@ using System.Linq;
 namespace Utilities
 {
     /// <summary>
-    /// Presenter for the discount and offer list screens. Coupons are fetched from the API, while
-    /// offers and favourites are read from what User already holds in memory.
+    /// Presenter for the discount and offer list screens. Coupons and offers are fetched from the API (the
+    /// offers into what User keeps); offer details and favourites are read from what User holds.
     /// </summary>
     public class GarvanexCouponListPresenter : BasePresenter
     {
@@ -99,7 +99,15 @@ namespace Utilities
     {
         if (!view.hasInternet()) return;
         view.showProgress();
+        addSubscription(RxUtil.applySchedulers(GarvanexApi.getGarvanexOffersObservable(channelId, userId)).Subscribe(all =>
+        {
+            User.saveAllOffers(all);
+            ShowOffers(categoryId);
+        }));
+    }
 
+    void ShowOffers(string categoryId)
+    {
         var filteredList = new List<GarvanexGalraRoCouponOffers>();
 
         // An empty or null categoryId means no category filter, so all offers are shown.

@@ -246,9 +246,19 @@ namespace Utilities
 			return load<List<GarvanexGalraRoCouponOffers>>("offers") ?? new List<GarvanexGalraRoCouponOffers>();
 		}
 
+		public static void saveAllOffers(List<GarvanexGalraRoCouponOffers> offers)
+		{
+			save("offers", offers);
+		}
+
 		public static List<GarvanexGalraRoCouponOffers> getFavouriteOffers()
 		{
 			return load<List<GarvanexGalraRoCouponOffers>>("favourite_offers");
+		}
+
+		public static void saveFavouriteOffers(List<GarvanexGalraRoCouponOffers> offers)
+		{
+			save("favourite_offers", offers);
 		}
 
 		public static List<GarvanexCouponModel> getFavouriteCoupons()

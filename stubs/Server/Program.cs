@@ -51,6 +51,7 @@ namespace Stubs.Server
                 return File.Exists(path) ? Results.File(path, "image/png") : Results.NotFound();
             });
             MapNorsania(app.MapGroup("/norsania/apiv2"));
+            MapNorsaniaRosters(app);
             app.MapPost("/license-proxy-widevine/cenc/", () => Results.StatusCode(403));
             app.Start();
             return app;
@@ -106,6 +107,7 @@ namespace Stubs.Server
             MapGrocery(g);
             MapNotes(g);
             MapCoupons(g);
+            MapOffers(g);
             MapSearch(g);
         }
 
