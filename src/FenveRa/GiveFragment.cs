@@ -107,6 +107,27 @@ namespace FenveRa
                 showError(problems);
                 return;
             }
+            // Logged out, a recurring gift asks for a login (it needs a user to be listed and cancelled); a one-off gift
+            // recommends one and may skip it.
+            var loginHelper = LoginHelper.createLoginHelper((BaseActivity)Activity, BuildConfig.productType, false);
+            if (User.isLoggedIn)
+                pay(interval);
+            else if (interval != "")
+                loginHelper.showAskForLoginDialog(GiveHomePresenter.SPECIAL_PAY_LOGIN_MESSAGE + User.getCurrentChannel().name, "Close", null);
+            else
+                UtilAndroid.ShowSupportDialog(Activity, new BaseCustomDialogFragment
+                {
+                    Title = GiveHomePresenter.LOGIN_OR_SKIP_TITLE,
+                    Message = GiveHomePresenter.LOGIN_OR_SKIP_MESSAGE,
+                    FirstBtnText = "Skip",
+                    FirstBtnListener = () => pay(interval),
+                    SecondBtnText = "Login",
+                    SecondBtnListener = loginHelper.showLoginDialog
+                }, false);
+        }
+
+        void pay(string interval)
+        {
             presenter.ContinueWithCreditCard(User.getUserId(), User.getCurrentProfileId(), User.GetCurrentChannelId(), etAmount.Text,
                 appeal.id, siteId, interval, startDate, cbFees.Checked, givingNumber);
         }
