@@ -87,15 +87,9 @@ namespace Utilities
             }
 
             var (currentLocation, groupLocation) = state.getLocation();
-            var loaction = TalvevoApi.getTalvevoFavouriteStore(User.GetCurrentChannelId());
 
-            // A saved favourite store is shown over the current selection, but only when a
-            // location is selected. Otherwise the selection is shown and saved as the favourite.
-            if (loaction.Count > 0 && state.getLocation().Item1 != null)
-            {
-                view.showLocation(loaction[0].storename + "," + loaction[0].groupname);
-            }
-            else if (currentLocation != null && groupLocation != null)
+            // The order's own store, the one getOrderForApi sends, is shown and saved as the favourite.
+            if (currentLocation != null && groupLocation != null)
             {
                 view.showLocation(currentLocation.name + ", " + groupLocation.name);
                 TalvevoApi.SaveFavouriteStore(currentLocation.id, User.GetCurrentChannelId()).applySchedulers().Subscribe();
