@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -15,7 +16,8 @@ namespace FenveRa
         DynamicAccountUpdatePresenter presenter;
         LinearLayout form;
         ProgressBar progressBar;
-        readonly List<(DynamicRegisterField field, EditText view)> fieldViews = new List<(DynamicRegisterField, EditText)>();
+        List<Country> countries = new List<Country>();
+        readonly List<(DynamicRegisterField field, View view)> fieldViews = new List<(DynamicRegisterField, View)>();
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -26,7 +28,7 @@ namespace FenveRa
             var save = new Button(Context) { Text = "Save" };
             save.Click += (s, e) =>
             {
-                fieldViews.ForEach(f => f.field.value = f.view.Text);
+                fieldViews.ForEach(f => f.field.value = f.view is Spinner spinner ? countries.ElementAtOrDefault(spinner.SelectedItemPosition)?.id : ((EditText)f.view).Text);
                 presenter.updateAccount(fieldViews.Select(f => f.field).ToList());
             };
             layout.AddView(save);
@@ -43,12 +45,26 @@ namespace FenveRa
             return GaConst.ScreenName.AccountInfo;
         }
 
+        public void populateCountries(List<Country> countries)
+        {
+            this.countries = countries;
+        }
+
+        /// <summary>
+        /// A country field is picked from the countries list, as on the register form, at the account's country.
+        /// </summary>
         public void populateDynamicFields(List<(DynamicRegisterField, string)> fields)
         {
             foreach (var (field, value) in fields)
             {
                 form.AddView(new TextView(Context) { Text = field.label });
-                var view = new EditText(Context) { Hint = field.label, Text = value };
+                View view = new EditText(Context) { Hint = field.label, Text = value };
+                if (field.type == DynamicRegisterFieldType.Country)
+                {
+                    var spinner = new Spinner(Context) { Adapter = new SimpleSpinnerAdapter(Context, countries.Select(c => c.name).ToArray(), Color.Black) };
+                    spinner.SetSelection(countries.FindIndex(c => c.id == value));
+                    view = spinner;
+                }
                 form.AddView(view);
                 fieldViews.Add((field, view));
             }

@@ -24,6 +24,7 @@ namespace Utilities
         
         public interface IView : IBaseView, IProgressView
         {
+            void populateCountries(List<Country> countries);
             void populateDynamicFields(List<(DynamicRegisterField, string)> fields);
             void populateDynamicFieldsNew(List<(DynamicRegisterField, string)> fields);
             void showDefaultErrorDialog(string title, string message);
@@ -36,11 +37,19 @@ namespace Utilities
 		public void init()
         {
             view.showProgress();
-            var fieldObservable = fetchFieldObservable(channelId, false);
+            // As the register form does: with a country field, the countries are fetched and reach the view before the
+            // fields, so country pickers have data when they are built.
+            List<Country> countries = null;
+            var fieldObservable = fetchFieldObservable(channelId, false).Do(fields => countries = fields.Any(f => f.type == DynamicRegisterFieldType.Country)
+                ? VodRegisterApi.getCountriesObservable().Wait() : null);
             var userInfoObservable = AccountApi.getAccountInfo(User.getUserId());
             var zippedObservable = Observable.Zip(fieldObservable, userInfoObservable, (field, info) => Tuple.Create(field, info));
             zippedObservable.applySchedulers().Subscribe(tuple =>
             {
+                if (countries != null)
+                {
+                    view.populateCountries(countries);
+                }
                 var fieldValuesList = new List<(DynamicRegisterField field, string value)>();
                 // A field can be added twice: once by the mandatory switch and again by an
                 // attribute whose id matches. An id of -1 on either side never matches.
