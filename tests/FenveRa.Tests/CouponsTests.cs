@@ -37,8 +37,6 @@ namespace FenveRa.Tests
             Shows(device, "Dining");
             device.Tap("Favourites");
             Shows(device, "No favourites selected");
-            device.Tap("Offers");
-            Shows(device, "there are currently no discounts in this category");
             device.Tap("All discounts");
             Shows(device, "Outdoors");
             device.Tap("Outdoors");
@@ -54,6 +52,21 @@ namespace FenveRa.Tests
             device.Tap("Favourites");
             Shows(device, "15% off walking boots");
             Assert.Equal(503, User.getFavouriteCoupons().Single().id);
+        }
+
+        [Fact]
+        public void OffersAreListedFromEveryPageAndAnOpenedOfferIsKeptAsAFavourite()
+        {
+            var device = Start(false);
+            device.Tap("Discounts");
+            device.Tap("Offers");
+            Shows(device, "Guided walk for two at one price");
+            device.Tap("Harbour Cafe");
+            Shows(device, "8 Quay Street, Auckland");
+            device.Tap("Add to favourites");
+            device.Tap("Favourite offers");
+            Assert.True(device.PumpUntil(() => !device.Screen().Contains("Trail Gear")), device.Screen());
+            Shows(device, "Second coffee half price");
         }
 
         [Fact]

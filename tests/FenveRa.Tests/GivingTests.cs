@@ -52,6 +52,25 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void LoggedOutARecurringGiftAsksForALoginAndAOneOffGiftMaySkipIt()
+        {
+            var device = ServerFixture.Start();
+            device.Tap("Give");
+            Shows(device, "General Offering");
+            device.Pick("Building Fund", "General Offering");
+            device.Type("Amount", "10");
+            device.Pick("One-off", "Monthly");
+            device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
+            Shows(device, GiveHomePresenter.SPECIAL_PAY_LOGIN_MESSAGE + "Grace Harbour Church");
+            device.Tap("Close");
+            device.Pick("Monthly", "One-off");
+            device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
+            Shows(device, GiveHomePresenter.LOGIN_OR_SKIP_MESSAGE);
+            device.Tap("Skip");
+            Shows(device, "\"Checkout: General Offering: $10.00\"");
+        }
+
+        [Fact]
         public void ARecurringGiftIsListedOpensWithItsPaymentsAndLeavesTheListWhenCancelled()
         {
             var device = Start();

@@ -121,6 +121,11 @@ namespace FenveRa.Tests
             device.Tap("Yes");
             Shows(device, "Pickup store: Hutt Campus");
             Assert.Equal("Hutt Campus", PreferencesHelperAndroid.getInstance().getFavouriteStore().Item1.name);
+            device.Tap("Choose pickup store");
+            device.Tap("Wellington");
+            Shows(device, "Karori Chapel");
+            device.Tap("Karori Chapel");
+            Shows(device, "Pickup store: Karori Chapel");
             device.Tap("Submit order");
             Shows(device, "We need some extra information");
             Shows(device, "Order information");
@@ -142,7 +147,7 @@ namespace FenveRa.Tests
             device.Tap("Submit");
             Shows(device, "Thanks For Your Order");
             var order = ServerApp.Orders.Last();
-            Assert.Equal(("9001", "703", "Ring on arrival\n", 2101, 1), ((string)order["userId"], (string)order["storeId"], (string)order["comment"],
+            Assert.Equal(("9001", "702", "Ring on arrival\n", 2101, 1), ((string)order["userId"], (string)order["storeId"], (string)order["comment"],
                 (int)order["orderDetails"][0]["productId"], (int)order["orderDetails"][0]["quantity"]));
             Assert.Equal("021 555 0101", (string)order["attributes"].AsArray().Single(a => (int)a["id"] == 5101)["value"]);
             Assert.Empty(GbOrderStateSingleton.Instance.getOrders());

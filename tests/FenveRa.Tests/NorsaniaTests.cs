@@ -65,6 +65,18 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void AfterSigningInTheMenuLeadsToTheRosterPageAndBackToTheSearch()
+        {
+            var device = Start("Directory");
+            device.Tap("More");
+            device.Tap("Rosters");
+            Assert.True(device.PumpUntil(() => device.Find<WebView>()?.PageTitle == "Rosters of Tom Baker: 3 dates"), device.Screen());
+            device.Tap("More");
+            device.Tap("Directory");
+            Search(device, "green", "Sam Green");
+        }
+
+        [Fact]
         public void PersonDetailHouseholdWorkQueueAndNoteRights()
         {
             var device = Start("Directory");
@@ -158,7 +170,8 @@ namespace FenveRa.Tests
             Wait(device, "5 digit PIN");
             device.Type("5 digit PIN", "12345");
             device.Tap("OK");
-            Assert.True(device.PumpUntil(() => device.Find<WebView>()?.Url?.Contains("/norsania/calendar?u=502&primary=") == true), device.Screen());
+            Assert.True(device.PumpUntil(() => device.Find<WebView>()?.PageTitle == "Calendar of Kate Hill: 2 dates"), device.Screen());
+            Assert.Contains("/norsania/calendar?u=502&primary=", device.Find<WebView>().Url);
             Assert.EndsWith("/norsania/roster?u=502", PreferencesHelperAndroid.getInstance().getRosterUrl());
         }
     }
