@@ -125,7 +125,7 @@ namespace FenveRa.Tests
             device.Tap("Wellington");
             Shows(device, "Karori Chapel");
             device.Tap("Karori Chapel");
-            Shows(device, "Pickup store: Karori Chapel");
+            Shows(device, "Pickup store: Karori Chapel, Wellington");
             device.Tap("Submit order");
             Shows(device, "We need some extra information");
             Shows(device, "Order information");
