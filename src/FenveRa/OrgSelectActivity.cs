@@ -98,12 +98,12 @@ namespace FenveRa
 
         public void goToLoginPage(Channel channel)
         {
-            showDefaultDialog(Constants.ASK_FOR_LOGIN_TITLE, channel.name + " is for its members: please log in to open it.");
+            LoginHelper.createLoginHelper(this, BuildConfig.productType, false).showAskForLoginDialog(channel.name + " is for its members: please log in to open it.", "Close", null);
         }
 
         public void ShowUpdateMembershipNoDialog(string title, string message)
         {
-            showDefaultDialog(title, message);
+            UIUtilAndroid.ShowInputMembershipNoDialog(this, title, message, true);
         }
 
         // There is no location here, so there is no near-me option to hide.

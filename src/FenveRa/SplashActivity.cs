@@ -20,7 +20,9 @@ namespace FenveRa
             base.OnCreate(savedInstanceState);
             SetContentView(new ProgressBar(this));
             var version = PackageManager.GetPackageInfo(PackageName, 0).VersionName;
-            VersionCheckRepository.Instance.getVersionChecker(version, BuildConfigUtil.getChannelPartnerId()).applySchedulers().Subscribe(check =>
+            // Defer: with no server, the check's own request throws as it is made.
+            System.Reactive.Linq.Observable.Defer(() => VersionCheckRepository.Instance.getVersionChecker(version, BuildConfigUtil.getChannelPartnerId()))
+                .applySchedulers().Subscribe(check =>
             {
                 if (check.isExpired)
                 {
@@ -31,14 +33,40 @@ namespace FenveRa
                 {
                     start();
                 }
-            });
+            }, error => startWithoutServer());
         }
 
+        /// <summary>
+        /// The check could not be made: a later run opens the stored channel in offline mode, a first run asks for a connection.
+        /// </summary>
+        void startWithoutServer()
+        {
+            if (User.getOrganisationChannel() == null)
+            {
+                UtilAndroid.showDefaultDialog(this, Constants.CONNECT_TO_INTERNET_TITLE, Constants.CONNECT_TO_INTERNET_MESSAGE);
+                return;
+            }
+            OfflineHelper.IsOfflineMode = true;
+            start();
+        }
+
+        /// <summary>
+        /// A later run starts from the organisation's own channel, even when a tab of another channel was the last one open.
+        /// </summary>
         void start()
         {
-            if (User.getCurrentChannel() != null)
+            var channel = User.getOrganisationChannel();
+            if (channel != null)
             {
-                StartService(new Intent(this, typeof(StartupService)));
+                User.saveCurrentChannel(channel);
+                if (OfflineHelper.IsOfflineMode)
+                {
+                    new ChannelInitializer(channel.id, PreferencesHelperAndroid.getInstance()).init(channel, User.getCurrentSubcription(), User.getCurrentTheme());
+                }
+                else
+                {
+                    StartService(new Intent(this, typeof(StartupService)));
+                }
                 openMainScreen();
             }
             else if (BuildConfigUtil.isChannelGroupApp())
@@ -65,12 +93,12 @@ namespace FenveRa
             }
             else if (!User.isLoggedIn)
             {
-                UtilAndroid.showDefaultDialog(this, Constants.ASK_FOR_LOGIN_TITLE, channel.name + " is for its members: please log in to open it.");
+                LoginHelper.createLoginHelper(this, BuildConfig.productType, false).showAskForLoginDialog(channel.name + " is for its members: please log in to open it.", "Close", null);
             }
             else
             {
                 MembershipApi.CheckMembershipNumber(channel.id, User.getUserId()).applySchedulers().Subscribe(unit => open(),
-                    error => UtilAndroid.showDefaultDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation."));
+                    error => UIUtilAndroid.ShowInputMembershipNoDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", false));
             }
         }
 

@@ -31,9 +31,10 @@ namespace Utilities
 	/// </summary>
 	public static class BuildConfig
 	{
-		public static readonly ProductType productType = setting("FENVERA_PRODUCT_TYPE", ProductType.VOD);
-		public static readonly ChannelPartner channelPartner = setting("FENVERA_CHANNEL_PARTNER", ChannelPartner.CRC);
-		public static readonly BuildType buildType = setting("FENVERA_BUILD_TYPE", BuildType.ChannelPartner);
+		// Not readonly, so that a test can start another flavour.
+		public static ProductType productType = setting("FENVERA_PRODUCT_TYPE", ProductType.VOD);
+		public static ChannelPartner channelPartner = setting("FENVERA_CHANNEL_PARTNER", ChannelPartner.CRC);
+		public static BuildType buildType = setting("FENVERA_BUILD_TYPE", BuildType.ChannelPartner);
 		public static readonly string server = Environment.GetEnvironmentVariable("FENVERA_SERVER");
 
 		static BuildConfig()

@@ -171,9 +171,19 @@ namespace Utilities
 			return getCurrentChannel()?.id;
 		}
 
+		/// <summary>
+		/// Each channel saved as current is also kept by its id, so that the organisation's own channel (the one
+		/// ChannelInitializer.init records) is found again after a tab of another channel became the current one.
+		/// </summary>
 		public static void saveCurrentChannel(Channel channel)
 		{
 			save("current_channel", channel);
+			save("channel_" + channel.id, channel);
+		}
+
+		public static Channel getOrganisationChannel()
+		{
+			return prefs.getString(ORG_ID) == null ? null : load<Channel>("channel_" + prefs.getString(ORG_ID));
 		}
 
 		public static void saveMasterChannel(Channel channel)

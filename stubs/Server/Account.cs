@@ -45,7 +45,7 @@ namespace Stubs.Server
             g.MapGet("/users/{id}", (HttpContext c, string id) => Send(c, User(id) is { } u ? new JsonObject
             {
                 ["id"] = id, ["email"] = (string)u["email"],
-                ["channels"] = new JsonArray(Channels().Where(ch => (string)ch["id"] == "20").Select(ch => (JsonNode)Pick(ch, "id", "name", "logo", "primaryColour")).ToArray())
+                ["channels"] = new JsonArray(Channels().Where(ch => u["channels"].AsArray().Any(id => (string)id == (string)ch["id"])).Select(ch => (JsonNode)Pick(ch, "id", "name", "logo", "primaryColour")).ToArray())
             } : null));
             g.MapPost("/users/profiles/pin", async (HttpContext c) =>
             {
@@ -68,7 +68,7 @@ namespace Stubs.Server
                 Users.Add(new JsonObject
                 {
                     ["id"] = userId, ["email"] = email.Trim(), ["password"] = password, ["firstName"] = (string)body["firstName"], ["lastName"] = (string)body["lastName"],
-                    ["membershipNo"] = "", ["attributes"] = attributes,
+                    ["membershipNo"] = "", ["attributes"] = attributes, ["channels"] = new JsonArray(id),
                     ["profiles"] = new JsonArray(new JsonObject { ["id"] = userId + "1", ["firstName"] = (string)body["firstName"], ["lastName"] = (string)body["lastName"], ["canAdministrateAccount"] = "1" })
                 });
                 return Send(c, new JsonObject { ["status_code"] = 200, ["message"] = "Registered" });

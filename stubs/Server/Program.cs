@@ -68,7 +68,7 @@ namespace Stubs.Server
                 return Send(c, new JsonArray(Channels().Where(ch => ids.Contains((string)ch["id"])).Select(ch => View(ch, "")).ToArray()));
             });
             g.MapGet("/channels", (HttpContext c) => Send(c, new JsonArray(Channels()
-                .Where(ch => Is(c, ch, "channelType") && Is(c, ch, "parentChannel"))
+                .Where(ch => Is(c, ch, "channelType") && (Is(c, ch, "parentChannel") || (string)ch["id"] == Q(c, "parentChannel")))
                 .Select(ch => View(ch, Q(c, "include"))).ToArray())));
             g.MapGet("/channels/{id}/banners", (HttpContext c, string id) => Send(c, ByChannel("banners", id, "[]")));
             g.MapGet("/systemFunction/{id}", (HttpContext c, string id) => Send(c, ByChannel("systemFunctions", id, "[]")));

@@ -15,10 +15,7 @@ namespace FenveRa.Tests
         [Fact]
         public void FirstRunLoadsTheBuildsChannelAndALaterRunOpensTheLaunchExtrasPage()
         {
-            var device = new Device(ServerFixture.DataDir);
-            var stored = Directory.CreateDirectory(Path.Combine(ServerFixture.DataDir, "Documents", "user")).FullName;
-            File.Delete(Path.Combine(stored, "current_channel.txt"));
-            User.clearData();
+            var device = FirstRun();
             device.Launch(typeof(SplashActivity).Assembly);
             Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
             Assert.Empty(device.Services);
@@ -40,6 +37,49 @@ namespace FenveRa.Tests
             Assert.Contains("== Grace Harbour Church ==", device.Screen());
         }
 
+        // A device whose app has no stored channel, as on its first run.
+        static Device FirstRun()
+        {
+            var device = new Device(ServerFixture.DataDir);
+            foreach (var file in Directory.GetFiles(Directory.CreateDirectory(Path.Combine(ServerFixture.DataDir, "Documents", "user")).FullName, "*channel*"))
+                File.Delete(file);
+            User.clearData();
+            return device;
+        }
+
+        [Fact]
+        public void ALaterStartAfterTheResonateTabOpensTheOrganisationsChannel()
+        {
+            var device = ServerFixture.Start();
+            device.Tap("More");
+            device.Tap("Resonate");
+            Assert.True(device.PumpUntil(() => User.GetCurrentChannelId() == "241931"));
+            device.Quit();
+            device.Launch(typeof(SplashActivity).Assembly);
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            ServerFixture.Shows(device, "== Grace Harbour Church ==");
+            Assert.Contains("tab \"Give\"", device.Screen());
+        }
+
+        [Fact]
+        public void TheResonateFlavourStartsWithItsChannelsTabs()
+        {
+            var device = FirstRun();
+            BuildConfig.channelPartner = ChannelPartner.Resonate;
+            try
+            {
+                device.Launch(typeof(SplashActivity).Assembly);
+                Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+                ServerFixture.Shows(device, "== Resonate ==");
+                ServerFixture.Shows(device, "Free Small Group Resources");
+                Assert.Contains("tab \"Search\"", device.Screen());
+            }
+            finally
+            {
+                BuildConfig.channelPartner = ChannelPartner.CRC;
+            }
+        }
+
         [Fact]
         public void PickedOrganisationOpensUnlessProtectedAndBackToMainChannelReturns()
         {
@@ -52,10 +92,11 @@ namespace FenveRa.Tests
             Assert.DoesNotContain("Grace Harbour", device.Screen());
             device.Tap("Hillside Chapel");
             Assert.True(device.PumpUntil(() => device.Screen().Contains(Constants.ASK_FOR_LOGIN_TITLE)));
-            device.Tap("OK");
+            Assert.Contains("\"Login\"", device.Screen());
+            device.Tap("Close");
             device.Launch(typeof(SplashActivity).Assembly);
             Assert.True(device.PumpUntil(() => device.Screen().Contains(Constants.ASK_FOR_LOGIN_TITLE)));
-            device.Back();
+            device.Tap("Close");
             device.Back();
             Assert.IsType<OrgSelectActivity>(device.Top);
             device.Type("Search", "media");
