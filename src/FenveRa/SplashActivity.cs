@@ -98,7 +98,7 @@ namespace FenveRa
             else
             {
                 MembershipApi.CheckMembershipNumber(channel.id, User.getUserId()).applySchedulers().Subscribe(unit => open(),
-                    error => UIUtilAndroid.ShowInputMembershipNoDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", false));
+                    error => UIUtilAndroid.ShowInputMembershipNoDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", false, openMainScreen));
             }
         }
 

@@ -8,16 +8,16 @@ namespace FenveRa
     {
         /// <summary>
         /// Asks for the membership number and saves it to the user's account on the current channel; the dialog stays, with its progress
-        /// hidden again, when the save fails.
+        /// hidden again, when the save fails; saved, it runs saved (if given).
         /// </summary>
-        public static void ShowInputMembershipNoDialog(FragmentActivity activity, string title, string message, bool cancelable)
+        public static void ShowInputMembershipNoDialog(FragmentActivity activity, string title, string message, bool cancelable, Action saved = null)
         {
             var dialog = new TextInputDialog(title, message, "Cancel") { SecondBtnText = "Update" };
             dialog.setClickAction(input =>
             {
                 dialog.SetProgressVisibility(true);
                 MembershipApi.UpdateMembershipNumber(User.GetCurrentChannelId(), User.getUserId(), input.Text).applySchedulers()
-                    .Subscribe(unit => { }, ex => dialog.SetProgressVisibility(false));
+                    .Subscribe(unit => saved?.Invoke(), ex => dialog.SetProgressVisibility(false));
             });
             UtilAndroid.ShowSupportDialog(activity, dialog, cancelable);
         }
