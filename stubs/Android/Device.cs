@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Diagnostics.Metrics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -143,6 +145,17 @@ namespace Android
         {
             foreach (var (receiver, filter, context) in Receivers.ToList())
                 if (filter.HasAction(intent.Action)) receiver.OnReceive(context, intent);
+        }
+
+        // The phone's connection: every HTTP request of the process (HttpClient, WebClient) asks this proxy its way; while the
+        // network is off it is sent to a port that nobody answers, so that it fails as with no connection.
+        static readonly IWebProxy connection = HttpClient.DefaultProxy = new Connection(HttpClient.DefaultProxy);
+
+        sealed class Connection(IWebProxy system) : IWebProxy
+        {
+            public ICredentials Credentials { get => system.Credentials; set => system.Credentials = value; }
+            public System.Uri GetProxy(System.Uri uri) => current?.Online == false ? new("http://127.0.0.1:9") : system.GetProxy(uri);
+            public bool IsBypassed(System.Uri uri) => current?.Online != false && system.IsBypassed(uri);
         }
 
         // The app's HTTP requests still open, counted from the runtime's own HTTP metrics: the network is busy while one is.

@@ -20,6 +20,8 @@ namespace Stubs.Server
             .ToDictionary(Path.GetFileNameWithoutExtension, f => JsonNode.Parse(File.ReadAllText(f)));
         static readonly SemaphoreSlim one = new SemaphoreSlim(1);
         static readonly string[] appTypes = { "android", "ios" };
+        // The requests that reached the server; each is also written to its output.
+        public static int Requests;
 
         public static void Main(string[] args)
         {
@@ -36,6 +38,8 @@ namespace Stubs.Server
             app.Urls.Add("http://127.0.0.1:" + port);
             app.Use(async (c, next) =>
             {
+                Interlocked.Increment(ref Requests);
+                Console.WriteLine(c.Request.Method + " " + c.Request.Path + c.Request.QueryString);
                 await one.WaitAsync();
                 try { await next(c); }
                 finally { one.Release(); }

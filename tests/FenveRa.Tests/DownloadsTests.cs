@@ -68,7 +68,9 @@ namespace FenveRa.Tests
             device.Tap("Weekly Bulletin");
             Assert.True(device.PumpUntil(() => !UtilitiesClass.isPdfMissing(ButtonType.Pdf, "20"), 30000));
             Open("12", MovieFragment.newInstance("102"), "Harbour Lights");
+            device.Pump();
             device.Online = false;
+            var requests = ServerApp.Requests;
             device.Tap("Play");
             device.Tap("Go Offline");
             Assert.True(device.PumpUntil(() => device.Top != nav && device.Top is NavigationActivity));
@@ -87,6 +89,7 @@ namespace FenveRa.Tests
             Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity));
             Shows(file);
             device.Back();
+            Assert.Equal(requests, ServerApp.Requests);
 
             device.Online = true;
             device.Tap("Trailer");
