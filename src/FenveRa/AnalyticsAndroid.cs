@@ -1,15 +1,16 @@
-using System;
+using Android.App;
+using Android.Gms.Analytics;
 using Utilities;
 
 namespace FenveRa
 {
     /// <summary>
-    /// Analytics is an outside service: the events are written to the log and sent nowhere.
+    /// Sends screen views, events and exceptions to the analytics service through the tracker of the current channel.
     /// </summary>
     public class AnalyticsAndroid : IAnalytics
     {
         private static AnalyticsAndroid instance;
-        private string trackingId;
+        private Tracker tracker;
 
         public static AnalyticsAndroid getInstance()
         {
@@ -18,22 +19,23 @@ namespace FenveRa
 
         public void setCurrentAppTracker(string trackingId)
         {
-            this.trackingId = trackingId;
+            tracker = GoogleAnalytics.GetInstance(Application.Context).NewTracker(trackingId);
         }
 
         public void sendScreenView(GaConst.ScreenName screenType)
         {
-            Console.WriteLine("Analytics " + trackingId + " screen: " + screenType);
+            tracker?.SetScreenName(screenType.ToString());
+            tracker?.Send(new HitBuilders.ScreenViewBuilder().Build());
         }
 
         public void sendEvent(AnalyticsEvent @event)
         {
-            Console.WriteLine("Analytics " + trackingId + " event: " + @event.category + " " + @event.action + " " + @event.label + " " + @event.value);
+            tracker?.Send(new HitBuilders.EventBuilder().SetCategory(@event.category.ToString()).SetAction(@event.action.ToString()).SetLabel(@event.label).Build());
         }
 
         public void sendException(string description, bool isFatal)
         {
-            Console.WriteLine("Analytics " + trackingId + " exception" + (isFatal ? " (fatal): " : ": ") + description);
+            tracker?.Send(new HitBuilders.ExceptionBuilder().SetDescription(description).SetFatal(isFatal).Build());
         }
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using Android.Content;
 using Android.Preferences;
+using Firebase.Iid;
 using Utilities;
 
 namespace FenveRa
 {
     /// <summary>
-    /// Stands in for the push service's registration: the device's token is made once, kept in the preferences and registered with the server.
+    /// The push service's token for this device, kept in the preferences and registered with the server whenever it is new.
     /// </summary>
     public static class FirebaseRegistrationHelper
     {
@@ -15,10 +16,9 @@ namespace FenveRa
         public static string getRegistrationToken(Context context)
         {
             var prefs = PreferenceManager.GetDefaultSharedPreferences(context);
-            var token = prefs.GetString(REGISTRATION_TOKEN, null);
-            if (token == null)
+            var token = FirebaseInstanceId.Instance.Token;
+            if (prefs.GetString(REGISTRATION_TOKEN, null) != token)
             {
-                token = Guid.NewGuid().ToString("N");
                 var editor = prefs.Edit();
                 editor.PutString(REGISTRATION_TOKEN, token);
                 editor.Apply();
