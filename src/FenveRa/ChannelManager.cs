@@ -61,14 +61,15 @@ namespace FenveRa
         }
 
         /// <summary>
-        /// Does nothing for null. When given a channel it saves it as current, recolours the
-        /// navigation and writes it to that channel's file store.
+        /// Does nothing for null. When given a channel it saves it as current, selects its analytics
+        /// tracker, recolours the navigation and writes it to that channel's file store.
         /// </summary>
         public static void changeChannel(NavigationActivity navActivity, Channel channel)
         {
             if (channel != null)
             {
                 User.saveCurrentChannel(channel);
+                AnalyticsAndroid.getInstance().setCurrentAppTracker(channel.analysisTrackingId);
                 navActivity.changeChannelColours();
 
                 // also save the new channel to its local file store

@@ -65,6 +65,7 @@ namespace Utilities
         public void init(Channel channel, ChannelSubscription subscription, ThemeModel theme)
         {
             User.saveCurrentChannel(channel);
+            AnalyticsAndroid.getInstance().setCurrentAppTracker(channel.analysisTrackingId);
             User.saveCurrentSubscription(subscription);
             User.saveCurrentTheme(theme);
             User.saveOrganisationPrefs(channel.name, channel.id);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reactive.Linq;
 using Android;
+using Android.Gms.Analytics;
 using Android.App;
 using Android.Content;
 using Android.Preferences;
@@ -82,25 +83,17 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void AnalyticsLogsScreenViewsAndEvents()
+        public void AnalyticsSendsScreenViewsAndEventsToTheChannelsTracker()
         {
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                var device = new Device(ServerFixture.DataDir);
-                ServerFixture.StartMainScreen(device);
-                Show(device, "event_detail_fragment", "5003");
-                Assert.True(device.PumpUntil(() => device.Screen().Contains("Youth Games Night")));
-                device.Tap("Add to Calendar");
-                device.Quit();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Matches("(?s)screen: EventInfo.*event: .*Youth Games Night", log.ToString());
+            var sent = GoogleAnalytics.Sent.Count;
+            var device = new Device(ServerFixture.DataDir);
+            ServerFixture.StartMainScreen(device);
+            Show(device, "event_detail_fragment", "5003");
+            Assert.True(device.PumpUntil(() => device.Screen().Contains("Youth Games Night")));
+            device.Tap("Add to Calendar");
+            device.Quit();
+            var hits = GoogleAnalytics.Sent.Skip(sent).Select(h => h["&tid"] + " " + h["&t"] + " " + h.GetValueOrDefault("&cd") + " " + h.GetValueOrDefault("&el"));
+            Assert.Matches("(?s)UA-1020-1 screenview EventInfo.*UA-1020-1 event .*Youth Games Night", string.Join("\n", hits));
         }
     }
 }
