@@ -81,7 +81,7 @@ namespace FenveRa
 
             // A missing asset becomes a single-value observable so the zip below still emits once.
             var deleteMovieObservable = videoAsset != null ?
-                AvAssetRepository.Instance.DeleteVideoAsset(videoAsset, episodeId, channelId, videoFileName, VideoAssetType.Movie) :
+                AvAssetRepository.Instance.DeleteVideoAsset(videoAsset, episodeId, channelId, videoFileName, VideoAssetType.MiniMedia) :
                 Observable.Return(Unit.Default);
 
             var deleteAudioObservable = audioAsset != null ?
@@ -170,6 +170,57 @@ namespace FenveRa
             base.RefreshUIAfterDelete(v);
             v.SetOnClickListener(
                   new MovieDownloadClickListener(navActivity, movie));
+        }
+    }
+
+    /// <summary>
+    /// Deletes a downloaded season episode with its thumbnail and video; the season's artwork goes with its last episode.
+    /// </summary>
+    public class SeasonEpisodeDeleteListener : DeleteListener<VideoAsset>
+    {
+        readonly SeasonEpisode episode;
+        readonly string thumbFilePath;
+        readonly string videoFilePath;
+
+        public SeasonEpisodeDeleteListener(NavigationActivity navActivity, SeasonEpisode episode) : base(navActivity)
+        {
+            this.episode = episode;
+            thumbFilePath = PathUtil.GetEpisodeThumbPath(channelId, "season", episode.id);
+            videoFilePath = PathUtil.GetEpisodeVideoFilePath(channelId, "season", episode.id);
+        }
+
+        public override IObservable<VideoAsset> GetAssetObservable()
+        {
+            return AvAssetRepository.Instance.GetLocalVideoAsset(episode.id, channelId, VideoAssetType.Episode);
+        }
+
+        public override void DeleteFiles()
+        {
+            File.Delete(thumbFilePath);
+            File.Delete(videoFilePath);
+        }
+
+        public override void DeleteAsset()
+        {
+            var deleteVideoObservable = AvAssetRepository.Instance.DeleteVideoAsset(assetToDelete, episode.id, channelId, videoFilePath, VideoAssetType.Episode);
+            var deleteEpisodeObservable = SeasonEpisodeRepository.Instance.DeleteEpisode(episode, channelId);
+            RxUtil.applySchedulers(Observable.Zip(deleteVideoObservable, deleteEpisodeObservable, (videoOb, episodeOb) => episodeOb)
+                .SelectMany(_ => SeasonEpisodeDataStore.IsSeasonEmpty(episode.seasonId)))
+                .Subscribe(isSeasonEmpty =>
+                {
+                    if (isSeasonEmpty)
+                    {
+                        File.Delete(PathUtil.GetParentThumbPath(channelId, "season", episode.seasonId));
+                        File.Delete(PathUtil.GetMovieOrSeasonBannerPath(channelId, "season", episode.seasonId));
+                    }
+                    ShowDeleteSuccessDialog();
+                });
+        }
+
+        protected override void RefreshUIAfterDelete(View v)
+        {
+            base.RefreshUIAfterDelete(v);
+            v.SetOnClickListener(new SeasonEpisodeDownloadClickListener(navActivity, episode));
         }
     }
 }

@@ -112,7 +112,7 @@ namespace FenveRa
                 {
                     UtilAndroid.showDefaultDialog(navActivity, refusals[result].title, refusals[result].message);
                 }
-            }, ex => UtilAndroid.showDefaultDialog(navActivity, Constants.TITLE_INTERNET, Constants.MESSAGE_INTERNET));
+            }, ex => UtilAndroid.HandleUnauthorizeOrForbiddenError(navActivity, false, ex as ApiException));
         }
     }
 

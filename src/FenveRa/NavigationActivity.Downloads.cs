@@ -38,7 +38,7 @@ namespace FenveRa
 
         public void DownloadNextItem(SeasonEpisode episode, Season season, VideoAsset video, string channelId)
         {
-            new SeasonEpisodeDownloader(new AndroidDownloadCallback(this, PathUtil.GetEpisodeVideoFilePath(channelId, "season", episode.id))).download(episode, season, video, channelId);
+            new SeasonEpisodeDownloader(SeasonEpisodeDownloadClickListener.Callback(this, episode, channelId)).download(episode, season, video, channelId);
         }
 
         public bool EnoughSpaceForDownload(VideoAsset videoAsset, AudioAsset audioAsset = null)

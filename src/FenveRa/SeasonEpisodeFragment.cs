@@ -69,7 +69,6 @@ namespace FenveRa
 
         public void hideInsights() => Hide(tvInsights);
 
-        // The download is the downloads issue's (the downloaders).
         public void playVideo(VideoAsset asset, string name, FilePath thumbPath) => AVPlayerUtil.playVideo(Activity, asset, name, id);
 
         public void startDownload(VideoAsset asset)
@@ -86,7 +85,9 @@ namespace FenveRa
         {
             var os = UtilAndroid.getOsVersion();
             btnPlay.Click += (s, e) => presenter.playFeature(User.isLoggedIn, translation, os, true);
-            btnDownload.Click += (s, e) => presenter.startDownload(User.isLoggedIn, translation, os, true);
+            var downloaded = AvAssetRepository.Instance.VideoIsDownloaded(translation.id, User.GetCurrentChannelId(), VideoAssetType.Episode);
+            btnDownload.Text = downloaded ? "Delete download" : "Download";
+            btnDownload.SetOnClickListener(downloaded ? new SeasonEpisodeDeleteListener(navigationActivity, translation) : new SeasonEpisodeDownloadClickListener(navigationActivity, translation));
             btnWatchlist.Click += (s, e) => presenter.addToWatchlist(User.isLoggedIn, translation.name);
         }
     }

@@ -9,6 +9,7 @@ using Android.OS;
 using Android.Views;
 using AndroidX.Fragment.App;
 using Com.Google.Android.Exoplayer2.Upstream;
+using Newtonsoft.Json;
 using Utilities;
 using Uri = Android.Net.Uri;
 
@@ -80,7 +81,7 @@ namespace FenveRa
                     showDefaultDialog(activity, Constants.ASK_FOR_LOGIN_TITLE, Constants.ASK_FOR_LOGIN_PLAYER_MSG);
                     break;
                 case 403:
-                    showDefaultDialog(activity, voucherOnly ? Constants.ENTITLEMENT_NOT_OWNED_VOUCHER_ONLY_TITLE : Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE, ex.Message);
+                    showDefaultDialog(activity, voucherOnly ? Constants.ENTITLEMENT_NOT_OWNED_VOUCHER_ONLY_TITLE : Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE, JsonConvert.DeserializeObject<ErrorMessage>(ex.Message).message);
                     break;
                 default:
                     showDefaultDialog(activity, Constants.TITLE_INTERNET, Constants.MESSAGE_INTERNET);

@@ -27,7 +27,8 @@ namespace Stubs.Server
             g.MapGet("/carousels/rows/{id}", (HttpContext c, string id) =>
                 Send(c, data["rows"][id] == null ? null : new JsonArray(data["rows"][id]["items"].AsArray().Select(Item).ToArray())));
             g.MapGet("/episode/byType/{type}", (HttpContext c, string type) => Channel(Q(c, "channelPartnerId")) == null ? Results.NotFound()
-                : Send(c, new JsonArray(Seasons().Where(s => (string)s["channelPartnerId"] == Q(c, "channelPartnerId") && (int)s["typeId"] == 46002)
+                : Send(c, new JsonArray(Seasons().Where(s => MediaChannel(s) == Q(c, "channelPartnerId")
+                    && (int)s["typeId"] == type switch { "45001" => FilmType, "45002" => 46001, "45003" => 46002, _ => 0 })
                     .SelectMany(s => s["episodes"].AsArray().Select(e => Episode(s, e, Includes(c), ""))).ToArray())));
         }
 
