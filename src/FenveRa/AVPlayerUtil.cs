@@ -1,6 +1,7 @@
 using System;
 using Android.App;
 using Android.Content;
+using Android.OS;
 using Com.Google.Android.Exoplayer2;
 using Newtonsoft.Json;
 using Utilities;
@@ -81,11 +82,23 @@ namespace FenveRa
             context.SendBroadcast(new Intent("broadcast_hide_controller"));
         }
 
+        static int progressRun;
+
         static void sendPlayState(Context context)
         {
             context.SendBroadcast(new Intent("broadcast_toggle_play_pause").PutExtra("args_is_playing", audioPlayer.PlayWhenReady));
-            context.SendBroadcast(new Intent("broadcast_update_progress_bar").PutExtra("args_current_progress_out_of_1000", 0)
+            sendProgress(context, ++progressRun);
+        }
+
+        // While the audio plays, the bar gets its position out of the title's length every second.
+        static void sendProgress(Context context, int run)
+        {
+            if (run != progressRun)
+                return;
+            context.SendBroadcast(new Intent("broadcast_update_progress_bar").PutExtra("args_current_progress_out_of_1000", (int)(audioPlayer.CurrentPosition * 1000 / audioPlayer.Duration))
                 .PutExtra("args_current_position_ms", audioPlayer.CurrentPosition));
+            if (audioPlayer.PlayWhenReady && audioPlayer.PlaybackState != Player.StateEnded)
+                new Handler(Looper.MainLooper).PostDelayed(() => sendProgress(context, run), 1000);
         }
     }
 

@@ -12,6 +12,7 @@ namespace FenveRa
     {
         readonly TextView title, position;
         readonly Button playPause;
+        readonly ProgressBar progress;
 
         public AudioControllerBar(Context context) : base(context)
         {
@@ -21,6 +22,7 @@ namespace FenveRa
             AddView(playPause = new Button(context));
             var stop = new Button(context) { Text = "Stop" };
             AddView(stop);
+            AddView(progress = new ProgressBar(context) { Indeterminate = false, Max = 1000 });
             AddView(position = new TextView(context));
             playPause.Click += (s, e) => AVPlayerUtil.toggleAudio(context);
             stop.Click += (s, e) => AVPlayerUtil.stopAudio(context);
@@ -36,6 +38,10 @@ namespace FenveRa
 
         public void togglePlayPause(bool isPlaying) => playPause.Text = isPlaying ? "Pause" : "Play";
 
-        public void updateProgressBar(int currentProgressOutOf1000, long currentPositionMs) => position.Text = TimeSpan.FromMilliseconds(currentPositionMs).ToString(@"m\:ss");
+        public void updateProgressBar(int currentProgressOutOf1000, long currentPositionMs)
+        {
+            progress.Progress = currentProgressOutOf1000;
+            position.Text = TimeSpan.FromMilliseconds(currentPositionMs).ToString(@"m\:ss");
+        }
     }
 }

@@ -13,15 +13,17 @@ namespace FenveRa
 {
     /// <summary>
     /// Plays a video or audio asset from where the profile left it; a DRM asset asks the licence server through
-    /// CastLabMediaDrmCallback and keeps its stream's heartbeat; stopping saves the position.
+    /// CastLabMediaDrmCallback and keeps its stream's heartbeat; the time bar shows and moves the position;
+    /// stopping saves the position, and the end of the title deletes it.
     /// </summary>
     [Activity(Label = "Player")]
-    public class ExoPlayerActivity : BaseActivity
+    public class ExoPlayerActivity : BaseActivity, IPlayerEventListener, SeekBar.IOnSeekBarChangeListener
     {
         public const string EXTRA_ASSET = "player_asset", EXTRA_NAME = "player_name", EXTRA_EPISODE_ID = "player_episode_id";
         public SimpleExoPlayer player { get; private set; }
         VideoAsset asset;
         string episodeId;
+        SeekBar timeBar;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -41,9 +43,12 @@ namespace FenveRa
                     .PutExtra(ConstAndroid.EXTRA_APPEAL_ID, Intent.GetStringExtra(ConstAndroid.PLAYER_DONATE_APPEAL_ID)));
                 root.AddView(donate);
             }
+            root.AddView(timeBar = new SeekBar(this));
+            timeBar.SetOnSeekBarChangeListener(this);
             SetContentView(root);
             player = new SimpleExoPlayer { PlayWhenReady = true };
             player.SetMediaItem(MediaItem.FromUri(url));
+            player.AddListener(this);
             if (asset.drm != null)
             {
                 player.SetDrmSessionManager(new DefaultDrmSessionManager(C.WidevineUuid, new CastLabMediaDrmCallback(this, new DefaultHttpDataSourceFactory("FenveRa"),
@@ -52,7 +57,32 @@ namespace FenveRa
             }
             player.SeekTo(asset.lastPosition * 1000);
             player.Prepare();
+            timeBar.Max = (int)(player.Duration / 1000);
+            ShowPosition();
         }
+
+        void ShowPosition()
+        {
+            timeBar.Progress = (int)(player.CurrentPosition / 1000);
+            if (player.PlaybackState == Player.StateReady)
+                new Handler().PostDelayed(ShowPosition, 1000);
+        }
+
+        public void OnPlaybackStateChanged(int state)
+        {
+            if (state == Player.StateEnded && asset.entitlementId != null)
+                PlayerApi.getDeleteTimerObservable(User.getCurrentProfileId(), asset.entitlementId, episodeId).applySchedulers().Subscribe(_ => { }, ex => { });
+        }
+
+        public void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser)
+        {
+            if (fromUser)
+                player.SeekTo(progress * 1000L);
+        }
+
+        public void OnStartTrackingTouch(SeekBar seekBar) { }
+
+        public void OnStopTrackingTouch(SeekBar seekBar) { }
 
         public override GaConst.ScreenName getScreenName()
         {
@@ -61,8 +91,8 @@ namespace FenveRa
 
         protected override void OnStop()
         {
-            if (asset.entitlementId != null)
-                PlayerApi.getUpdateTimerObservable(User.getCurrentProfileId(), asset.entitlementId, (int)(player.CurrentPosition / 1000), episodeId).applySchedulers().Subscribe(_ => { });
+            if (asset.entitlementId != null && player.PlaybackState != Player.StateEnded)
+                PlayerApi.getUpdateTimerObservable(User.getCurrentProfileId(), asset.entitlementId, (int)(player.CurrentPosition / 1000), episodeId).applySchedulers().Subscribe(_ => { }, ex => { });
             if (asset.drm != null)
                 PlayerApi.getHeartbeatObservable(false, asset.drm.sessionId).applySchedulers().Subscribe(_ => { });
             player.Release();
