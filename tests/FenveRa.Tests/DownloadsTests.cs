@@ -50,6 +50,8 @@ namespace FenveRa.Tests
             AvAssetRepository.Instance.DeleteAllAssets().Wait();
             MovieRepository.Instance.DeleteAllMovies().Wait();
             MiniMediaRepository.Instance.DeleteAllEpisodes().Wait();
+            SeasonEpisodeRepository.Instance.DeleteAllEpisodes().Wait();
+            SeasonRepository.Instance.DeleteAllSeasons().Wait();
             User.clearData();
         }
 
@@ -103,6 +105,35 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void SeasonEpisodeDownloadsListsUnderSeasonPlaysOfflineAndIsDeleted()
+        {
+            var file = PathUtil.GetEpisodeVideoFilePath("20", "season", "2012");
+            Open("12", SeasonEpisodeFragment.newInstance("2012"), "A gift that cannot be earned.");
+            device.Tap("Download");
+            Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            device.Tap("OK");
+            Menu("Downloads");
+            device.Tap("Season");
+            Shows("Living Water");
+            device.Tap("Living Water");
+            Shows("2. Grace");
+            device.Online = false;
+            device.Tap("2. Grace");
+            Shows("button \"Delete download\"");
+            device.Tap("Play");
+            Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity));
+            Shows(file);
+            device.Back();
+
+            device.Online = true;
+            device.Tap("Delete download");
+            device.Tap("Delete");
+            Shows("Download Deleted");
+            Assert.False(File.Exists(file));
+            Assert.False(AvAssetRepository.Instance.VideoIsDownloaded("2012", "20", VideoAssetType.Episode));
+        }
+
+        [Fact]
         public void MovieDownloadIsRefusedToAGuestARestrictedProfileAndForADrmTitle()
         {
             Open(null, MovieFragment.newInstance("101"), "The Long Road Home");
@@ -123,7 +154,7 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void EpisodeDownloadsWithItsDocumentReadsThemAndIsDeletedAPaidOnesDocumentIsRefused()
+        public void EpisodeDownloadsWithItsDocumentReadsThemAndIsDeletedLeavingNothingToPlayAPaidOnesDocumentIsRefused()
         {
             var pdf = PathUtil.GetPdfFilePath("20", "3011", "Sermon notes", false);
             Open("12", SeriesFragment.NewInstance("301"), "Anchored in Hope");
@@ -150,6 +181,10 @@ namespace FenveRa.Tests
             Assert.False(MiniMediaRepository.Instance.MiniMediaIsDownloaded("3011", "20"));
 
             device.Tap("OK");
+            TapIn("Anchored in Hope", "Watch");
+            Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity));
+            Shows("/media/3011.mpd");
+            device.Back();
             TapIn("Nets on the Other Side", "Read");
             Shows(Constants.ENTITLEMENT_NOT_OWNED_NORMAL_TITLE);
         }

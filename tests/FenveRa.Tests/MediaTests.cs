@@ -45,14 +45,18 @@ namespace FenveRa.Tests
         public void Dispose() => User.clearData();
 
         [Fact]
-        public void MovieAndItsExtraPlayAndTheMovieResumesWhereTheProfileLeftIt()
+        public void MovieAndItsExtraPlayTheMovieResumesWhereTheProfileLeftItAndStartsOverAfterItsEnd()
         {
             Open("5", MovieFragment.newInstance("101"), "The Long Road Home");
             device.Tap("Play");
-            Plays("/media/1011.mpd").player.SeekTo(90000);
+            Plays("/media/1011.mpd").player.SeekTo(30000);
             device.Back();
             device.Tap("Play");
-            Assert.Equal(90000, Plays("/media/1011.mpd").player.CurrentPosition);
+            Assert.InRange(Plays("/media/1011.mpd").player.CurrentPosition, 30000, 59000);
+            device.Slide("The Long Road Home", 60);
+            device.Back();
+            device.Tap("Play");
+            Assert.InRange(Plays("/media/1011.mpd").player.CurrentPosition, 0, 29000);
             device.Back();
             device.Tap("Behind the Scenes 12");
             Plays("/media/1092.mpd");
