@@ -136,7 +136,7 @@ namespace FenveRa
 		public void goToEventDetail(EventItem ev)
 		{
 			Activity.RunOnUiThread(() => {
-				var f = EventDetailFragment.newInstance(ev.eventName, ev.startTime, ev.endTime, ev.description, ev.location, false);
+				var f = EventDetailFragment.newInstance(ev.eventName, ev.startTime, ev.endTime, ev.description, ev.location, false, ev.geoLocation);
 				navActivity.replaceFragment(f, "event_detail_fragment");
 			});
 		}

@@ -89,7 +89,7 @@ namespace FenveRa
         public void showMedia(List<MiniMediaEpisode> episodes)
         {
             setRow(new MediaRowDelegate("Latest media", episodes.Select(e =>
-                item(e.name, () => navigator.goToSeries(e.season.id, e.season.name, User.getCurrentChannel(), GaConst.Category.Series)))));
+                item(e.name, () => navigator.goToSeries(e.season.id, e.season.name, User.getCurrentChannel(), GaConst.Category.Carousel)))));
         }
 
         public void hideMedia()

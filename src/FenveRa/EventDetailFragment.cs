@@ -14,7 +14,7 @@ namespace FenveRa
     public class EventDetailFragment : BaseFragment
     {
         const string ID = "event_id", NAME = "event_name", START = "event_start", END = "event_end", DETAIL = "event_detail",
-            LOCATION = "event_location", IS_SERVICE = "is_service";
+            LOCATION = "event_location", IS_SERVICE = "is_service", LAT = "event_lat", LNG = "event_lng";
 
         TextView tvName, tvTime, tvLocation, tvDetail;
         EventItem ev;
@@ -26,7 +26,7 @@ namespace FenveRa
             return new EventDetailFragment { Arguments = args };
         }
 
-        public static EventDetailFragment newInstance(string name, string startTime, string endTime, string description, string location, bool isService)
+        public static EventDetailFragment newInstance(string name, string startTime, string endTime, string description, string location, bool isService, Coordinates geoLocation)
         {
             var args = new Bundle();
             args.PutString(NAME, name);
@@ -35,6 +35,8 @@ namespace FenveRa
             args.PutString(DETAIL, description);
             args.PutString(LOCATION, location);
             args.PutBoolean(IS_SERVICE, isService);
+            args.PutString(LAT, geoLocation?.lat);
+            args.PutString(LNG, geoLocation?.lng);
             return new EventDetailFragment { Arguments = args };
         }
 
@@ -57,7 +59,8 @@ namespace FenveRa
             if (id == null)
             {
                 showEvent(new EventItem { eventName = Arguments.GetString(NAME), startTime = Arguments.GetString(START), endTime = Arguments.GetString(END),
-                    description = Arguments.GetString(DETAIL), location = Arguments.GetString(LOCATION) });
+                    description = Arguments.GetString(DETAIL), location = Arguments.GetString(LOCATION),
+                    geoLocation = Arguments.GetString(LAT) == null ? null : new Coordinates { lat = Arguments.GetString(LAT), lng = Arguments.GetString(LNG) } });
             }
             else
             {
@@ -82,6 +85,7 @@ namespace FenveRa
 
         void addToCalendar()
         {
+            if (ev == null) return;
             AnalyticsAndroid.getInstance().sendEvent(GaEventFactory.getEventDetailCalendarEvent(category, ev.eventName));
             var intent = new Intent(Intent.ActionInsert, CalendarContract.Events.ContentUri);
             intent.PutExtra(CalendarContract.ExtraEventBeginTime, new DateTimeOffset(DateTime.Parse(ev.startTime)).ToUnixTimeMilliseconds());
@@ -94,6 +98,7 @@ namespace FenveRa
 
         void showDirections()
         {
+            if (ev == null) return;
             AnalyticsAndroid.getInstance().sendEvent(GaEventFactory.getEventDetailDirectionsEvent(category, ev.eventName));
             var at = ev.geoLocation == null ? "0,0" : ev.geoLocation.lat + "," + ev.geoLocation.lng;
             Activity.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("geo:" + at + "?q=" + Uri.EscapeDataString(ev.location ?? ""))));

@@ -122,7 +122,7 @@ namespace FenveRa
 
         public void goToEventDetail(EventItem ev)
         {
-            ((NavigationActivity)Activity).replaceFragment(EventDetailFragment.newInstance(ev.eventName, ev.startTime, ev.endTime, ev.description, ev.location, false), "event_detail_fragment");
+            ((NavigationActivity)Activity).replaceFragment(EventDetailFragment.newInstance(ev.eventName, ev.startTime, ev.endTime, ev.description, ev.location, false, ev.geoLocation), "event_detail_fragment");
         }
 
         class EventAdapter : TwoLinesWithChevronAdapter<EventItem>

@@ -67,6 +67,9 @@ namespace FenveRa
                 default:
                     return;
             }
+            var action = new FlexComponentAction((NavigationActivity)Activity, cmp).getActionFromComponent();
+            if (action != null)
+                view.Click += (s, e) => action();
             var lp = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, cmp.weight);
             lp.setMarginsFromArray(cmp.margins);
             parent.AddView(view, lp);

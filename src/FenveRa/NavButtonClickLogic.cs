@@ -12,11 +12,13 @@ namespace FenveRa
     {
         readonly NavigationActivity navActivity;
         readonly NavButton button;
+        readonly SystemConfig config;
 
         public NavButtonClickLogic(NavigationActivity navActivity, NavButton button, SystemFunction functions, SystemConfig config)
         {
             this.navActivity = navActivity;
             this.button = button;
+            this.config = config;
         }
 
         /// <summary>
@@ -57,17 +59,18 @@ namespace FenveRa
                         ("My Notes", () => navActivity.replaceFragment(NoteListFragment.NewInstance(NoteType.MyNote), NoteListFragment.TAG)),
                         (TextConstants.NEW_NOTE, () => navActivity.replaceFragment(NoteEditFragment.NewInstance(CreateNoteType.Create, null), "note_edit_fragment")) });
                     return false;
+                case ButtonType.audiostream1:
+                case ButtonType.audiostream2:
+                    var stream = (button.type == ButtonType.audiostream1 ? config.audiostream1 : config.audiostream2)[0];
+                    AVPlayerUtil.playAudio(navActivity, new AudioPlayModel { episode = new MiniMediaEpisode { name = stream.configItem }, contentUrl = stream.configValue });
+                    return false;
             }
             var fragment = NavButtonManager.createTab(button.type);
             ChannelManager.getChannelObservableForTab(button.type).applySchedulers().Subscribe(channel =>
             {
                 ChannelManager.changeChannel(navActivity, channel);
                 var tag = NavButtonManager.GetTagForButtonType(button.type);
-                if (fragment == null)
-                {
-                    UtilAndroid.showDefaultDialog(navActivity, button.label, "This page is not available in this version of the app.");
-                }
-                else if (navActivity.listBottomTabTags.Contains(tag))
+                if (navActivity.listBottomTabTags.Contains(tag))
                 {
                     navActivity.showTab(fragment, tag);
                 }

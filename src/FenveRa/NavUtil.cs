@@ -82,6 +82,11 @@ namespace FenveRa
                     startingFragment = EventDetailFragment.newInstance(startDataValue);
                     return Observable.Return((startingFragment, "event_detail_fragment"));
                 }
+                case "article_detail_fragment":
+                {
+                    return ArticlesApi.getArticlesModelDetailObservable(startDataValue)
+                        .Select(article => ((Fragment)NewArticlesDetailFragment.newInstance(article), "article_detail_fragment"));
+                }
                 case "notification_history_fragment":
                 {
                     startingFragment = NotificationHistoryFragment.newInstance();

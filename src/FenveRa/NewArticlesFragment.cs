@@ -47,7 +47,7 @@ namespace FenveRa
             foreach (var episode in episodes)
             {
                 var row = new Button(Context) { Text = episode.name };
-                row.Click += (s, e) => goToEpisode(episode.id, User.getCurrentChannel());
+                row.Click += (s, e) => goToSeries(episode.season.id, User.getCurrentChannel());
                 media.AddView(row);
             }
         }

@@ -19,7 +19,8 @@ namespace FenveRa
         static readonly Dictionary<string, string> startFragments = new Dictionary<string, string>
         {
             ["movie"] = "movie_fragment", ["season"] = "season_fragment", ["episode"] = "episode_fragment",
-            ["pdf"] = "web_fragment_Pdf", ["event"] = "event_detail_fragment"
+            ["pdf"] = "web_fragment_Pdf", ["event"] = "event_detail_fragment", ["minimedia"] = "series_fragment",
+            ["article"] = "article_detail_fragment"
         };
 
         // Messages are kept one at a time, in the order they came, off the UI thread.
@@ -28,9 +29,10 @@ namespace FenveRa
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
             var data = intent.Extras;
+            int.TryParse(data.GetString("id"), out var id);
             var notification = PushNotificationMapper.naoToPresenter(new PushNotificationNetwork
             {
-                id = int.Parse(data.GetString("id")),
+                id = id,
                 title = data.GetString("title"),
                 message = data.GetString("message"),
                 sentTime = data.GetString("sentTime") ?? DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"),

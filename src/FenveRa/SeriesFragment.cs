@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Android.OS;
 using Android.Views;
@@ -81,7 +82,8 @@ namespace FenveRa
 
         public void hideCopyright() => Hide(tvCopyright);
 
-        public void showOwnerChannel(string channelId) => tvOwnerChannel.Text = channelId;
+        public void showOwnerChannel(string channelId) => ChannelRepository.Instance.getChannelNames(new List<string> { channelId }).applySchedulers()
+            .Subscribe(channels => tvOwnerChannel.Text = channels[0].name);
 
         public void hideOwnerChannel() => Hide(tvOwnerChannel);
 

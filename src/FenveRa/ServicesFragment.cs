@@ -47,7 +47,7 @@ namespace FenveRa
         {
             HideEmptyTable();
             recyclerView.SetAdapter(new ServiceAdapter(Context, serviceTimes, s => navigationActivity.replaceFragment(
-                EventDetailFragment.newInstance(s.serviceName, s.startDateTime, s.endDateTime, s.serviceDetail, s.serviceLocation, true), "service_detail_fragment")));
+                EventDetailFragment.newInstance(s.serviceName, s.startDateTime, s.endDateTime, s.serviceDetail, s.serviceLocation, true, s.geoLocation), "service_detail_fragment")));
         }
 
         public void showEmptyServiceMessage()
