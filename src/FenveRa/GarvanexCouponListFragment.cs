@@ -14,13 +14,15 @@ namespace FenveRa
     /// </summary>
     public class GarvanexCouponListFragment : CustomListFragment, GarvanexCouponListPresenter.IView
     {
-        const string IS_CATEGORY = "isCategory", CATEGORY_ID = "categoryId";
+        const string IS_CATEGORY = "isCategory", CATEGORY_ID = "categoryId", COUPON_ID = "couponId";
 
         GarvanexCouponListPresenter presenter;
 
-        public static GarvanexCouponListFragment NewInstance(string isCategory, string categoryId)
+        // With a coupon id (a push link) the page opens that coupon's detail too.
+        public static GarvanexCouponListFragment NewInstance(string isCategory, string categoryId, string couponId = null)
         {
             var args = new Bundle();
+            args.PutString(COUPON_ID, couponId);
             args.PutString(IS_CATEGORY, isCategory);
             args.PutString(CATEGORY_ID, categoryId);
             return new GarvanexCouponListFragment { Arguments = args };
@@ -66,6 +68,10 @@ namespace FenveRa
             else
             {
                 presenter.FetchAllCoupons(User.GetCurrentChannelId());
+            }
+            if (Arguments.GetString(COUPON_ID) != null)
+            {
+                presenter.FetchCouponDetail(User.GetCurrentChannelId(), User.getUserId(), int.Parse(Arguments.GetString(COUPON_ID)));
             }
         }
 

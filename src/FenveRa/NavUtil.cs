@@ -87,6 +87,11 @@ namespace FenveRa
                     return ArticlesApi.getArticlesModelDetailObservable(startDataValue)
                         .Select(article => ((Fragment)NewArticlesDetailFragment.newInstance(article), "article_detail_fragment"));
                 }
+                case "coupon_fragment":
+                {
+                    startingFragment = GarvanexCouponListFragment.NewInstance(null, null, startDataValue);
+                    return Observable.Return((startingFragment, "coupon_fragment"));
+                }
                 case "notification_history_fragment":
                 {
                     startingFragment = NotificationHistoryFragment.newInstance();

@@ -20,7 +20,7 @@ namespace FenveRa
         {
             ["movie"] = "movie_fragment", ["season"] = "season_fragment", ["episode"] = "episode_fragment",
             ["pdf"] = "web_fragment_Pdf", ["event"] = "event_detail_fragment", ["minimedia"] = "series_fragment",
-            ["article"] = "article_detail_fragment"
+            ["article"] = "article_detail_fragment", ["coupon"] = "coupon_fragment"
         };
 
         // Messages are kept one at a time, in the order they came, off the UI thread.
