@@ -79,6 +79,9 @@ namespace FenveRa.Tests
             device.Tap("City Campus");
             Shows(device, "Upcoming events");
             Assert.Contains("Community Dinner", device.Screen());
+            device.Tap("Anchored in Hope");
+            Shows(device, "Messages from our Sunday services.");
+            device.Back();
             device.Tap("The Long Road Home");
             Assert.True(device.PumpUntil(() => nav.currentFragmentTag == "movie_fragment"));
             Shows(device, "A fisherman walks");
@@ -96,6 +99,9 @@ namespace FenveRa.Tests
             device.Tap("Easter at Grace Harbour");
             Shows(device, "Easter Sunday, 9am and 11am");
             Assert.Equal("flex_layout_fragment", nav.currentFragmentTag);
+            device.Tap("Watch last year's service");
+            Shows(device, "/media/3011.mpd");
+            device.Back();
             device.Back();
             device.Tap("Living Water");
             Assert.True(device.PumpUntil(() => nav.currentFragmentTag == "season_fragment"));

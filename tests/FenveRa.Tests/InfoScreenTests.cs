@@ -48,7 +48,7 @@ namespace FenveRa.Tests
             device.Tap("Directions");
             Assert.StartsWith("geo:-41.2866,174.7760?q=City%20Campus", device.Opened.Last().Data.ToString());
 
-            device = Open(EventDetailFragment.newInstance("Carols", "2026-12-24 19:00:00", "2026-12-24 20:30:00", "Candles", "Hall", false), "event_detail_fragment");
+            device = Open(EventDetailFragment.newInstance("Carols", "2026-12-24 19:00:00", "2026-12-24 20:30:00", "Candles", "Hall", false, null), "event_detail_fragment");
             Assert.Contains("Thu 24 Dec 2026, 7:00 PM - 8:30 PM", device.Screen());
             device.Tap("Add to Calendar");
             Assert.Equal(Intent.ActionInsert, device.Opened.Last().Action);

@@ -147,5 +147,14 @@ namespace FenveRa.Tests
             device.Tap("Nets on the Other Side");
             Shows("Messages from our Sunday services.");
         }
+
+        [Fact]
+        public void ListenLivePlaysTheChannelsAudioStream()
+        {
+            nav = ServerFixture.StartMainScreen(device);
+            device.Tap("More");
+            device.Tap("Listen Live");
+            Shows("\"Listen Live | \"");
+        }
     }
 }

@@ -57,15 +57,17 @@ namespace FenveRa.Tests
         {
             var device = new Device(ServerFixture.DataDir);
             ServerFixture.StartMainScreen(device);
-            foreach (var (action, key, screen) in new[] { ("movie", "seasonId", typeof(MovieFragment)), ("season", "seasonId", typeof(SeasonFragment)),
-                ("episode", "episodeId", typeof(SeasonEpisodeFragment)), ("pdf", "pdfUrl", typeof(WebFragment)), ("event", "eventId", typeof(EventDetailFragment)),
-                ("coupon", "couponId", null), ("article", "articleId", null), (null, null, null) })
+            foreach (var (action, x, screen) in new[] { ("movie", "x", typeof(MovieFragment)), ("season", "x", typeof(SeasonFragment)),
+                ("episode", "x", typeof(SeasonEpisodeFragment)), ("pdf", "x", typeof(WebFragment)), ("event", "x", typeof(EventDetailFragment)),
+                ("minimedia", "301", typeof(SeriesFragment)), ("coupon", "501", typeof(GarvanexCouponListFragment)), ("article", "801", typeof(NewArticlesDetailFragment)), (null, "x", null) })
             {
-                var p = new CloudMessageParams { action = action, seasonId = "x", episodeId = "x", pdfUrl = "x", eventId = "x", couponId = "x", articleId = "x" };
+                var p = new CloudMessageParams { action = action, seasonId = x, episodeId = x, pdfUrl = x, eventId = x, couponId = x, articleId = x };
                 var n = PushNotificationMapper.naoToPresenter(new PushNotificationNetwork { id = 1, sentTime = "2025-11-02 09:00:00", parameters = p });
-                Assert.Equal(action == null ? null : "x", n.actionData);
+                Assert.Equal(action == null ? null : x, n.actionData);
                 var link = PushMessagingService.linkIntent(Application.Context, n);
-                Assert.Equal(screen, link == null ? null : NavUtil.getStartingData(link.Extras, 0).Wait().Item1.GetType());
+                Type opened = null;
+                if (link != null) NavUtil.getStartingData(link.Extras, 0).Subscribe(start => opened = start.Item1.GetType());
+                Assert.True(device.PumpUntil(() => opened == screen), action);
             }
         }
 
