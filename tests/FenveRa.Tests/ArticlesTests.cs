@@ -26,6 +26,9 @@ namespace FenveRa.Tests
             var device = Open(ButtonType.Articles, "Home");
             void See(params string[] texts) => Assert.True(device.PumpUntil(() => texts.All(device.Screen().Contains)), string.Join(", ", texts));
             See("button \"Anchored in Hope\"", "Who we are and how to find us");
+            device.Tap("Anchored in Hope");
+            See("Sunday Sermons", "Messages from our Sunday services.");
+            device.Back();
             device.Tap("Welcome to Grace Harbour\nWho we are and how to find us");
             See("City Campus | Church Life | News | 2026-11-29", "images/logo.png", "images/banner.png", "Everyone is welcome.\nWe meet every Sunday at 10am by the harbour.");
             var banner = ServerFixture.App.Urls.First() + "/images/banner.png";
