@@ -82,6 +82,16 @@ namespace FenveRa
                     startingFragment = EventDetailFragment.newInstance(startDataValue);
                     return Observable.Return((startingFragment, "event_detail_fragment"));
                 }
+                case "article_detail_fragment":
+                {
+                    return ArticlesApi.getArticlesModelDetailObservable(startDataValue)
+                        .Select(article => ((Fragment)NewArticlesDetailFragment.newInstance(article), "article_detail_fragment"));
+                }
+                case "coupon_fragment":
+                {
+                    startingFragment = GarvanexCouponListFragment.NewInstance(null, null, startDataValue);
+                    return Observable.Return((startingFragment, "coupon_fragment"));
+                }
                 case "notification_history_fragment":
                 {
                     startingFragment = NotificationHistoryFragment.newInstance();
