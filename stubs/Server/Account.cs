@@ -12,6 +12,8 @@ namespace Stubs.Server
     public static partial class ServerApp
     {
         public static readonly Dictionary<string, (string code, DateTime expires)> ResetCodes = new();
+        // The tokens issued at login, each with its user's id; kept in memory.
+        static readonly Dictionary<string, string> issuedTokens = new();
 
         static JsonArray Users => db["account"]["users"].AsArray();
 
@@ -19,6 +21,16 @@ namespace Stubs.Server
 
         static JsonObject UserByEmail(string email) =>
             Users.Select(u => u.AsObject()).FirstOrDefault(u => string.Equals((string)u["email"], email?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        // The user a token was issued to at login, or null.
+        static string TokenUser(string token)
+        {
+            lock (issuedTokens) return token != null && issuedTokens.TryGetValue(token, out var id) ? id : null;
+        }
+
+        // Whether the request's bearer token was issued to the given user.
+        static bool Issued(HttpContext c, string userId) =>
+            userId != null && TokenUser(c.Request.Headers.Authorization.ToString() is var a && a.StartsWith("Bearer ") ? a[7..] : null) == userId;
 
         static JsonObject Pick(JsonObject o, params string[] keys) => new(keys.Where(o.ContainsKey).Select(k => KeyValuePair.Create(k, o[k]?.DeepClone())));
 
@@ -34,6 +46,7 @@ namespace Stubs.Server
                     return Status(401, "Your email or password is incorrect.");
                 var account = Pick(user, "firstName", "lastName", "membershipNo");
                 account["token"] = "token-" + user["id"] + "-" + Guid.NewGuid().ToString("N");
+                lock (issuedTokens) issuedTokens[(string)account["token"]] = (string)user["id"];
                 account["user_id"] = (string)user["id"];
                 return Send(c, account);
             });
@@ -96,7 +109,7 @@ namespace Stubs.Server
                 user["password"] = (string)body["password"];
                 return Results.Ok();
             });
-            g.MapGet("/account/{id}", (HttpContext c, string id) =>
+            g.MapGet("/account/{id}", (HttpContext c, string id) => AsUser(c, id, () =>
             {
                 var user = User(id);
                 if (user == null)
@@ -104,13 +117,15 @@ namespace Stubs.Server
                 var model = Pick(user, "firstName", "lastName", "email", "attributes");
                 model["userId"] = id;
                 return Send(c, model);
-            });
+            }));
             g.MapPut("/account/{id}", async (HttpContext c, string id) =>
             {
                 var body = await JsonNode.ParseAsync(c.Request.Body);
                 var user = User(id);
                 if (user == null)
                     return Results.NotFound();
+                if (!Issued(c, id))
+                    return Results.Unauthorized();
                 if (UserByEmail((string)body["email"]) is { } other && other != user)
                     return Status(400, "This email address has already been taken.");
                 foreach (var key in new[] { "firstName", "lastName", "email" }.Where(k => !string.IsNullOrEmpty((string)body[k])))
@@ -125,6 +140,8 @@ namespace Stubs.Server
                 var user = User((string)body["userId"]);
                 if (user == null)
                     return Results.NotFound();
+                if (!Issued(c, (string)body["userId"]))
+                    return Results.Unauthorized();
                 user["membershipNo"] = (string)body["membershipNo"];
                 return Results.Ok();
             });

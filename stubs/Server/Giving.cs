@@ -12,9 +12,10 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        // Gifts waiting for their checkout page, by token; gifts made (payments) and recurring gifts, kept in memory per user.
+        // Gifts waiting for their checkout, by token; gifts made (payments) and recurring gifts per user (data/gifts.json), kept in memory.
         static readonly Dictionary<string, JsonObject> giftsByToken = new();
-        static readonly List<JsonObject> payments = new(), recurringGifts = new();
+
+        static IEnumerable<JsonObject> Gifts(string key) => db["gifts"][key].AsArray().Select(g => g.AsObject());
 
         // The appeals each channel gives to (data/appeals.json), each for one site.
         static void MapGiving(RouteGroupBuilder g)
@@ -32,7 +33,7 @@ namespace Stubs.Server
                 var body = (await JsonNode.ParseAsync(c.Request.Body)).AsObject();
                 string userId = (string)body["id"], channelId = (string)body["channelId"], interval = (string)body["interval"] ?? "";
                 var appeal = ByChannel("appeals", channelId, "[]")?.AsArray().FirstOrDefault(a => (string)a["id"] == (string)body["appealId"] && (string)a["siteId"] == (string)body["siteId"]);
-                if (!string.IsNullOrEmpty(userId) && (User(userId) == null || !((string)body["token"] ?? "").StartsWith("token-" + userId + "-")))
+                if (!string.IsNullOrEmpty(userId) && (User(userId) == null || TokenUser((string)body["token"]) != userId))
                     return Status(401, "Please log in again.");
                 if (appeal == null || !double.TryParse((string)body["amount"], NumberStyles.Float, CultureInfo.InvariantCulture, out var amount) || amount < 1
                     || (interval != "" && ((bool?)appeal["isRecurring"] != true || interval != "week" && interval != "month"))
@@ -45,26 +46,26 @@ namespace Stubs.Server
                 giftsByToken[token] = new JsonObject
                 {
                     ["userId"] = userId ?? "", ["channelId"] = channelId, ["appeals_id"] = (string)appeal["id"], ["appeal_name"] = (string)appeal["name"],
-                    ["tra_amount"] = cents.ToString(CultureInfo.InvariantCulture), ["interval"] = interval, ["startDate"] = start.ToString("yyyy-MM-dd"), ["opened"] = false
+                    ["tra_amount"] = cents.ToString(CultureInfo.InvariantCulture), ["interval"] = interval, ["startDate"] = start.ToString("yyyy-MM-dd"), ["paid"] = false
                 };
                 return Send(c, new JsonObject { ["token"] = token });
             });
             g.MapGet("/financials/summary/customer/recentTransactions/{uid}/{cid}", (HttpContext c, string uid, string cid) =>
-                Send(c, Listed(payments.Where(p => (string)p["userId"] == uid && (string)p["channelId"] == cid).Reverse())));
+                Send(c, Listed(Gifts("payments").Where(p => (string)p["userId"] == uid && (string)p["channelId"] == cid).Reverse())));
             g.MapGet("/financials/summary/customer/upcomingTransactions/{uid}/{cid}", (HttpContext c, string uid, string cid) =>
-                Send(c, Listed(recurringGifts.Where(s => (string)s["userId"] == uid && (string)s["channelId"] == cid && !(bool)s["cancelled"]))));
+                Send(c, Listed(Gifts("recurring").Where(s => (string)s["userId"] == uid && (string)s["channelId"] == cid && !(bool)s["cancelled"]).Select(Upcoming))));
             g.MapGet("/financials/summary/customer/subscription/recentTransactions/{subId}", (HttpContext c, string subId) =>
-                Send(c, Listed(payments.Where(p => (string)p["subscription_id"] == subId).Reverse())));
+                Send(c, Listed(Gifts("payments").Where(p => (string)p["subscription_id"] == subId).Reverse())));
             g.MapGet("/financials/transaction/cancel/{subId}", (HttpContext c, string subId) =>
             {
-                var gift = recurringGifts.FirstOrDefault(s => (string)s["subscription_id"] == subId && !(bool)s["cancelled"]);
+                var gift = Gifts("recurring").FirstOrDefault(s => (string)s["subscription_id"] == subId && !(bool)s["cancelled"]);
                 if (gift != null)
                     gift["cancelled"] = true;
                 return Send(c, new JsonObject { ["data"] = gift != null ? "true" : "false" });
             });
         }
 
-        // The checkout page a gift's token opens: a plain page that charges nothing; it records the gift, once.
+        // The checkout page a gift's token opens stands in for the payment service: it shows the gift and takes no payment.
         static void MapCheckout(WebApplication app)
         {
             app.MapGet("", (HttpContext c) =>
@@ -72,31 +73,50 @@ namespace Stubs.Server
                 if (!giftsByToken.TryGetValue(Q(c, "tk"), out var gift) || (string)gift["channelId"] != Q(c, "channelPartnerId"))
                     return Results.Content("<html><head><title>Checkout link not valid</title></head><body>This gift link is not valid.</body></html>", "text/html", null, 404);
                 var amount = (double.Parse((string)gift["tra_amount"], CultureInfo.InvariantCulture) / 100).ToString("N2", CultureInfo.InvariantCulture);
-                if (!(bool)gift["opened"])
-                {
-                    gift["opened"] = true;
-                    var payment = new JsonObject { ["subscription_id"] = null, ["cards_brand"] = "No charge", ["cards_last4"] = "0000" };
-                    foreach (var key in new[] { "userId", "channelId", "appeals_id", "appeal_name", "tra_amount", "interval" })
-                        payment[key] = gift[key]?.DeepClone();
-                    var start = DateTime.ParseExact((string)gift["startDate"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
-                    if ((string)gift["interval"] != "")
-                    {
-                        var recurring = payment.DeepClone().AsObject();
-                        payment["subscription_id"] = "sub_" + Q(c, "tk")[..12];
-                        recurring["subscription_id"] = (string)payment["subscription_id"];
-                        recurring["cancelled"] = false;
-                        recurring["expected_date"] = (start > DateTime.Today ? start : (string)gift["interval"] == "week" ? start.AddDays(7) : start.AddMonths(1)).ToString("yyyy-MM-dd");
-                        recurringGifts.Add(recurring);
-                    }
-                    if (start <= DateTime.Today)
-                    {
-                        payment["captured_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
-                        payments.Add(payment);
-                    }
-                }
                 var what = WebUtility.HtmlEncode((string)gift["appeal_name"]) + ": $" + amount + ((string)gift["interval"] != "" ? " every " + gift["interval"] : "");
                 return Results.Content($"<html><head><title>Checkout: {what}</title></head><body>{what}. Test checkout: nothing is charged.</body></html>", "text/html");
             });
+        }
+
+        // Only a test's own call completes a checkout: it records the gift of the token, once, as paid (with no card charged).
+        public static void CompleteCheckout(string tk)
+        {
+            one.Wait();
+            try
+            {
+                if (!giftsByToken.TryGetValue(tk, out var gift) || (bool)gift["paid"])
+                    return;
+                gift["paid"] = true;
+                var payment = new JsonObject { ["subscription_id"] = null, ["cards_brand"] = "No charge", ["cards_last4"] = "0000" };
+                foreach (var key in new[] { "userId", "channelId", "appeals_id", "appeal_name", "tra_amount", "interval" })
+                    payment[key] = gift[key]?.DeepClone();
+                var start = DateTime.ParseExact((string)gift["startDate"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                if ((string)gift["interval"] != "")
+                {
+                    var recurring = payment.DeepClone().AsObject();
+                    payment["subscription_id"] = "sub_" + tk[..12];
+                    recurring["subscription_id"] = (string)payment["subscription_id"];
+                    recurring["cancelled"] = false;
+                    recurring["expected_date"] = (string)gift["startDate"];
+                    db["gifts"]["recurring"].AsArray().Add(Upcoming(recurring));
+                }
+                if (start <= DateTime.Today)
+                {
+                    payment["captured_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+                    db["gifts"]["payments"].AsArray().Add(payment);
+                }
+            }
+            finally { one.Release(); }
+        }
+
+        // A recurring gift's next date moves on by its interval once that date has come.
+        static JsonObject Upcoming(JsonObject gift)
+        {
+            var next = DateTime.ParseExact((string)gift["expected_date"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            while (next <= DateTime.Today)
+                next = (string)gift["interval"] == "week" ? next.AddDays(7) : next.AddMonths(1);
+            gift["expected_date"] = next.ToString("yyyy-MM-dd");
+            return gift;
         }
 
         static JsonArray Listed(IEnumerable<JsonObject> items) => new(items.Select(i => (JsonNode)Pick(i, "subscription_id", "appeals_id", "cards_brand", "cards_last4",

@@ -101,8 +101,7 @@ namespace Stubs.Server
         static bool Orderable(int id) => Products().Any(p => (int)p["productId"] == id && p["combinations"].AsArray().Count == 0)
             || Products().SelectMany(p => p["combinations"].AsArray()).Any(k => (string)k["productId"] == id.ToString() && k["withdrawn"] == null);
 
-        // Refuses (401) a request whose bearer token is not the given user's (tokens are "token-<userId>-...").
-        static IResult AsUser(HttpContext c, string userId, Func<IResult> handle) =>
-            userId != null && c.Request.Headers.Authorization.ToString().StartsWith("Bearer token-" + userId + "-") ? handle() : Results.Unauthorized();
+        // Refuses (401) a request whose bearer token was not issued to the given user.
+        static IResult AsUser(HttpContext c, string userId, Func<IResult> handle) => Issued(c, userId) ? handle() : Results.Unauthorized();
     }
 }

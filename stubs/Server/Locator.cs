@@ -11,7 +11,7 @@ namespace Stubs.Server
 {
     public static partial class ServerApp
     {
-        // Each user's (bearer token's) favourite pickup store, kept in memory.
+        // Each user's favourite pickup store, by user id, kept in memory.
         public static readonly Dictionary<string, JsonObject> FavouriteStores = new();
 
         // Branches and regions of each channel (data/locator.json): search by text, regions (groups) and their
@@ -31,25 +31,25 @@ namespace Stubs.Server
             });
             g.MapGet("/group", (HttpContext c) => Send(c, Locator(Q(c, "channelPartnerId")) == null ? null : new JsonArray(Locator(Q(c, "channelPartnerId"))["groups"].AsArray()
                 .Where(gr => (string)gr["paGroupId"] == Q(c, "paGroupId")).Select(gr => (JsonNode)new JsonObject { ["groupName"] = (string)gr["groupName"], ["groupId"] = (int)gr["groupId"] }).ToArray())));
-            g.MapGet("/favourite/stores", (HttpContext c) => FavouriteOf(c, (token, _) =>
+            g.MapGet("/favourite/stores", (HttpContext c) => FavouriteOf(c, (user, _) =>
             {
-                lock (FavouriteStores) return Send(c, FavouriteStores.TryGetValue(token, out var fav) ? new JsonArray(fav.DeepClone()) : new JsonArray());
+                lock (FavouriteStores) return Send(c, FavouriteStores.TryGetValue(user, out var fav) ? new JsonArray(fav.DeepClone()) : new JsonArray());
             }));
-            g.MapPost("/favourite/stores/{storeId}", (HttpContext c, string storeId) => FavouriteOf(c, (token, channel) =>
+            g.MapPost("/favourite/stores/{storeId}", (HttpContext c, string storeId) => FavouriteOf(c, (user, channel) =>
             {
                 var store = LocatorBranches(channel, b => (string)b["id"] == storeId).FirstOrDefault();
                 if (store == null)
                     return Results.NotFound();
                 var group = Locator(channel)["groups"].AsArray().FirstOrDefault(gr => gr["stores"].AsArray().Any(s => (string)s == storeId));
-                lock (FavouriteStores) FavouriteStores[token] = new JsonObject { ["id"] = FavouriteStores.Count + 1, ["locationId"] = int.Parse(storeId),
+                lock (FavouriteStores) FavouriteStores[user] = new JsonObject { ["id"] = FavouriteStores.Count + 1, ["locationId"] = int.Parse(storeId),
                     ["storename"] = (string)store["name"], ["groupname"] = (string)group?["groupName"] };
                 return Results.Ok();
             }));
-            g.MapDelete("/favourite/stores/{storeId}", (HttpContext c, string storeId) => FavouriteOf(c, (token, _) =>
+            g.MapDelete("/favourite/stores/{storeId}", (HttpContext c, string storeId) => FavouriteOf(c, (user, _) =>
             {
                 lock (FavouriteStores)
-                    if (FavouriteStores.TryGetValue(token, out var fav) && (int)fav["locationId"] == int.Parse(storeId))
-                        FavouriteStores.Remove(token);
+                    if (FavouriteStores.TryGetValue(user, out var fav) && (int)fav["locationId"] == int.Parse(storeId))
+                        FavouriteStores.Remove(user);
                 return Results.Ok();
             }));
         }
@@ -64,13 +64,14 @@ namespace Stubs.Server
         static (string, JsonNode) LocatorGroup(string id) => db["locator"].AsObject().SelectMany(ch => ch.Value["groups"].AsArray().Select(gr => (ch.Key, gr)))
             .FirstOrDefault(x => x.gr["groupId"].ToString() == id);
 
-        // Refuses a request without a signed-in user's token (401) or for an unknown channel (404).
+        // Refuses a request without a token issued at login (401) or for an unknown channel (404); hands on the token's user.
         static IResult FavouriteOf(HttpContext c, Func<string, string, IResult> handle)
         {
             var auth = c.Request.Headers.Authorization.ToString();
-            if (!auth.StartsWith("Bearer ") || auth.Length <= 7)
+            var user = auth.StartsWith("Bearer ") ? TokenUser(auth[7..]) : null;
+            if (user == null)
                 return Results.Unauthorized();
-            return Locator(Q(c, "channelPartnerId")) == null ? Results.NotFound() : handle(auth[7..], Q(c, "channelPartnerId"));
+            return Locator(Q(c, "channelPartnerId")) == null ? Results.NotFound() : handle(user, Q(c, "channelPartnerId"));
         }
     }
 }

@@ -12,7 +12,8 @@ namespace Stubs.Server
     public static partial class ServerApp
     {
         const int NorsaniaTokenSeconds = 3600;
-        static readonly Dictionary<string, DateTime> norsaniaTokens = new();
+        // Access tokens: until when each holds, and the user (or client) it was issued to.
+        static readonly Dictionary<string, (DateTime until, string user)> norsaniaTokens = new();
         static readonly Dictionary<string, string> norsaniaRefresh = new();
         static readonly Dictionary<string, int> norsaniaFailures = new();
         static int norsaniaNextId = 100;
@@ -21,18 +22,27 @@ namespace Stubs.Server
 
         static string F(HttpContext c, string key) => c.Request.HasFormContentType ? c.Request.Form[key].ToString() : "";
 
-        static IResult Authed(HttpContext c, Func<IResult> ok)
+        static IResult Authed(HttpContext c, Func<IResult> ok) => Authed(c, _ => ok());
+
+        // Hands on the token's user; refuses (401) a token not issued or expired.
+        static IResult Authed(HttpContext c, Func<JsonObject, IResult> ok)
         {
+            (DateTime until, string user) token;
             lock (norsaniaTokens)
-                return norsaniaTokens.TryGetValue(Q(c, "access_token"), out var until) && until > DateTime.UtcNow ? ok() : Results.Unauthorized();
+                if (!norsaniaTokens.TryGetValue(Q(c, "access_token"), out token) || token.until <= DateTime.UtcNow)
+                    return Results.Unauthorized();
+            return ok(NorsaniaUser(token.user));
         }
+
+        // The person's own rights on their notes ("view", "create") in the data; without one the API refuses (403).
+        static bool NotesRight(string personId, string right) => (string)Person(personId)?["notes"]?[right] == "Y";
 
         static IResult NewTokens(HttpContext c, string user)
         {
             string access = Guid.NewGuid().ToString("N"), refresh = Guid.NewGuid().ToString("N");
             lock (norsaniaTokens)
             {
-                norsaniaTokens[access] = DateTime.UtcNow.AddSeconds(NorsaniaTokenSeconds);
+                norsaniaTokens[access] = (DateTime.UtcNow.AddSeconds(NorsaniaTokenSeconds), user);
                 norsaniaRefresh[refresh] = user;
             }
             return Send(c, new JsonObject { ["access_token"] = access, ["expires_in"] = NorsaniaTokenSeconds, ["token_type"] = "Bearer", ["refresh_token"] = refresh });
@@ -77,11 +87,11 @@ namespace Stubs.Server
             g.MapGet("/people/search/name/{q}", (HttpContext c, string q) => Authed(c, () => Send(c, new JsonObject { ["people"] = new JsonArray(N("people").AsArray()
                 .Where(p => ((string)p["firstname"] + " " + (string)p["lastname"]).Contains(q.Trim(), StringComparison.OrdinalIgnoreCase)).Select(p => p.DeepClone()).ToArray()) })));
             g.MapGet("/people/item/{id}", (HttpContext c, string id) => Authed(c, () => Send(c, Person(id))));
-            g.MapGet("/notes/list/{id}", (HttpContext c, string id) => Authed(c, () => Send(c, new JsonObject { ["items"] = new JsonArray(N("notes").AsArray()
+            g.MapGet("/notes/list/{id}", (HttpContext c, string id) => Authed(c, () => !NotesRight(id, "view") ? Results.StatusCode(403) : Send(c, new JsonObject { ["items"] = new JsonArray(N("notes").AsArray()
                 .Where(n => (string)n["person"] == id).Select(n => n.DeepClone()).ToArray()) })));
             g.MapGet("/notes/settings", (HttpContext c) => Authed(c, () => Send(c, N("settings"))));
             g.MapGet("/groups/flatlist", (HttpContext c) => Authed(c, () => Send(c, N("groups"))));
-            g.MapPost("/notes/{id?}", (HttpContext c, string id) => Authed(c, () =>
+            g.MapPost("/notes/{id?}", (HttpContext c, string id) => Authed(c, user =>
             {
                 var notes = N("notes").AsArray();
                 var note = id == null ? null : notes.FirstOrDefault(n => (string)n["note_id"] == id)?.AsObject();
@@ -89,9 +99,11 @@ namespace Stubs.Server
                     return Results.NotFound();
                 if (Person(F(c, "unique_id")) == null || F(c, "text") == "")
                     return Results.BadRequest();
+                if (note == null && !NotesRight(F(c, "unique_id"), "create"))
+                    return Results.StatusCode(403);
                 if (note == null)
                     notes.Add(note = new JsonObject { ["note_id"] = (++norsaniaNextId).ToString(), ["person"] = F(c, "unique_id"),
-                        ["created_by"] = new JsonObject { ["name"] = "Tom Baker" }, ["permissions"] = new JsonObject { ["edit"] = "Y", ["delete"] = "Y" } });
+                        ["created_by"] = new JsonObject { ["unique_id"] = user["unique_id"].ToString(), ["name"] = Person(user["unique_id"].ToString()) is { } me ? (string)me["firstname"] + " " + (string)me["lastname"] : (string)user["username"] }, ["permissions"] = new JsonObject { ["edit"] = "Y", ["delete"] = "Y" } });
                 var settings = N("settings");
                 note["for"] = settings["for"].AsArray().FirstOrDefault(f => (string)f["code"] == F(c, "for"))?.DeepClone();
                 note["note_type"] = new JsonObject { ["id"] = F(c, "note_type_id") };

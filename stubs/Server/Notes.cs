@@ -43,10 +43,11 @@ namespace Stubs.Server
                 Notes[Notes.IndexOf(old)] = note;
                 return Send(c, note.DeepClone());
             });
-            g.MapDelete("/notes/{noteId}", (string noteId) =>
+            // Only the note's owner, by the bearer token issued to them, deletes it.
+            g.MapDelete("/notes/{noteId}", (HttpContext c, string noteId) =>
             {
                 var note = Notes.Select(n => n.AsObject()).FirstOrDefault(n => (string)n["id"] == noteId && n["userId"] != null);
-                return note != null && Notes.Remove(note) ? Results.Ok() : Results.NotFound();
+                return note != null && Issued(c, (string)note["userId"]) && Notes.Remove(note) ? Results.Ok() : Results.NotFound();
             });
         }
     }

@@ -27,12 +27,13 @@ namespace Stubs.Server
                 return Results.Ok();
             });
             g.MapGet("/notification/topics", (HttpContext c) => Send(c, ByChannel("topics", Q(c, "channelPartnerId"), "[]")));
-            g.MapGet("/notification/unSubscribeTopic", (HttpContext c) => !Devices.ContainsKey(Q(c, "applicationToken")) ? Results.NotFound()
+            // A token not registered here (e.g. before a restart) is a device that has left no topic.
+            g.MapGet("/notification/unSubscribeTopic", (HttpContext c) => Q(c, "applicationToken") == "" ? Results.NotFound()
                 : Send(c, new JsonArray(leftTopics.GetValueOrDefault(Q(c, "applicationToken"), new int[0])
                     .Select(id => (JsonNode)new JsonObject { ["notification_topic_id"] = id }).ToArray())));
             g.MapPost("/notification/unSubscribeTopic", async (HttpContext c) =>
             {
-                if (!Devices.ContainsKey(Q(c, "applicationToken")))
+                if (Q(c, "applicationToken") == "")
                     return Results.NotFound();
                 var form = await c.Request.ReadFormAsync();
                 leftTopics[Q(c, "applicationToken")] = form["notificationTopicIds[]"].Select(int.Parse).ToArray();

@@ -55,6 +55,8 @@ namespace Stubs.Server
                 var profile = Profile(User((string)body["userId"]), (string)body["profileId"]);
                 if (profile == null)
                     return Results.NotFound();
+                if (!Issued(c, (string)body["userId"]))
+                    return Results.Unauthorized();
                 if ((string)body["pin"] != (string)body["confirmPin"])
                     return Status(400, "The PINs don't match");
                 SetProfile(profile, body);
@@ -64,6 +66,8 @@ namespace Stubs.Server
             {
                 var body = await JsonNode.ParseAsync(c.Request.Body);
                 var user = User((string)body["userId"]);
+                if (user != null && !Issued(c, (string)body["userId"]))
+                    return Results.Unauthorized();
                 if (user == null || string.IsNullOrWhiteSpace((string)body["pin"]) || string.IsNullOrWhiteSpace((string)body["firstName"]))
                     return Status(400, "Please complete the profile");
                 var profiles = user["profiles"].AsArray();
@@ -101,13 +105,18 @@ namespace Stubs.Server
                 qualities[Q(c, "userId")] = int.Parse(Q(c, "qualityPreference"));
                 return Results.Ok();
             });
-            g.MapDelete("/account/resetDevices", (HttpContext c) => User(Q(c, "userId")) == null ? Results.NotFound()
-                : Send(c, new JsonObject { ["status_code"] = 200, ["message"] = "Your devices have been reset." }));
+            g.MapDelete("/account/resetDevices", (HttpContext c) =>
+            {
+                if (User(Q(c, "userId")) == null)
+                    return Results.NotFound();
+                lock (playingDevices) playingDevices.Remove(Q(c, "userId"));
+                return Send(c, new JsonObject { ["status_code"] = 200, ["message"] = "Your devices have been reset." });
+            });
             g.MapDelete("/users/{id}", async (HttpContext c, string id) =>
             {
                 var body = await JsonNode.ParseAsync(c.Request.Body);
                 var user = User(id);
-                if (user == null || !((string)body["token"] ?? "").StartsWith("token-" + id + "-"))
+                if (user == null || TokenUser((string)body["token"]) != id)
                     return Status(401, "Unauthorised");
                 Users.Remove(user);
                 return Send(c, new JsonObject { ["status_code"] = 200, ["message"] = "Your account has been deleted." });

@@ -31,8 +31,8 @@ namespace FenveRa.Tests
             Shows(device, "Access to this feature is restricted.");
             Assert.DoesNotContain("Harbour Cafe", device.Screen());
 
-            MembershipApi.UpdateMembershipNumber("20", "9001", "").Wait();
             device = Start(true);
+            MembershipApi.UpdateMembershipNumber("20", "9001", "").Wait();
             device.Tap("Discounts");
             Shows(device, "Dining");
             device.Tap("Favourites");

@@ -1,5 +1,7 @@
 using System;
 using Android;
+using Android.Webkit;
+using Stubs.Server;
 using Utilities;
 
 using static FenveRa.Tests.ServerFixture;
@@ -24,6 +26,9 @@ namespace FenveRa.Tests
         }
 
 
+        // The test's own call completes the checkout the page shows; the page itself takes no payment.
+        static string Checkout(Device device) => System.Web.HttpUtility.ParseQueryString(new Uri(device.Find<WebView>().Url).Query)["tk"];
+
         static void Continue(Device device, string refusal)
         {
             device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
@@ -45,6 +50,7 @@ namespace FenveRa.Tests
             device.Pick("Weekly", "One-off");
             device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
             Shows(device, "\"Checkout: General Offering: $25.00\"");
+            ServerApp.CompleteCheckout(Checkout(device));
 
             device.Tap("Account");
             device.Tap("Transaction History");
@@ -59,7 +65,12 @@ namespace FenveRa.Tests
             device.Pick("One-off", "Monthly");
             device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
             Shows(device, "\"Checkout: General Offering: $10.00 every month\"");
+            var tk = Checkout(device);
 
+            device.Tap("Account");
+            device.Tap("Recurring Giving");
+            Shows(device, "You haven't made any gifts yet.");
+            ServerApp.CompleteCheckout(tk);
             device.Tap("Account");
             device.Tap("Recurring Giving");
             var next = DateTime.Today.AddMonths(1);

@@ -129,8 +129,8 @@ namespace FenveRa.Tests
             device.Back();
 
             var before = ServerApp.Orders.Count;
-            RestClient.setAuthenticationTokenHeader("token-9002-other");
             device.Tap("Submit order");
+            RestClient.setAuthenticationTokenHeader("token-9001-forged");
             device.Tap("Submit");
             Shows(device, "Sorry, something went wrong with your order.");
             device.Back();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reactive.Linq;
 using Android;
 using Android.Content;
 using Stubs.Server;
@@ -92,18 +93,18 @@ namespace FenveRa.Tests
 
             try
             {
+                AccountApi.getLoginObservable("ana@example.com", "harbour1", "20").Wait();
                 User.isLoggedIn = true;
-                RestClient.setAuthenticationTokenHeader("locator-user");
                 device = Open("Store Finder");
                 device.Tap("Hutt Valley");
                 device.Tap("Hutt Campus");
                 device.Tap("SET AS PICKUP STORE");
-                Assert.True(device.PumpUntil(() => ServerApp.FavouriteStores.ContainsKey("locator-user")));
-                Assert.Equal(703, (int)ServerApp.FavouriteStores["locator-user"]["locationId"]);
+                Assert.True(device.PumpUntil(() => ServerApp.FavouriteStores.ContainsKey("9001")));
+                Assert.Equal(703, (int)ServerApp.FavouriteStores["9001"]["locationId"]);
                 device.Back();
                 device.Tap("Hutt Campus");
                 device.Tap("FAVOURITE PICKUP STORE");
-                Assert.True(device.PumpUntil(() => !ServerApp.FavouriteStores.ContainsKey("locator-user")));
+                Assert.True(device.PumpUntil(() => !ServerApp.FavouriteStores.ContainsKey("9001")));
             }
             finally
             {

@@ -86,6 +86,29 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void TheDeviceLimitIsReachedWhenSixDevicesHavePlayedAndClearedByAReset()
+        {
+            ServerApp.Entitle("9101", "1021");
+            for (var i = 0; i < 6; i++)
+                new System.Net.Http.HttpClient().GetAsync(ServerFixture.App.Urls.First() + "/v4/play?episodeId=1021&profileId=9101&mediaType=1&applicationToken=other" + i).Wait();
+            Open("9101", MovieFragment.newInstance("102"), "Harbour Lights");
+            User.setAccount(new Account { userId = "9001", authToken = "t" });
+            device.Tap("Play");
+            Plays("/media/1021.mpd");
+            Shows("Device Limit Reached");
+            device.Tap("Ok");
+            Open("9101", new SettingsFragment(), "Reset Devices");
+            User.setAccount(new Account { userId = "9001", authToken = "t" });
+            device.Tap("Reset Devices");
+            Shows("Your devices have been reset.");
+            device.Tap("OK");
+            Open("9101", MovieFragment.newInstance("102"), "Harbour Lights");
+            device.Tap("Play");
+            Plays("/media/1021.mpd");
+            Shows("License not found");
+        }
+
+        [Fact]
         public void SeasonTrailerAndEpisodesPlayAPaidEpisodeIsRefusedAndTheSeasonGoesOnTheWatchlist()
         {
             Open("5", SeasonFragment.newInstance("201", false), "Living Water");
