@@ -101,9 +101,10 @@ namespace Stubs.Server
                     return Results.BadRequest();
                 if (note == null && !NotesRight(F(c, "unique_id"), "create"))
                     return Results.StatusCode(403);
+                var me = Person(user["unique_id"].ToString());
                 if (note == null)
                     notes.Add(note = new JsonObject { ["note_id"] = (++norsaniaNextId).ToString(), ["person"] = F(c, "unique_id"),
-                        ["created_by"] = new JsonObject { ["unique_id"] = user["unique_id"].ToString(), ["name"] = Person(user["unique_id"].ToString()) is { } me ? (string)me["firstname"] + " " + (string)me["lastname"] : (string)user["username"] }, ["permissions"] = new JsonObject { ["edit"] = "Y", ["delete"] = "Y" } });
+                        ["created_by"] = new JsonObject { ["unique_id"] = (string)me["unique_id"], ["name"] = (string)me["firstname"] + " " + (string)me["lastname"] }, ["permissions"] = new JsonObject { ["edit"] = "Y", ["delete"] = "Y" } });
                 var settings = N("settings");
                 note["for"] = settings["for"].AsArray().FirstOrDefault(f => (string)f["code"] == F(c, "for"))?.DeepClone();
                 note["note_type"] = new JsonObject { ["id"] = F(c, "note_type_id") };

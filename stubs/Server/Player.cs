@@ -1,4 +1,4 @@
-// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled), play/check, DRM heartbeats, positions, latest mini-media, watchlist adds; the cast copy of each video.
+// Stands in for the main API's playback: /play (paid titles refused unless the profile is entitled; it keeps the user's devices and the profile's play history), play/check, DRM heartbeats, positions, latest mini-media, watchlist adds; the cast copy of each video.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
