@@ -1,3 +1,5 @@
+// Stands in for the main API's giving routes: the appeals each channel gives to (data/appeals.json, each for one site), giving
+// numbers, the transaction token, donation history and recurring gifts; and for the payment service's checkout page.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,7 +19,6 @@ namespace Stubs.Server
 
         static IEnumerable<JsonObject> Gifts(string key) => db["gifts"][key].AsArray().Select(g => g.AsObject());
 
-        // The appeals each channel gives to (data/appeals.json), each for one site.
         static void MapGiving(RouteGroupBuilder g)
         {
             g.MapGet("/financials/appeal/getAll/{id}", (HttpContext c, string id) => Send(c, ByChannel("appeals", id, "[]")));
