@@ -61,8 +61,9 @@ namespace FenveRa
         }
 
         /// <summary>
-        /// Does nothing for null. When given a channel it saves it as current, selects its analytics
-        /// tracker, recolours the navigation and writes it to that channel's file store.
+        /// Does nothing for null. When given a channel it saves it as current, recolours the
+        /// navigation and writes it to that channel's file store.
+        /// It also selects the channel's analytics tracker.
         /// </summary>
         public static void changeChannel(NavigationActivity navActivity, Channel channel)
         {

@@ -40,7 +40,8 @@ namespace Utilities
             // As the register form does: with a country field, the countries are fetched and reach the view before the
             // fields, so country pickers have data when they are built.
             List<Country> countries = null;
-            var fieldObservable = fetchFieldObservable(channelId, false).Do(fields => countries = fields.Any(f => f.type == DynamicRegisterFieldType.Country)
+            var fieldObservable = fetchFieldObservable(channelId, false);
+            fieldObservable = fieldObservable.Do(fields => countries = fields.Any(f => f.type == DynamicRegisterFieldType.Country)
                 ? VodRegisterApi.getCountriesObservable().Wait() : null);
             var userInfoObservable = AccountApi.getAccountInfo(User.getUserId());
             var zippedObservable = Observable.Zip(fieldObservable, userInfoObservable, (field, info) => Tuple.Create(field, info));

@@ -29,6 +29,9 @@ namespace FenveRa.Tests
         internal static void StartServer()
         {
             Environment.SetEnvironmentVariable("HOME", DataDir);
+            // The device's connection (network on/off) is the process's default proxy, which an HttpClient reads at its
+            // first request: it is put in place before any test's first request, as the phone creates its device first.
+            RuntimeHelpers.RunClassConstructor(typeof(Device).TypeHandle);
             App = ServerApp.Start(0);
             Environment.SetEnvironmentVariable("FENVERA_SERVER", App.Urls.First());
         }
