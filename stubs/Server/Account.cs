@@ -28,9 +28,12 @@ namespace Stubs.Server
             lock (issuedTokens) return token != null && issuedTokens.TryGetValue(token, out var id) ? id : null;
         }
 
+        // The user the request's bearer token was issued to, or null.
+        static string BearerUser(HttpContext c) =>
+            TokenUser(c.Request.Headers.Authorization.ToString() is var a && a.StartsWith("Bearer ") ? a[7..] : null);
+
         // Whether the request's bearer token was issued to the given user.
-        static bool Issued(HttpContext c, string userId) =>
-            userId != null && TokenUser(c.Request.Headers.Authorization.ToString() is var a && a.StartsWith("Bearer ") ? a[7..] : null) == userId;
+        static bool Issued(HttpContext c, string userId) => userId != null && BearerUser(c) == userId;
 
         static JsonObject Pick(JsonObject o, params string[] keys) => new(keys.Where(o.ContainsKey).Select(k => KeyValuePair.Create(k, o[k]?.DeepClone())));
 

@@ -67,8 +67,7 @@ namespace Stubs.Server
         // Refuses a request without a token issued at login (401) or for an unknown channel (404); hands on the token's user.
         static IResult FavouriteOf(HttpContext c, Func<string, string, IResult> handle)
         {
-            var auth = c.Request.Headers.Authorization.ToString();
-            var user = auth.StartsWith("Bearer ") ? TokenUser(auth[7..]) : null;
+            var user = BearerUser(c);
             if (user == null)
                 return Results.Unauthorized();
             return Locator(Q(c, "channelPartnerId")) == null ? Results.NotFound() : handle(user, Q(c, "channelPartnerId"));
