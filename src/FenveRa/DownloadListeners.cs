@@ -83,6 +83,9 @@ namespace FenveRa
         public abstract void StartDownload(View downloadButton);
         public abstract void CancelDownload();
 
+        // Whether the title is sold only through vouchers, for the refusal's title.
+        protected virtual bool voucherOnly => false;
+
         public virtual void QueueDownload()
         {
             UtilAndroid.showDefaultDialog(navActivity, Constants.ADD_TO_QUEUE_TITLE, Constants.ADD_TO_QUEUE_MESSAGE);
@@ -112,7 +115,7 @@ namespace FenveRa
                 {
                     UtilAndroid.showDefaultDialog(navActivity, refusals[result].title, refusals[result].message);
                 }
-            }, ex => UtilAndroid.HandleUnauthorizeOrForbiddenError(navActivity, false, ex as ApiException));
+            }, ex => UtilAndroid.HandleUnauthorizeOrForbiddenError(navActivity, voucherOnly, ex as ApiException));
         }
     }
 

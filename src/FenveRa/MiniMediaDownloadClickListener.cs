@@ -18,6 +18,8 @@ namespace FenveRa
             this.episode = episode;
         }
 
+        protected override bool voucherOnly => episode.series != null && episode.series.voucherOnly == 1;
+
         public static DownloadButtonCallback Callback(NavigationActivity navActivity, MiniMediaEpisode episode, string channelId)
         {
             return new DownloadButtonCallback(navActivity, PathUtil.GetAudioFilePath(channelId, episode.id, false), () => new MiniMediaDeleteListener(navActivity, episode));

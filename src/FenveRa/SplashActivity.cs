@@ -51,10 +51,15 @@ namespace FenveRa
         }
 
         /// <summary>
-        /// A later run starts from the organisation's own channel, even when a tab of another channel was the last one open.
+        /// A later run starts from the organisation's own channel, even when a tab of another channel was the last one open,
+        /// and sends the stored login's token again, as the login set it.
         /// </summary>
         void start()
         {
+            if (User.isLoggedIn)
+            {
+                RestClient.setAuthenticationTokenHeader(User.getToken());
+            }
             var channel = User.getOrganisationChannel();
             if (channel != null)
             {
@@ -98,8 +103,20 @@ namespace FenveRa
             else
             {
                 MembershipApi.CheckMembershipNumber(channel.id, User.getUserId()).applySchedulers().Subscribe(unit => open(),
-                    error => UIUtilAndroid.ShowInputMembershipNoDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", false, openMainScreen));
+                    error => UIUtilAndroid.ShowInputMembershipNoDialog(this, "Update Membership Number", "Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.", false, openMainScreen, leave));
             }
+        }
+
+        /// <summary>
+        /// Cancel on the membership gate leaves it: a group build goes back to its organisation picker, a single-channel build closes.
+        /// </summary>
+        void leave()
+        {
+            if (BuildConfigUtil.isChannelGroupApp())
+            {
+                StartActivity(typeof(OrgSelectActivity));
+            }
+            Finish();
         }
 
         void open()

@@ -158,6 +158,17 @@ namespace FenveRa.Tests
             device.Tap("Save");
             Shows(device, "Your account details have been updated");
             Assert.Equal(("Eve", "eve@example.com", "Tan Fresh Foods"), AccountApi.getAccountInfo(User.getUserId()).Select(a => (a.firstName, a.email, a.attributes.Single(x => x.id == 8).value)).Wait());
+
+            // A later run on channel 25, whose screens load no events: a new process holds no token until its start sends the stored login's.
+            var loaded = false;
+            new ChannelInitializer("25", PreferencesHelperAndroid.getInstance()).OnChannelSelected("token", () => loaded = true);
+            Assert.True(device.PumpUntil(() => loaded));
+            device.Quit();
+            RestClient.setAuthenticationTokenHeader(null);
+            device.Launch(typeof(SplashActivity).Assembly);
+            Assert.True(device.PumpUntil(() => device.Top is NavigationActivity));
+            ((NavigationActivity)device.Top).replaceFragment(new AccountInfoFragment(), "accountinfo_fragment");
+            Shows(device, "Tan Fresh Foods");
         }
     }
 }
