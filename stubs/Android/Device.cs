@@ -125,11 +125,15 @@ namespace Android
             service.OnStartCommand(intent, 0, ++startId);
         }
 
-        // The push service: hands a data message ("key=value&key=value") to the app's service for its messaging action.
+        // The sender of push messages, which the host sets: the app's server, told of each message before it is delivered.
+        public Action<string> Sender { get; set; }
+
+        // The push service: hands a data message ("key=value&key=value") that the sender sent to the app's service for its messaging action.
         public void Push(string data)
         {
             var type = App?.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(MessagingEvent)))
                 ?? throw new InvalidOperationException("The app takes no push messages");
+            Sender?.Invoke(data);
             var intent = new Intent(Application, type) { Action = MessagingEvent };
             foreach (var pair in data.Split('&', StringSplitOptions.RemoveEmptyEntries))
             {

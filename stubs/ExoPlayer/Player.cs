@@ -1,5 +1,6 @@
 // Stand-in for ExoPlayer 2's player and DRM session manager: renders nothing; every media item is a title of one minute whose position runs
-// on the clock while it plays, and the listeners hear of its end on the UI loop; it asks the DRM callback for the licence.
+// on the clock while it plays, and the listeners hear of its end on the UI loop; it asks the DRM callback for the licence, and stops with
+// an error to its listeners when none comes.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -29,7 +30,10 @@ namespace Com.Google.Android.Exoplayer2
     public interface IPlayerEventListener
     {
         void OnPlaybackStateChanged(int state);
+        void OnPlayerError(ExoPlaybackException error) { }
     }
+
+    public class ExoPlaybackException(string message) : Exception(message);
 
     // Prepare asks the DRM callback for the licence on a worker thread, as the player's DRM thread does.
     public class SimpleExoPlayer : Java.Lang.Object
@@ -57,7 +61,25 @@ namespace Com.Google.Android.Exoplayer2
         {
             Run(() => PlaybackState = Player.StateReady);
             if (drm != null)
-                Task.Run(() => drm.Callback.ExecuteKeyRequest(drm.Uuid, new KeyRequest(Encoding.ASCII.GetBytes(MediaItem.Uri)), null));
+                Task.Run(() =>
+                {
+                    byte[] licence = null;
+                    try { licence = drm.Callback.ExecuteKeyRequest(drm.Uuid, new KeyRequest(Encoding.ASCII.GetBytes(MediaItem.Uri)), null); }
+                    catch (Exception) { }
+                    if (licence == null || licence.Length == 0)
+                        new Handler(Looper.MainLooper).Post(() => Fail(new ExoPlaybackException("No licence for " + MediaItem.Uri)));
+                });
+        }
+
+        // Without a licence the player stops where it is, goes idle and tells its listeners of the error.
+        void Fail(ExoPlaybackException error)
+        {
+            Run(() => PlaybackState = Player.StateIdle);
+            foreach (var listener in listeners)
+            {
+                listener.OnPlaybackStateChanged(Player.StateIdle);
+                listener.OnPlayerError(error);
+            }
         }
 
         // Changes the state at the current position, then waits for the end of the title.

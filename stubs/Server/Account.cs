@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -12,8 +14,8 @@ namespace Stubs.Server
     public static partial class ServerApp
     {
         public static readonly Dictionary<string, (string code, DateTime expires)> ResetCodes = new();
-        // The tokens issued at login, each with its user's id; kept in memory.
-        static readonly Dictionary<string, string> issuedTokens = new();
+        // A login token names its user and carries the server's signature of that name, so that it stays valid after a restart.
+        static readonly byte[] tokenKey = Encoding.UTF8.GetBytes("stubs/Server login tokens");
 
         static JsonArray Users => db["account"]["users"].AsArray();
 
@@ -22,11 +24,10 @@ namespace Stubs.Server
         static JsonObject UserByEmail(string email) =>
             Users.Select(u => u.AsObject()).FirstOrDefault(u => string.Equals((string)u["email"], email?.Trim(), StringComparison.OrdinalIgnoreCase));
 
-        // The user a token was issued to at login, or null.
-        static string TokenUser(string token)
-        {
-            lock (issuedTokens) return token != null && issuedTokens.TryGetValue(token, out var id) ? id : null;
-        }
+        static string Token(string userId) => "token-" + userId + "-" + Convert.ToHexString(HMACSHA256.HashData(tokenKey, Encoding.UTF8.GetBytes(userId))).ToLowerInvariant();
+
+        // The user a token was issued to at login, if the server still has that user; else null.
+        static string TokenUser(string token) => token?.Split('-') is ["token", var id, _] && token == Token(id) && User(id) != null ? id : null;
 
         // The user the request's bearer token was issued to, or null.
         static string BearerUser(HttpContext c) =>
@@ -48,8 +49,7 @@ namespace Stubs.Server
                 if (user == null || (string)user["password"] != (string)body["password"])
                     return Status(401, "Your email or password is incorrect.");
                 var account = Pick(user, "firstName", "lastName", "membershipNo");
-                account["token"] = "token-" + user["id"] + "-" + Guid.NewGuid().ToString("N");
-                lock (issuedTokens) issuedTokens[(string)account["token"]] = (string)user["id"];
+                account["token"] = Token((string)user["id"]);
                 account["user_id"] = (string)user["id"];
                 return Send(c, account);
             });

@@ -56,6 +56,7 @@ namespace Stubs.Server
             });
             MapNorsania(app.MapGroup("/norsania/apiv2"));
             MapNorsaniaRosters(app);
+            MapPush(app);
             app.MapPost("/license-proxy-widevine/cenc/", () => Results.StatusCode(403));
             app.Start();
             return app;

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reactive.Linq;
+using System.Text;
 using Android;
 using Android.Gms.Analytics;
 using Android.App;
@@ -35,10 +37,16 @@ namespace FenveRa.Tests
             ServerFixture.StartMainScreen(device);
             device.Pump(500);
             PreferencesHelperAndroid.getInstance().updateNotificationHelperShown(false);
+            // The server sends each message, as the phone's host has it do.
+            device.Sender = data => new HttpClient().PostAsync(ServerFixture.App.Urls.First() + "/push?channelPartnerId=20",
+                new StringContent(data, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
             device.Push("id=8001&title=New film&message=Watch it now&action=movie&seasonId=101&sentTime=2026-01-02 10:00:00");
             device.Push("id=8002&title=Prayer night&message=Friday 7pm&sentTime=2026-01-03 10:00:00");
             var store = new PushNotificationDataStore();
             Assert.True(device.PumpUntil(() => store.getRecentNotifications("20").Wait().Count(n => n.id > 8000) == 2));
+            // The home page's refresh lists them from the server, so the store keeps them.
+            Assert.Equal(2, PushNotificationRepository.Instance.getRecentNotifications("token", "20").Wait().Count(n => n.id > 8000));
+            Assert.Equal(2, store.getRecentNotifications("20").Wait().Count(n => n.id > 8000));
 
             Show(device, "notification_history_fragment");
             Assert.Matches("(?s)New: Prayer night.*New: New film.*New: This week's bulletin.*dialog \"Notifications\"", device.Screen());
@@ -53,6 +61,7 @@ namespace FenveRa.Tests
             device.Quit();
             using (var db = UtilitiesClass.getDatabaseConnection())
                 db.DeleteAll<PushNotificationLocal>();
+            ServerApp.Pushed.Remove("20");
         }
 
         [Fact]
