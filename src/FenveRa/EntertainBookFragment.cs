@@ -38,11 +38,11 @@ namespace FenveRa
                     var keystore = new AndroidLoginKeystore(UtilAndroid.GetEncryptionRoutine(Context));
                     (string Username, string Password) loginDetails = keystore.getLoginDetails();
 
-                    // Only the completion callback fetches the URL; onNext is ignored and an error
-                    // just marks the user logged out.
+                    // Only the completion callback fetches the URL; onNext is ignored. Refused
+                    // credentials mark the user logged out; any other failure is shown on the error bus.
                     AccountApi.getLoginObservable(loginDetails.Username, loginDetails.Password, channelId)
                         .Subscribe(unit => { }, 
-                        ex => { logOutAction(); }, 
+                        ex => { if ((ex as ApiException)?.getStatusCode() == System.Net.HttpStatusCode.Unauthorized) logOutAction(); else ErrorBus.postEvent(ex); }, 
                         () => {
                             // Stores the current account again only when one exists, which avoids
                             // passing null to setAccount.

@@ -22,6 +22,8 @@ namespace Stubs.Server
         static readonly string[] appTypes = { "android", "ios" };
         // The requests that reached the server; each is also written to its output.
         public static int Requests;
+        // While a test sets it, every request is answered 503, as by a server that is down for a moment.
+        public static bool Unavailable;
 
         public static void Main(string[] args)
         {
@@ -40,6 +42,7 @@ namespace Stubs.Server
             {
                 Interlocked.Increment(ref Requests);
                 Console.WriteLine(c.Request.Method + " " + c.Request.Path + c.Request.QueryString);
+                if (Unavailable) { c.Response.StatusCode = 503; return; }
                 await one.WaitAsync();
                 try { await next(c); }
                 finally { one.Release(); }

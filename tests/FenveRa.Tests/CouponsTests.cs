@@ -96,6 +96,13 @@ namespace FenveRa.Tests
             ServerApp.GrantAccessCode("9001", ServerFixture.App.Urls.First() + "/book");
             device.Tap("Subscription Coupons");
             Assert.True(device.PumpUntil(() => device.Screen().Contains("/book")), device.Screen());
+
+            // A login that fails for a moment is shown, and the user stays logged in.
+            device.Back();
+            ServerApp.Unavailable = true;
+            try { device.Tap("Subscription Coupons"); Shows(device, "Please check your internet connection"); }
+            finally { ServerApp.Unavailable = false; }
+            Assert.True(User.isLoggedIn);
         }
     }
 }
