@@ -89,9 +89,11 @@ namespace FenveRa
 			etFirst.Text = formData.firstName;
 			etLast.Text = formData.lastName;
 
-			// DateTime.MinValue means no birthday, so the label keeps its previous text.
+			// DateTime.MinValue means no birthday, so the label is cleared.
 			if (formData.birthday != DateTime.MinValue) {
 				tvBday.Text = DecoupledUtilities.DateTimeUtil.FormatDate (formData.birthday, "yyyy/MM/dd");
+			} else {
+				tvBday.Text = "";
 			}
 
 			etFirst.ClearFocus();
@@ -113,13 +115,16 @@ namespace FenveRa
 				this.imgDisplayPhoto.SetImageBitmap (image);
 			}
 				
-			// Any value other than "m" or "f" leaves both radio buttons as they were.
+			// Any value other than "m" or "f" leaves both radio buttons unchecked.
 			if (formData.gender == "m") {
 				rbMale.Checked = true;
 				rbFemale.Checked = false;
 			} else if (formData.gender == "f") {
 				rbMale.Checked = false;
 				rbFemale.Checked = true;
+			} else {
+				rbMale.Checked = false;
+				rbFemale.Checked = false;
 			}
 
 			cbAdmin.Checked = formData.canAdmin;
