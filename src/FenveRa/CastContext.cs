@@ -181,6 +181,14 @@ namespace FenveRa
             CastClass.CastApi.LaunchApplication(googleApiClient, appId, launchOptions)
                 .SetResultCallback((Android.Gms.Cast.CastClass.IApplicationConnectionResult result) =>
                 {
+                    // A launch that failed or was cancelled leaves the route as a failed join does.
+                    if (!result.Status.IsSuccess)
+                    {
+                        MediaRouter.GetInstance(Application.Context).Unselect(MediaRouter.UnselectReasonStopped);
+                        reconnectManager.clearData();
+                        return;
+                    }
+
                     // Media is loaded with autoplay at position 0; Play is then also called once
                     // the load result arrives.
                     mediaPlayer.Load(googleApiClient, info, true, 0)
