@@ -67,7 +67,7 @@ namespace FenveRa
       this.SetTypeface(ConstAndroid.Light, TypefaceStyle.Normal);
       this.SetTextColor(Color.Black);
       SetOnTouchListener(this);
-      drawableClear = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.ic_clear_search, null);
+      drawableClear = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.ic_clear_search, null).Mutate();
       SetCompoundDrawablesWithIntrinsicBounds(null, null, drawableClear, null);
       var padding = UtilAndroid.dpToPx(8f);
       SetPadding(padding, padding, padding, padding);
@@ -77,7 +77,7 @@ namespace FenveRa
 
     public void initWhite()
     {
-      drawableClear = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.ic_clear_search_white, null);
+      drawableClear = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.ic_clear_search_white, null).Mutate();
       SetCompoundDrawablesWithIntrinsicBounds(null, null, drawableClear, null);
     }
 

@@ -112,6 +112,8 @@ namespace Android.Graphics.Drawables
         public Color? ColorFilter { get; private set; }
         public void SetAlpha(int alpha) => Alpha = alpha;
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+        // Each load here is already a drawable of its own, with no state shared with others.
+        public Drawable Mutate() => this;
     }
 
     public class ColorDrawable : Drawable
