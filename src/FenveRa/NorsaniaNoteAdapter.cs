@@ -32,9 +32,10 @@ namespace FenveRa
             holder.line2.Visibility = Android.Views.ViewStates.Visible;
             holder.chevron.Visibility = Android.Views.ViewStates.Visible;
             holder.rootView.SetBackgroundColor(ConstAndroid.TransparentWhite);
-            // A handler is added on every bind, so a recycled row can hold several and open the
-            // editor more than once per tap.
-            holder.rootView.Click += (a, b) =>
+            // The handler of the row's earlier bind is taken off, so a recycled row opens the editor
+            // once per tap, for the note it shows.
+            holder.rootView.Click -= holder.rowClick;
+            holder.rootView.Click += holder.rowClick = (a, b) =>
             {
                 NorsaniaNoteEditBaseFragment fragment = NorsaniaNoteEditBaseFragment.NewInstance(personId, houseId, item);
                 activity.replaceFragment(fragment, NorsaniaNoteEditBaseFragment.TAG);

@@ -44,6 +44,8 @@ namespace FenveRa
         public readonly TextView line1;
         public readonly TextView line2;
         public readonly ImageView chevron;
+        // The row's click handler from its latest bind, for a rebind to take off before adding its own.
+        public System.EventHandler rowClick;
 
         public TwoLinesWithChevronViewHolder(Context context) : base(new LinearLayout(context) { Orientation = Orientation.Horizontal })
         {

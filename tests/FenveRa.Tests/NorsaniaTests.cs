@@ -95,6 +95,11 @@ namespace FenveRa.Tests
             device.Back();
             device.Tap("Baker Family");
             Wait(device, "Ann Baker");
+            device.Online = false;
+            device.Tap("Ann Baker");
+            Wait(device, "powered by a third party");
+            device.Tap("Close");
+            device.Online = true;
             device.Tap("Ann Baker");
             Wait(device, "1 Hill Road");
             device.Tap("Notes");
