@@ -20,10 +20,10 @@ namespace DecoupledUtilities
         public static IObservable<T> ApplySchedulers<T>
             (this IObservable<T> observable)
         {
-            // Work runs on a new thread. Results go to the context current at call time, which is
-            // null off the UI thread.
+            // Work runs on a new thread. Results go to the context current at call time; off the UI
+            // thread there is none, and they go to the thread pool.
             return observable.SubscribeOn(NewThreadScheduler.Default)
-                             .ObserveOn(SynchronizationContext.Current);
+                             .ObserveOn(SynchronizationContext.Current ?? new SynchronizationContext());
         }
     }
 }

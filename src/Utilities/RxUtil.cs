@@ -18,7 +18,7 @@ namespace Utilities
 		{
 			return obs
 				.SubscribeOn (NewThreadScheduler.Default)
-				.ObserveOn (SynchronizationContext.Current);
+				.ObserveOn (SynchronizationContext.Current ?? new SynchronizationContext());
 		}
     }
 }

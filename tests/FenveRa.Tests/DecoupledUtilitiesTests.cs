@@ -1,5 +1,7 @@
 using System;
+using System.Reactive.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using DecoupledUtilities;
 using Newtonsoft.Json.Linq;
 
@@ -38,6 +40,14 @@ namespace FenveRa.Tests
         {
             Assert.Equal(text, StringUtil.RemoveHtml(html));
             Assert.Equal(text, html.RemoveHtml());
+        }
+
+        [Fact]
+        public void SchedulersApplyOnAThreadWithoutASynchronizationContext()
+        {
+            T Off<T>(Func<T> run) => Task.Run(() => { System.Threading.SynchronizationContext.SetSynchronizationContext(null); return run(); }).Result;
+            Assert.Equal(1, Off(() => Observable.Return(1).ApplySchedulers().Wait()));
+            Assert.Equal(2, Off(() => Utilities.RxUtil.applySchedulers(Observable.Return(2)).Wait()));
         }
 
         [Fact]
