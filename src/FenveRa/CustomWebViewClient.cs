@@ -15,6 +15,7 @@ namespace FenveRa
         Android.App.Activity activity;
         bool linkedFromNotification;
         bool dialogShown = false;
+        string reloadedUrl;
 
         public CustomWebViewClient(Android.App.Activity activity, bool linkedFromNotification)
         {
@@ -29,7 +30,14 @@ namespace FenveRa
             {
                 var intent = new Intent(Intent.ActionView);
                 intent.SetData(Uri.Parse(url));
-                activity.StartActivity(intent);
+                // Without a mail app the link is consumed and the page stays.
+                try
+                {
+                    activity.StartActivity(intent);
+                }
+                catch (ActivityNotFoundException)
+                {
+                }
                 return true;
             }
             else if (url.ToString().StartsWith("fb://profile") || url.ToString().StartsWith("fb://group"))
@@ -65,8 +73,15 @@ namespace FenveRa
             if (url.Contains("intent://"))
             {
                 // Only an intent carrying browser_fallback_url is redirected inside the web view;
-                // otherwise the WebView loads the URL itself.
-                Intent intentwithURI = Intent.ParseUri(url, IntentUriType.Scheme);
+                // otherwise (a malformed one too) the WebView loads the URL itself.
+                Intent intentwithURI = null;
+                try
+                {
+                    intentwithURI = Intent.ParseUri(url, IntentUriType.Scheme);
+                }
+                catch (Java.Net.URISyntaxException)
+                {
+                }
                 if (intentwithURI != null)
                 {
                     string fallback_url = intentwithURI.GetStringExtra("browser_fallback_url");
@@ -96,10 +111,11 @@ namespace FenveRa
         {
             base.OnPageFinished(view, url);
 
-            // A finished page with zero content height is loaded again; if it stays empty, this
-            // repeats on every finish.
-            if (view.ContentHeight == 0)
+            // A finished page with zero content height is loaded again, once per URL, so a page
+            // that stays empty does not reload endlessly.
+            if (view.ContentHeight == 0 && url != reloadedUrl)
             {
+                reloadedUrl = url;
                 view.LoadUrl(url);
             }
           }

@@ -92,11 +92,12 @@ namespace Android.Content
 
         public string GetStringExtra(string key) => Extras?.GetString(key);
 
-        // intent://host/path#Intent;scheme=https;S.key=value;end
+        // intent://host/path#Intent;scheme=https;S.key=value;end (the extras end with "end", or the URI is malformed)
         public static Intent ParseUri(string uri, IntentUriType flags)
         {
             var intent = new Intent(ActionView);
             var hash = uri.IndexOf("#Intent;", StringComparison.Ordinal);
+            if (hash >= 0 && uri.IndexOf(";end", hash + 7, StringComparison.Ordinal) < 0) throw new Java.Net.URISyntaxException(uri, "uri end not found");
             var target = hash < 0 ? uri : uri[..hash];
             if (hash >= 0)
                 foreach (var part in uri[(hash + 8)..].Split(';'))

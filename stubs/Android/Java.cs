@@ -1,4 +1,4 @@
-// Stand-in for the Java runtime classes (java.lang, java.util, java.io, java.math) as Xamarin binds them.
+// Stand-in for the Java runtime classes (java.lang, java.util, java.io, java.net, java.math) as Xamarin binds them.
 using System;
 
 namespace Android.Runtime
@@ -79,6 +79,11 @@ namespace Java.IO
 
     public class IOException(string message = null) : System.IO.IOException(message);
     public class FileNotFoundException(string message = null) : IOException(message);
+}
+
+namespace Java.Net
+{
+    public class URISyntaxException(string input, string reason) : Exception(reason + ": " + input);
 }
 
 namespace Java.Math

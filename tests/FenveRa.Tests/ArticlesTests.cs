@@ -95,8 +95,17 @@ namespace FenveRa.Tests
             Assert.Equal("mailto:office@example.org", device.Opened.Last().Data.ToString());
             Follow($"intent://maps#Intent;scheme=geo;S.browser_fallback_url={System.Uri.EscapeDataString(server + "/website")};end");
             Assert.Equal(server + "/website", web.Url);
+            Follow("intent://maps#Intent;scheme=geo");
+            Assert.Equal("intent://maps#Intent;scheme=geo", web.Url);
             Follow(server + "/blog");
             Assert.Equal(server + "/blog", web.Url);
+
+            // A page that stays empty (it can't load without a connection) is loaded again once, then the screen settles.
+            device.Online = false;
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Follow(server + "/contact");
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 5000);
+            device.Online = true;
         }
     }
 }
