@@ -10,15 +10,17 @@ namespace FenveRa
     public class NorsaniaWorkflowListBaseFragment : NorsaniaBaseFragment
     {
         public const string TAG = "NorsaniaNoteListHome";
+        const string EXTRA_PERSON_ID = "PersonId";
 
         Utilities.NorsaniaPersonItem personItem;
 
         public static NorsaniaWorkflowListBaseFragment NewInstance(Utilities.NorsaniaPersonItem personItem)
         {
             NorsaniaWorkflowListBaseFragment fragment = new NorsaniaWorkflowListBaseFragment();
-            // Set on the instance field, not in Arguments, so a recreated fragment has a null
-            // personItem and GetChildFragment would throw.
             fragment.personItem = personItem;
+            // The person's id is also kept in Arguments, so a recreated fragment still has it.
+            fragment.Arguments = new Android.OS.Bundle();
+            fragment.Arguments.PutString(EXTRA_PERSON_ID, personItem.id);
             return fragment;
         }
 
@@ -29,7 +31,7 @@ namespace FenveRa
 
         protected override Fragment GetChildFragment()
         {
-            return NorsaniaWorkflowListFragment.NewInstance(personItem.id);
+            return NorsaniaWorkflowListFragment.NewInstance(Arguments.GetString(EXTRA_PERSON_ID));
         }
         protected override void InitResources()
         {
