@@ -26,10 +26,10 @@ namespace FenveRa
         public static void SetImageByButtonType(Context context, Utilities.NavButton button, Android.Widget.ImageView imageView)
         {
             // Clears the old image first so a reused view does not keep showing the previous
-            // button's icon.
+            // button's icon. Picasso refuses an empty path, so an empty URL is passed as none.
             imageView.SetImageDrawable(null);
             Picasso.With(context)
-                .Load(button.alternateIconUrl)
+                .Load(string.IsNullOrEmpty(button.alternateIconUrl) ? null : button.alternateIconUrl)
                 .MemoryPolicy(MemoryPolicy.NoCache)
                 .Into(imageView);
             // Local resources are set directly, while downloaded icons are fitted to the view's
