@@ -306,7 +306,8 @@ namespace FenveRa
 				var profileUpdated = ProfileApi.getProfileUpdateObservable (
 									data: profileModel,
 									profileId: this.currentFormData.profileId,
-									userId: User.getUserId()
+									userId: User.getUserId(),
+									type: ErrorHandleType.Both
 								);
 
                 addSubscription(
@@ -315,8 +316,14 @@ namespace FenveRa
 						   (Unit unit) => {
 							   // nothing needed
 						   },
+						   error => {
+							   // A failed request is shown on the error bus; a refused one (400) is not, so
+							   // the reason the server gives is shown here. The progress dialog goes either way.
+							   dialog.Dismiss();
+							   if (JsonUtil.IsValidJsonObject(error.Message))
+								   UtilAndroid.showDefaultDialog(this.Activity, "Please Complete Your Profile", JsonUtil.ParseObjectFromJson<ErrorMessage>(error.Message).message);
+						   },
 						   () => {
-							   // The progress dialog is dismissed only in the completion handler.
 							   dialog.Dismiss();
 							   UtilAndroid.showDefaultDialog(this.Activity, "Profile Updated", "Your profile has been updated");
 							   // Int32.Parse throws FormatException if profileId is not numeric.

@@ -74,7 +74,7 @@ namespace Utilities
             return ApiUtil.PostApiCallObservable(PROFILE_URL, body);
         }
 
-        public static IObservable<Unit> getProfileUpdateObservable(UpdateProfileModel data, string profileId, string userId)
+        public static IObservable<Unit> getProfileUpdateObservable(UpdateProfileModel data, string profileId, string userId, ErrorHandleType type = ErrorHandleType.ToErrorBus)
         {
             data.userId = userId;
             data.profileId = profileId;
@@ -85,7 +85,7 @@ namespace Utilities
                 NullValueHandling = NullValueHandling.Ignore
             };
             var body = JsonConvert.SerializeObject(data, Formatting.None, settings);
-            return ApiUtil.PutApiCallObservable(PROFILE_URL, body);
+            return ApiUtil.PutApiCallObservable(PROFILE_URL, body, type);
         }
 
         public static IObservable<ProfileDataWithRestriction> getProfileDataObservable(string profileId, string userId)

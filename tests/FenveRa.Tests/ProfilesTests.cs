@@ -63,6 +63,18 @@ namespace FenveRa.Tests
             device.Slide("Violence", 80);
             device.Tap("Save");
             Shows(device, "Your profile has been updated");
+            device.Tap("OK");
+            device.Type("Confirm PIN", "1357");
+            device.Tap("Save");
+            Shows(device, "The PINs don't match");
+            device.Tap("OK");
+            device.Type("Confirm PIN", "");
+            device.Online = false;
+            device.Tap("Save");
+            Shows(device, "Please check your internet connection");
+            Assert.DoesNotContain("Saving changes", device.Screen());
+            device.Tap("Close");
+            device.Online = true;
             var restrictions = ProfileApi.getProfileDataObservable(kit.id, User.getUserId()).Wait().restrictions;
             Assert.Equal(new[] { 2, 4, 1, 1 }, restrictions.Select(r => r.restrictionValue));
             bool Refused(int violence) => new VideoContentRestrictionValidator(kit.id, User.getUserId(), new InsightData { language = 1, violence = violence }).getContentRestrictions().Wait();
