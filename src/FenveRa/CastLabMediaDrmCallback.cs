@@ -200,8 +200,15 @@ namespace FenveRa
                 // replaces it.
                 currentDialog = dialog;
                 UtilAndroid.showDialog(context, dialog, true);
-            }
-            );
+            },
+            error =>
+            {
+                // The limits could not be read either: the licence is still missing.
+                currentDialog = new CustomDialogFragment.Builder("Error", "License not found")
+                    .firstButton("Ok", closeDialogAndActivity)
+                    .build();
+                UtilAndroid.showDialog(context, currentDialog, true);
+            });
         }
 
         /// <summary>
