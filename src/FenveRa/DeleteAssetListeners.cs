@@ -89,13 +89,14 @@ namespace FenveRa
                 Observable.Return(Unit.Default);
             var deleteEpisodeObservable = MiniMediaRepository.Instance.DeleteEpisode(episode, channelId);
             // Zip waits for all three deletions; the success dialog appears only once each has
-            // produced a value, and no error handler is given.
+            // produced a value, and a failed one says so instead.
             RxUtil.applySchedulers(Observable.Zip(deleteMovieObservable, deleteAudioObservable, deleteEpisodeObservable, (movieOb, audioOb, episodeOb) => (movieOb, audioOb, episodeOb)))
                 .Subscribe(
                 tuple =>
                 {
                     ShowDeleteSuccessDialog();
-                });
+                },
+                error => UtilAndroid.showDefaultDialog(navActivity, "Download Not Deleted", "Sorry, this title could not be fully deleted from your downloads."));
         }
 
         /// <summary>
@@ -162,7 +163,8 @@ namespace FenveRa
                 tuple =>
                 {
                     ShowDeleteSuccessDialog();
-                });
+                },
+                error => UtilAndroid.showDefaultDialog(navActivity, "Download Not Deleted", "Sorry, this title could not be fully deleted from your downloads."));
         }
 
         protected override void RefreshUIAfterDelete(View v)
@@ -214,7 +216,8 @@ namespace FenveRa
                         File.Delete(PathUtil.GetMovieOrSeasonBannerPath(channelId, "season", episode.seasonId));
                     }
                     ShowDeleteSuccessDialog();
-                });
+                },
+                error => UtilAndroid.showDefaultDialog(navActivity, "Download Not Deleted", "Sorry, this title could not be fully deleted from your downloads."));
         }
 
         protected override void RefreshUIAfterDelete(View v)

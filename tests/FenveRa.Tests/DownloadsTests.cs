@@ -193,6 +193,29 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void ADeleteWhoseRecordIsAlreadyGoneSaysItFailed()
+        {
+            Open("12", MovieFragment.newInstance("101"), "The Long Road Home");
+            device.Tap("Download");
+            Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            device.Tap("OK");
+            AvAssetRepository.Instance.DeleteAllAssets().Wait();
+            device.Tap("Delete download");
+            device.Tap("Delete");
+            Shows("Download Not Deleted");
+            device.Tap("OK");
+
+            Open("12", SeriesFragment.NewInstance("301"), "Anchored in Hope");
+            TapIn("Anchored in Hope", "Download");
+            Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            device.Tap("OK");
+            MiniMediaRepository.Instance.DeleteAllEpisodes().Wait();
+            TapIn("Anchored in Hope", "Delete download");
+            device.Tap("Delete");
+            Shows("Download Not Deleted");
+        }
+
+        [Fact]
         public void LibraryListsOnlyTheProfilesOwnedTitlesByKindAndOpensOne()
         {
             Open("13", LibraryFragment.newInstance(false), "You don’t have any movies in your library yet.");
