@@ -51,8 +51,9 @@ namespace FenveRa
 					try
 					{
 						// Opening the remote path checks access before free space is measured; an
-						// InvalidOperationException here is reported as AUTHENTICATION_ERROR.
-						wc.OpenRead(assetPath.Path);
+						// InvalidOperationException here is reported as AUTHENTICATION_ERROR. The
+						// opened stream is closed when the check ends.
+						using var stream = wc.OpenRead(assetPath.Path);
 						if (UtilAndroid.NotEnoughSpaceForDownload(assetPath.Path))
 							return DownloadValidateResult.NOT_ENOUGH_SPACE;
 					}
