@@ -89,9 +89,11 @@ namespace FenveRa
 			etFirst.Text = formData.firstName;
 			etLast.Text = formData.lastName;
 
-			// DateTime.MinValue means no birthday, so the label keeps its previous text.
+			// DateTime.MinValue means no birthday, so the label is cleared.
 			if (formData.birthday != DateTime.MinValue) {
 				tvBday.Text = DecoupledUtilities.DateTimeUtil.FormatDate (formData.birthday, "yyyy/MM/dd");
+			} else {
+				tvBday.Text = "";
 			}
 
 			etFirst.ClearFocus();
@@ -113,13 +115,16 @@ namespace FenveRa
 				this.imgDisplayPhoto.SetImageBitmap (image);
 			}
 				
-			// Any value other than "m" or "f" leaves both radio buttons as they were.
+			// Any value other than "m" or "f" leaves both radio buttons unchecked.
 			if (formData.gender == "m") {
 				rbMale.Checked = true;
 				rbFemale.Checked = false;
 			} else if (formData.gender == "f") {
 				rbMale.Checked = false;
 				rbFemale.Checked = true;
+			} else {
+				rbMale.Checked = false;
+				rbFemale.Checked = false;
 			}
 
 			cbAdmin.Checked = formData.canAdmin;
@@ -301,7 +306,8 @@ namespace FenveRa
 				var profileUpdated = ProfileApi.getProfileUpdateObservable (
 									data: profileModel,
 									profileId: this.currentFormData.profileId,
-									userId: User.getUserId()
+									userId: User.getUserId(),
+									type: ErrorHandleType.Both
 								);
 
                 addSubscription(
@@ -310,8 +316,14 @@ namespace FenveRa
 						   (Unit unit) => {
 							   // nothing needed
 						   },
+						   error => {
+							   // A failed request is shown on the error bus; a refused one (400) is not, so
+							   // the reason the server gives is shown here. The progress dialog goes either way.
+							   dialog.Dismiss();
+							   if (JsonUtil.IsValidJsonObject(error.Message))
+								   UtilAndroid.showDefaultDialog(this.Activity, "Please Complete Your Profile", JsonUtil.ParseObjectFromJson<ErrorMessage>(error.Message).message);
+						   },
 						   () => {
-							   // The progress dialog is dismissed only in the completion handler.
 							   dialog.Dismiss();
 							   UtilAndroid.showDefaultDialog(this.Activity, "Profile Updated", "Your profile has been updated");
 							   // Int32.Parse throws FormatException if profileId is not numeric.
