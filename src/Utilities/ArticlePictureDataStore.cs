@@ -21,7 +21,7 @@ namespace Utilities
                 using (SQLiteConnection db = UtilitiesClass.getDatabaseConnection())
                 {
                     db.BusyTimeout = Constants.DATABASE_BUSY_TIMEOUT;
-                    db.DropTable<PdfPage>();
+                    db.DropTable<Picture>();
                     observer.OnNext(System.Reactive.Unit.Default);
                     observer.OnCompleted();
                 }

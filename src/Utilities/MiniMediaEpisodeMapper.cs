@@ -30,7 +30,9 @@ namespace Utilities
                 bibles = JsonConvert.SerializeObject(e.bibles),
                 entitlementTypeId = e.entitlementTypeId,
                 donationInfo = JsonConvert.SerializeObject(e.donationInfo),
-                channelId = channelId
+                channelId = channelId,
+                isSingleEpisode = e.isSingleEpisode,
+                SharePrevented = e.SharePrevented
             };
         }
 

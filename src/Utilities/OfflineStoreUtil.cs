@@ -49,8 +49,7 @@ namespace Utilities
             using (TextWriter writer = new StreamWriter(filePath, true))
             {
                 var serializedLog = JsonConvert.SerializeObject(item);
-                // The async write is not awaited before the writer is disposed.
-                writer.WriteLineAsync(serializedLog);
+                writer.WriteLine(serializedLog);
             }
         }
     }
