@@ -161,14 +161,14 @@ namespace Utilities
                         connection.BusyTimeout = Constants.DATABASE_BUSY_TIMEOUT;
                         connection.CreateTable<PushNotificationLocal>();
 
-                        // Loads the rows of every channel, not just channelId, so the delete pass
-                        // below considers all of them.
-                        var savedNotifications = connection.Table<PushNotificationLocal>().ToList();
+                        // Loads only this channel's rows, so the delete pass below leaves the
+                        // other channels' rows and their read flags alone.
+                        var savedNotifications = connection.Table<PushNotificationLocal>().Where(n => n.channelId == channelId).ToList();
 
                         foreach(var n in savedNotifications) {
                             // Deletion runs before the upserts, so rows re-inserted below are not
-                            // removed by this pass.
-                            if (!notifications.Contains(PushNotificationMapper.daoToPresenter(n))) {
+                            // removed by this pass. A row stays when the list holds its id.
+                            if (!notifications.Exists(p => p.id == n.id)) {
                                 connection.Delete(n);
                             }
                         }

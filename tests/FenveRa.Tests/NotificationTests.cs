@@ -52,6 +52,9 @@ namespace FenveRa.Tests
             Assert.Matches("(?s)New: Prayer night.*New: New film.*New: This week's bulletin.*dialog \"Notifications\"", device.Screen());
             device.Tap("OK");
             Assert.True(device.PumpUntil(() => PushNotificationRepository.Instance.getUnreadNotificationsCount("20").Wait() == 0));
+            // Another channel's refresh keeps this channel's rows and their read flags.
+            PushNotificationRepository.Instance.getRecentNotifications("token", "21").Wait();
+            Assert.Equal(2, store.getRecentNotifications("20").Wait().Count(n => n.id > 8000 && n.hasBeenRead));
             Show(device, "notification_history_fragment");
             Assert.DoesNotContain("New:", device.Screen());
             Assert.DoesNotContain("dialog", device.Screen());
