@@ -32,6 +32,7 @@ namespace Utilities
                 encrypted = e.encrypted,
                 duration = e.duration,
                 synopsis = e.synopsis,
+                synopsisHtmlTags = e.synopsisHtmlTags,
                 episodeThumbPath = episodeThumbPath,
                 seasonThumbPath = seasonThumbPath,
                 channelId = channelId

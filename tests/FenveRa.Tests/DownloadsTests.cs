@@ -123,6 +123,7 @@ namespace FenveRa.Tests
             device.Online = false;
             device.Tap("2. Grace");
             Shows("button \"Delete download\"");
+            Shows("A gift that cannot be earned.");
             device.Tap("Play");
             Assert.True(device.PumpUntil(() => device.Top is ExoPlayerActivity));
             Shows(file);
