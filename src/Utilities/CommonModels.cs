@@ -498,6 +498,7 @@ namespace Utilities
             return new SearchItem
             {
                 id = result.typeId == 45003 ? result.seasonId : result.id,
+                seasonId = result.seasonId,
                 name = result.title,
                 synopsis = result.synopsis,
                 thumb = result.isLocal ? FilePath.FromFile(imagePath) : FilePath.FromApiUrl(imagePath),

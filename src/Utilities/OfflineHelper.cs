@@ -299,7 +299,7 @@ namespace Utilities
         {
             var nextType = nextItem.itemType;
             var nextItemId = nextItem.itemId;
-            var channelId = nextItem.channelId.IsNullOrEmpty() ? queueHandler.GetChannelId() : nextItem.channelId;
+            var channelId = nextItem.channelId.IsNullOrEmpty() ? queueHandler?.GetChannelId() : nextItem.channelId;
             var profileId = User.getCurrentProfileId();
             var isAndroid = queueHandler != null && queueHandler.IsAndroid();
             var osVersion = queueHandler?.GetOsVersion() ?? "unknown";
