@@ -78,6 +78,8 @@ namespace Utilities
             this.videoFileName = PathUtil.GetEpisodeVideoFilePath(channelId, Constants.series, episodeId, false);
             
             var webClients = new List<WebClient>{wcSeriesImage, wcEpisodeImage};
+            // Without a season poster the series image is not downloaded, so it is not awaited.
+            if (string.IsNullOrEmpty(seasonImageUrl)) webClients.Remove(wcSeriesImage);
             // PDF clients are awaited only when showRead is set, yet all of them are started below
             // regardless.
             if (episode.showRead)
@@ -217,9 +219,10 @@ namespace Utilities
                 wcPdfs[i].DownloadFileAsync(new Uri(episode.pdfItems[i].pdfUrl), pdfFileNames[i]);
             }
             
-            // seasonImageUrl may be null from the null-conditional above, in which case Uri
-            // construction throws here.
-            wcSeriesImage.DownloadFileAsync(new Uri(seasonImageUrl), seriesThumbFileName);
+            // seasonImageUrl may be null from the null-conditional above; then there is no
+            // series image to download.
+            if (!string.IsNullOrEmpty(seasonImageUrl))
+                wcSeriesImage.DownloadFileAsync(new Uri(seasonImageUrl), seriesThumbFileName);
             wcEpisodeImage.DownloadFileAsync(new Uri(episode.thumbPath.url), episodeThumbFileName);
         }
 
