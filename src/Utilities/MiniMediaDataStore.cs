@@ -224,6 +224,7 @@ namespace Utilities
                 {
                     observer.OnNext(null);
                 }
+                observer.OnCompleted();
                 return Disposable.Empty;
             }
         });
@@ -249,6 +250,7 @@ namespace Utilities
                 {
                     observer.OnNext(null);
                 }
+                observer.OnCompleted();
                 return Disposable.Empty;
             }
         });
