@@ -122,7 +122,7 @@ namespace FenveRa
         {
             var channelId = User.GetCurrentChannelId();
             if (OfflineHelper.IsOfflineMode)
-                return PdfViewFragment.NewInstance(PdfPageRepository.Instance.GetPdfPage(type, channelId).Wait()?.filePath, false);
+                return PdfViewFragment.NewInstance(PdfPageRepository.Instance.GetPdfPage(type, channelId).Catch(Observable.Return<PdfPage>(null)).Wait()?.filePath, false);
             if (NavDelegate.getInstance().functions.offlineApp)
             {
                 var path = PathUtil.GetPdfPageFilePathNew(channelId, url.Substring(url.LastIndexOf('/') + 1), false);

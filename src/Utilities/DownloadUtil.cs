@@ -62,6 +62,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -146,6 +147,7 @@ namespace Utilities
                 catch (SQLite.SQLiteException error)
                 {
                     Console.WriteLine(error.Message);
+                    observer.OnError(error);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -181,6 +183,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;

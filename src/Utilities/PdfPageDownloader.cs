@@ -64,7 +64,7 @@ namespace Utilities
                 {
                     // Asynchronously save the downloaded PDF page data to the SQLite
                     PdfPageRepository.Instance.savePdfPage(
-                        pdfFilePath, url, channelId, buttonType).applySchedulers().Subscribe();
+                        pdfFilePath, url, channelId, buttonType).applySchedulers().Subscribe(_ => { }, e => Console.WriteLine(e.Message));
                 }
                 // The client is disposed after completion whatever the outcome; CancelDownload
                 // after this point acts on a disposed client.

@@ -51,11 +51,11 @@ namespace Utilities
 		}
 
 		/// <summary>
-		/// True when no downloaded copy of the button's PDF is kept for the channel.
+		/// True when no downloaded copy of the button's PDF is kept for the channel, or its record can't be read.
 		/// </summary>
 		public static bool isPdfMissing(ButtonType type, string channelId)
 		{
-			var page = PdfPageRepository.Instance.GetPdfPage(type, channelId).Wait();
+			var page = PdfPageRepository.Instance.GetPdfPage(type, channelId).Catch(Observable.Return<PdfPage>(null)).Wait();
 			return page == null || !File.Exists(page.filePath);
 		}
 
