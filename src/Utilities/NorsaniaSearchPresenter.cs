@@ -55,32 +55,37 @@ namespace Utilities
 
         private async Task performSearchQuery(string queryString)
         {
-            // Throws if no account is stored; the token check before this is relied on to ensure
-            // one exists.
-            var account = accountStore.getAccounts().First();
-
-            queryString = queryString.Trim();
-
-            // A blank or whitespace-only query skips the request but still hides the loading
-            // indicator.
-            if (queryString.Length >= 1)
+            try
             {
-                // The name is escaped so spaces and slashes stay inside a single path segment.
-                var response = await OAuth2RequestUtil.GetOAuth2Request(baseUrl + "/apiv2/people/search/name/" + Uri.EscapeDataString(queryString), null, account).GetResponseAsync();
-                NorsaniaPersonList personList = JsonUtil.ParseObjectFromJson<NorsaniaPersonList>(response.GetResponseText());
+                // Throws if no account is stored; the token check before this is relied on to ensure
+                // one exists.
+                var account = accountStore.getAccounts().First();
 
-                if (personList.people.IsNotNullOrEmpty())
+                queryString = queryString.Trim();
+
+                // A blank or whitespace-only query skips the request but still hides the loading
+                // indicator.
+                if (queryString.Length >= 1)
                 {
-                    view.showSearchResults(personList);
-                }
-                else
-                {
-                    view.showEmptySearchResults();
+                    // The name is escaped so spaces and slashes stay inside a single path segment.
+                    var response = await OAuth2RequestUtil.GetOAuth2Request(baseUrl + "/apiv2/people/search/name/" + Uri.EscapeDataString(queryString), null, account).GetResponseAsync();
+                    NorsaniaPersonList personList = JsonUtil.ParseObjectFromJson<NorsaniaPersonList>(response.GetResponseText());
+
+                    if (personList.people.IsNotNullOrEmpty())
+                    {
+                        view.showSearchResults(personList);
+                    }
+                    else
+                    {
+                        view.showEmptySearchResults();
+                    }
                 }
             }
-
-            // Skipped if the request or parsing throws, leaving the loading indicator visible.
-            this.view.hideSearchLoading();
+            finally
+            {
+                // Also when the request or parsing throws; the token check then reports the failure.
+                this.view.hideSearchLoading();
+            }
         }
     }
 }

@@ -17,10 +17,10 @@ namespace Utilities
     public static class NorsaniaUtil
     {
         /// <summary>
-        /// Fire-and-forget: the returned task is not awaited, so exceptions after the first await
-        /// are not caught by this try, and only synchronous failures are swallowed.
+        /// Fire-and-forget for the caller: the task is awaited here, so a failure of the refresh or
+        /// of the task, even after its first await, is caught and shown through ErrorBus.
         /// </summary>
-        public static void CheckTokenBeforeTask(string baseUrl, NorsaniaAccountStoreInterface accountStoreInterface, IPreferenceHelper prefHelper, Func<Task> func, Action loginAction)
+        public static async void CheckTokenBeforeTask(string baseUrl, NorsaniaAccountStoreInterface accountStoreInterface, IPreferenceHelper prefHelper, Func<Task> func, Action loginAction)
         {
             try
             {
@@ -28,15 +28,16 @@ namespace Utilities
                 // refreshed before use.
                 if (prefHelper.getAccessTokenExpiration() <= DateTime.Now)
                 {
-                    RefreshTokenAndInvoke(accountStoreInterface, baseUrl, prefHelper, func, loginAction);
+                    await RefreshTokenAndInvoke(accountStoreInterface, baseUrl, prefHelper, func, loginAction);
                 }
                 else
                 {
-                    func.Invoke();
+                    await func.Invoke();
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ErrorBus.PostThirdPartyError(e);
             }
         }
         /// <summary>

@@ -141,6 +141,12 @@ namespace FenveRa.Tests
             var device = Start("Directory");
             var store = new NorsaniaAccountStoreAndroid(null);
             Search(device, "tom", "Tom Baker");
+            // A token the server no longer knows (as after its restart): the failed search says so and stops loading.
+            var stale = store.GetAccount();
+            stale.Properties["access_token"] = "stale";
+            store.saveAccount(stale);
+            Assert.DoesNotContain("loading", Search(device, "ann", "currently not available"));
+            device.Tap("OK");
             var token = store.GetAccount().Properties["access_token"];
             PreferencesHelperAndroid.getInstance().saveAccessTokenExpiration(DateTime.Now.AddMinutes(-1));
             Search(device, "ann", "Ann Baker");
