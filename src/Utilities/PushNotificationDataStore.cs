@@ -123,6 +123,8 @@ namespace Utilities
                             connection.Update(n);
                         }
 
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                         return Disposable.Empty;
                     }
                 });
@@ -147,6 +149,8 @@ namespace Utilities
                             connection.Update(n);
                         }
 
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                         return Disposable.Empty;
                     }
                 });
