@@ -197,7 +197,7 @@ namespace Utilities
                             // Runs only after the channel has been saved as current, so the
                             // callback can read User.getCurrentChannel().
                             initCompleted?.Invoke();
-                        });
+                        }, error => ErrorBus.postEvent(error));
         }
     }
 }
