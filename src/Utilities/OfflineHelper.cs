@@ -340,6 +340,10 @@ namespace Utilities
                                                 OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                             }
                                         }
+                                    }, error =>
+                                    {
+                                        // A failed asset lookup skips the item too.
+                                        OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                     });
                             }
                         }, error =>
@@ -368,6 +372,8 @@ namespace Utilities
                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                         }
                                     }
+                                }, error => {
+                                    OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                 });
                             }, error => {
                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
@@ -395,6 +401,9 @@ namespace Utilities
                                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                                         }
                                                     }
+                                                }, error =>
+                                                {
+                                                    OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                                 });
                                         }, error =>
                                         {

@@ -29,11 +29,13 @@ namespace FenveRa.Tests
 
         void Shows(string text) => Assert.True(device.PumpUntil(() => device.Screen().Contains(text), 30000), device.Screen());
 
-        void TapIn(string row, string button)
+        Button ButtonIn(string row, string button)
         {
             var parent = device.Find(row).Parent;
-            device.Tap(Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).OfType<Button>().First(b => b.Text == button));
+            return Enumerable.Range(0, parent.ChildCount).Select(parent.GetChildAt).OfType<Button>().First(b => b.Text == button);
         }
+
+        void TapIn(string row, string button) => device.Tap(ButtonIn(row, button));
 
         void Menu(string item)
         {
@@ -162,8 +164,13 @@ namespace FenveRa.Tests
         {
             var pdf = PathUtil.GetPdfFilePath("20", "3011", "Sermon notes", false);
             Open("12", SeriesFragment.NewInstance("301"), "Anchored in Hope");
-            TapIn("Anchored in Hope", "Download");
+            // Clicked without the device's settling, so the queue fills while the download runs.
+            ButtonIn("Anchored in Hope", "Download").PerformClick();
+            Assert.True(device.PumpUntil(() => OfflineHelper.Instance.ItemIsDownloading(Constants.MIN, "3011"), 30000));
+            // Queued meanwhile, a title whose asset is refused when its turn comes (a paid one) is skipped.
+            nav.OnItemPutInQueue(Constants.MIN, "3012", "Nets on the Other Side", null);
             Shows(Constants.DOWNLOAD_COMPLETE_NOTI_TITLE);
+            Assert.True(device.PumpUntil(() => !OfflineHelper.Instance.HasItemDownloading(), 30000));
             Assert.Contains("sermon notes", File.ReadAllText(pdf));
             Assert.True(File.Exists(PathUtil.GetAudioFilePath("20", "3011", false)));
             Assert.True(MiniMediaRepository.Instance.PdfIsDownloaded("3011", "20"));
