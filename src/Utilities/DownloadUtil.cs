@@ -401,7 +401,7 @@ namespace Utilities
             var webClient = new WebClient();
             try
             {
-                webClient.OpenRead(url);
+                using var response = webClient.OpenRead(url);
                 return CalculateUtil.EnoughDiskSpace(Convert.ToDouble(webClient.ResponseHeaders["Content-Length"]),
                     availableDiskSizeInBytes);
             }
