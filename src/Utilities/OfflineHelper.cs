@@ -299,7 +299,7 @@ namespace Utilities
         {
             var nextType = nextItem.itemType;
             var nextItemId = nextItem.itemId;
-            var channelId = nextItem.channelId.IsNullOrEmpty() ? queueHandler.GetChannelId() : nextItem.channelId;
+            var channelId = nextItem.channelId.IsNullOrEmpty() ? queueHandler?.GetChannelId() : nextItem.channelId;
             var profileId = User.getCurrentProfileId();
             var isAndroid = queueHandler != null && queueHandler.IsAndroid();
             var osVersion = queueHandler?.GetOsVersion() ?? "unknown";
@@ -340,6 +340,10 @@ namespace Utilities
                                                 OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                             }
                                         }
+                                    }, error =>
+                                    {
+                                        // A failed asset lookup skips the item too.
+                                        OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                     });
                             }
                         }, error =>
@@ -368,6 +372,8 @@ namespace Utilities
                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                         }
                                     }
+                                }, error => {
+                                    OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                 });
                             }, error => {
                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
@@ -395,6 +401,9 @@ namespace Utilities
                                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                                         }
                                                     }
+                                                }, error =>
+                                                {
+                                                    OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                                 });
                                         }, error =>
                                         {
