@@ -41,7 +41,7 @@ namespace Utilities
                 dataObs.applySchedulers().Subscribe((list) =>
                 {
                     SetupTable(list);
-                });
+                }, error => view.hideProgress());
             }
             else
             {
@@ -50,7 +50,7 @@ namespace Utilities
                 dataObs.applySchedulers().Subscribe((list) =>
                 {
                     SetupTable(list);
-                });
+                }, error => view.hideProgress());
             }
         }
         

@@ -98,7 +98,7 @@ namespace Utilities
                 {
                     view.showEmptyTransactionMessage(EMPTY_TRANSACTION_HISTORY);
                 }
-            });
+            }, error => view.hideProgress());
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Utilities
                 {
                     view.ShowCancelFail(TITLE_CANCEL_FAIL, MESSAGE_RECURRING_CANCEL_FAIL);
                 }
-            });
+            }, error => view.hideProgress());
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Utilities
          * Needs to log in api
          */
         public static IObservable<List<AppealModel>> GetAppealsObservable(string channelId) {
-            return ApiUtil.GetApiCallListObservable<AppealModel>(Constants.api + "/financials/appeal/getAll/" + channelId, ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<AppealModel>(Constants.api + "/financials/appeal/getAll/" + channelId, ErrorHandleType.Both);
         }
 
         /**
@@ -43,6 +43,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return System.Reactive.Disposables.Disposable.Empty;
             });
@@ -74,6 +75,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return System.Reactive.Disposables.Disposable.Empty;
             });
@@ -143,6 +145,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return System.Reactive.Disposables.Disposable.Empty;
                        
@@ -156,7 +159,7 @@ namespace Utilities
         public static IObservable<List<TransactionModel>> GetRecentTransactionsObservable(string userId, string channelId)
         {
 			// Recent and upcoming lists use separate endpoints keyed by user and channel.
-			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/recentTransactions/"+userId+"/"+channelId, ErrorHandleType.ToErrorBus);
+			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/recentTransactions/"+userId+"/"+channelId, ErrorHandleType.Both);
         }
 
 
@@ -165,18 +168,18 @@ namespace Utilities
          */
         public static IObservable<List<TransactionModel>> GetRecurringTransactionObservable(string userId, string channelId)
         {
-			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/upcomingTransactions/"+userId+"/"+channelId, ErrorHandleType.ToErrorBus);
+			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/upcomingTransactions/"+userId+"/"+channelId, ErrorHandleType.Both);
         }
 
 
         public static IObservable<List<TransactionModel>> GetPastTransactionOfRecurringObservable(string subscriptionId)
         {
-			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/subscription/recentTransactions/" + subscriptionId, ErrorHandleType.ToErrorBus);
+			return ApiUtil.GetApiCallListObservable<TransactionModel>(Constants.api + "/financials/summary/customer/subscription/recentTransactions/" + subscriptionId, ErrorHandleType.Both);
         }
 
         public static IObservable<MessageModel> GetCancelDonationObservable(string subscriptionId)
         {
-			return ApiUtil.GetApiCallObservable<MessageModel>(Constants.api + "/financials/transaction/cancel/" + subscriptionId, ErrorHandleType.ToErrorBus);
+			return ApiUtil.GetApiCallObservable<MessageModel>(Constants.api + "/financials/transaction/cancel/" + subscriptionId, ErrorHandleType.Both);
         }
     }
 }

@@ -94,7 +94,8 @@ namespace Utilities
             var refNumObservable = FinancialApi.GetReferenceNumberObservable(channel.id, userId, email);
 
             // Zip waits until all three requests have emitted once, so the screen is filled in one
-            // pass; if any one fails, no tuple arrives and the progress stays up.
+            // pass; if the appeal or reference request fails, no tuple arrives and the progress is
+            // hidden (the error bus shows the failure).
             var zippedObs = Observable.Zip(siteObs, appealObs, refNumObservable,
                 (OrgChannelData site, List<AppealModel> appeal, GivingReference number) => (site, appeal, number));
             addSubscription(zippedObs.applySchedulers().Subscribe((tuple) =>
@@ -155,7 +156,7 @@ namespace Utilities
                         view.forceSelectAppeal(selectedAppeal);
                     }
                 }
-            }));
+            }, error => view.hideProgress()));
         }
 
         public void ContinueWithCreditCard(string userId,
@@ -198,7 +199,7 @@ namespace Utilities
                 var url = BuildConfig.onServer("https://give.beldelor.com/?tk=" + token + "&channelPartnerId=" + channelId);
                 
                 view.OpenTransactionUrl(url);
-            }));
+            }, error => view.hideProgress()));
         }
 
         /// <summary>

@@ -57,6 +57,37 @@ namespace FenveRa.Tests
             Shows(device, "General Offering: $25.00, " + DateTime.Today.ToString("d MMM yyyy") + ", No charge ending in 0000");
         }
 
+        // The connection dialog comes after the failure; by then the progress is gone.
+        static void FailsWithoutProgress(Device device)
+        {
+            Shows(device, "Please check your internet connection");
+            Assert.DoesNotContain("loading...", device.Screen());
+            device.Back();
+        }
+
+        [Fact]
+        public void WithNoConnectionTheGiftTheGivePageAndTheHistoryHideTheirProgress()
+        {
+            var device = Start();
+            device.Type("Amount", "25");
+            device.Online = false;
+            try
+            {
+                device.Tap(GiveHomePresenter.CONTINUE_WITH_CARD);
+                FailsWithoutProgress(device);
+                device.Tap("Home");
+                device.Tap("Give");
+                FailsWithoutProgress(device);
+                device.Tap("Account");
+                device.Tap("Transaction History");
+                FailsWithoutProgress(device);
+            }
+            finally
+            {
+                device.Online = true;
+            }
+        }
+
         [Fact]
         public void LoggedOutARecurringGiftAsksForALoginAndAOneOffGiftMaySkipIt()
         {
