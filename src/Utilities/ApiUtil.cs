@@ -118,13 +118,17 @@ namespace Utilities
                     try
                     {
                         var response = RestClient.POST(url, payload);
-                        // Any status other than 200, including other 2xx codes, emits nothing and
-                        // never completes, and no error is raised either.
-                        if (response.StatusCode == HttpStatusCode.OK)
+                        // Any 2xx status counts as success; any other status is a failure, handled
+                        // as the error handling type says.
+                        if (response.IsSuccessStatusCode)
                         {
                             var model = JsonUtil.ParseObjectFromJson<T>(response.Content.ReadAsStringAsync().Result);
                             observer.OnNext(model);
                             observer.OnCompleted();
+                        }
+                        else
+                        {
+                            OnException(type, observer, new ApiException(response));
                         }
                     }
                     catch (Exception ex)
@@ -151,10 +155,14 @@ namespace Utilities
                     try
                     {
                         var response = RestClient.POST(url, payload);
-                        if (response.StatusCode == HttpStatusCode.OK)
+                        if (response.IsSuccessStatusCode)
                         {
                             observer.OnNext(Unit.Default);
                             observer.OnCompleted();
+                        }
+                        else
+                        {
+                            OnException(type, observer, new ApiException(response));
                         }
                     }
                     catch (Exception ex)
@@ -192,6 +200,10 @@ namespace Utilities
                                 // can show the server's reason.
                                 observer.OnError(new Exception(responseString));
                             }
+                            else
+                            {
+                                OnException(type, observer, new ApiException(response));
+                            }
                         }
                     }
                     catch (Exception ex)
@@ -209,13 +221,17 @@ namespace Utilities
                 {
                     try
                     {
-                        // Only 200 is treated as success; a 204 from delete would leave the
-                        // subscriber waiting.
+                        // Any 2xx status, a 204 too, counts as success; any other status is a
+                        // failure, handled as the error handling type says.
                         var response = RestClient.DELETE(url, null);
-                        if (response.StatusCode == HttpStatusCode.OK)
+                        if (response.IsSuccessStatusCode)
                         {
                             observer.OnNext(Unit.Default);
                             observer.OnCompleted();
+                        }
+                        else
+                        {
+                            OnException(type, observer, new ApiException(response));
                         }
                     }
                     catch (Exception ex)
