@@ -56,6 +56,14 @@ namespace Utilities
 
                                 return Observable.Throw<Unit>(new Exception("Store no longer exists."));
                             })
+                            .Do(unit => { }, ex =>
+                                {
+                                    view.hideProgress();
+                                    view.showDefaultDialog("Order failed", "Sorry, something went wrong with your order.");
+                                })
+                            // A failed order ends this subscription; Retry subscribes to the subject
+                            // again, so a later order is still sent (the failed one is not resent).
+                            .Retry()
                             .Subscribe(
                                 unit =>
                                 {
@@ -64,10 +72,6 @@ namespace Utilities
                                                            "We will prepare your order for pickup and notify you when it's ready for pickup.");
                                     GbOrderStateSingleton.Instance.clearData();
                                     view.goToHomePage();
-                                }, ex =>
-                                {
-                                    view.hideProgress();
-                                    view.showDefaultDialog("Order failed", "Sorry, something went wrong with your order.");
                                 }));
         }
 

@@ -55,7 +55,7 @@ namespace Utilities
                             view.showEmptyResultsMessage("Sorry, no product matches your search.");
                         }
                         view.hideProgress();
-                    });
+                    }, error => view.hideProgress());
             }
         }
 

@@ -23,6 +23,7 @@ namespace Utilities
         private List<GbProduct> currentProducts = new List<GbProduct>();
         private List<GbFavouriteProduct> favoriteProducts;
         private GbProduct selectedProduct;
+        private string shownProductId;
         private int quantityIndex;
         /// <summary>
         /// Combinations that match the first dropdown's choice; read again when the second dropdown
@@ -31,8 +32,8 @@ namespace Utilities
         private List<ProductProperty> filterList1; // products after the first dropdown selected
         private List<ProductProperty> filterList2; // products after the second dropdown selected
         /// <summary>
-        /// Set only once the option chain reaches a combination; addToOrder sends the product
-        /// unchanged while it is null.
+        /// Set only once the option chain reaches a combination; while it is null, addToOrder sends
+        /// the product with only its free-text values.
         /// </summary>
         private ProductProperty selectedCombination;
 
@@ -120,7 +121,7 @@ namespace Utilities
                     }
 
                     view.hideProgress();
-                });
+                }, error => view.hideProgress());
         }
 
         /// <summary>
@@ -187,7 +188,7 @@ namespace Utilities
                     {
                         onProductSelected(0);
                     }
-                });
+                }, error => view.hideProgress());
         }
 
         public void onProductSelected(int selectedIndex)
@@ -217,7 +218,8 @@ namespace Utilities
         {
             view.showProgress();
             // This check reads favoriteProducts, which FetchFavouriteProducts fills
-            // asynchronously, so before that reply arrives the product shows as not a favourite.
+            // asynchronously; when that reply arrives later, it checks the shown product again.
+            shownProductId = productId;
             if (ProductIsInFavouriteList(productId))
             {
                 var favourite = favoriteProducts.First((p) => p.productId.ToString() == productId);
@@ -238,6 +240,10 @@ namespace Utilities
                     HideProductDetailWidgets();
 
                     selectedProduct = product;
+                    // Choices made for an earlier product don't carry over to this one.
+                    selectedCombination = null;
+                    filterList1 = null;
+                    filterList2 = null;
 
                     view.populateProductDetail(product);
                     view.hideProgress();
@@ -278,8 +284,14 @@ namespace Utilities
                         // quantity in dropdown 3.
                         quantityIndex = selectedProduct.optionGroups.Count();
 
-                        // This assumes at least one group has options; if every group is free text
-                        // the list is empty and this index throws.
+                        // If every group is free text, dropdown 1 is the quantity, as with no
+                        // option groups.
+                        if (quantityIndex == 0)
+                        {
+                            view.populateDropDown1(TextConstants.QUANTITY_LIST.Clone(), "Quantity");
+                            return;
+                        }
+
                         var optionList = selectedProduct.optionGroups[0].options.Select(opt => opt.name).ToList();
                         var optionGroupName = selectedProduct.optionGroups[0].name;
                         view.populateDropDown1(optionList.ToList(), optionGroupName);
@@ -295,11 +307,12 @@ namespace Utilities
                     }
                     else
                     {
-                        // With no option groups, dropdown 1 is the quantity and
-                        // selectedCombination stays as it was.
+                        // With no option groups, dropdown 1 is the quantity and no combination is
+                        // selected.
+                        quantityIndex = 0;
                         view.populateDropDown1(TextConstants.QUANTITY_LIST.Clone(), "Quantity");
                     }
-                });
+                }, error => view.hideProgress());
         }
 
         /// <summary>
@@ -447,9 +460,10 @@ namespace Utilities
         /// </summary>
         public void addToOrder(int quantity, Dictionary<int, string> freeFormDict = null)
         {
-            if (selectedCombination != null)
+            // A product without a combination still keeps the text typed in its free-text fields.
+            if (selectedCombination != null || freeFormDict?.Count > 0)
             {
-                List<GbProductAttribute> selectedAttributes = selectedCombination.attributes
+                List<GbProductAttribute> selectedAttributes = (selectedCombination?.attributes ?? new List<GbProductAttribute>())
                     .Select(attr =>
                 {
                     var value = selectedProduct.optionGroups.Find(optGrp => optGrp.id == attr.id).options.Find(opt => opt.id.ToString() == attr.value);
@@ -476,7 +490,10 @@ namespace Utilities
 
                 selectedProduct.selectedAttributes = selectedAttributes;
                 // The chosen combination's own product id replaces the parent product's id.
-                selectedProduct.productId = int.Parse(selectedCombination.productId);
+                if (selectedCombination != null)
+                {
+                    selectedProduct.productId = int.Parse(selectedCombination.productId);
+                }
             }
 
             GbOrderStateSingleton.Instance.addProduct(selectedProduct, quantity);
@@ -534,6 +551,12 @@ namespace Utilities
                 .Subscribe(products =>
                 {
                     favoriteProducts = products;
+                    // A product shown before this reply arrived is checked again.
+                    if (ProductIsInFavouriteList(shownProductId))
+                    {
+                        favouriteId = products.First((p) => p.productId.ToString() == shownProductId).id;
+                        view.ShowInFavouriteView("Remove from Favourites");
+                    }
 
                     if (isFavoriteSelect)
                     {
@@ -562,7 +585,7 @@ namespace Utilities
                             }
                         }
                     }
-                });
+                }, error => view.hideProgress());
         }
 
         private bool ProductIsInFavouriteList(string productId)

@@ -21,8 +21,7 @@ namespace Utilities
             return Observable.Create<GbProductSearchResult>((observer) =>
             {
                 
-                // A failure goes to ErrorBus instead of OnError, so subscribers then get neither a
-                // value nor completion.
+                // A failure goes to ErrorBus and then to OnError.
                 try
                 {
                     // A null keyword is sent as an empty keyword; channelId is appended without
@@ -37,6 +36,7 @@ namespace Utilities
                 catch (Exception ex)
                 {
                     ErrorBus.postEvent(ex);
+                    observer.OnError(ex);
                 }
                 
                 return Disposable.Empty;

@@ -67,8 +67,7 @@ namespace Utilities
 
         /// <summary>
         /// A success status emits and completes, and any other status ends in OnError with a
-        /// generic message. An exception while sending goes to the error bus, and the subscriber
-        /// receives nothing.
+        /// generic message. An exception while sending goes to the error bus and to OnError.
         /// </summary>
         public static IObservable<Unit> getOrderObs(GbOrder order)
         {
@@ -91,6 +90,7 @@ namespace Utilities
                 } catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -119,6 +119,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -147,6 +148,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -175,6 +177,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -225,7 +228,7 @@ namespace Utilities
         public static IObservable<List<GbFavouriteProduct>> GetFavouriteProducts(string userId)
         {
             String url = Constants.api + "/favourite/" + userId;
-            return ApiUtil.GetApiCallListObservable<GbFavouriteProduct>(url, ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<GbFavouriteProduct>(url, ErrorHandleType.Both);
         }
 
         public static IObservable<Unit> SaveFavouriteStore(String storeId, String channelParterId)

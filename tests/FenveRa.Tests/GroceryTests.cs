@@ -77,6 +77,41 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void AnotherProductTakesNoEarlierChoicesAndASearchedFavouriteShowsAsOne()
+        {
+            var device = Open();
+            foreach (var (category, subCategory, line) in new[] { ("Paint", "Exterior", "Deck Stain, Walnut"), ("Garden", null, "Tomato Seeds") })
+            {
+                Add(device, "Paint", "Interior");
+                device.Pick("Colour", "Charcoal");
+                device.Pick("Size", "1L");
+                device.Pick("Category", category);
+                if (subCategory != null)
+                {
+                    device.Pick("Sub-category", subCategory);
+                    device.Pick("Colour", "Walnut");
+                    device.Tap("Set as Favourite Product");
+                    Shows(device, "Remove from Favourites");
+                }
+                AddToOrder(device);
+                Shows(device, line);
+            }
+            Add(device, "Paint", "Gift Cards");
+            device.Type("Card message", "Happy painting");
+            AddToOrder(device);
+            Shows(device, "Paint Gift Card, Happy painting");
+
+            device.Tap("Search products");
+            device.Type("Search products", "stain");
+            device.Tap("Search");
+            device.Tap("Deck Stain (Exterior)");
+            Shows(device, "Remove from Favourites");
+            ServerApp.FavouriteProducts.RemoveAll(f => (string)f["userId"] == "9001");
+            device.Tap("Remove from Favourites");
+            Shows(device, "Please check your internet connection");
+        }
+
+        [Fact]
         public void SearchFindsProductsAndOpensTheirOptions()
         {
             var device = Open();
@@ -141,8 +176,6 @@ namespace FenveRa.Tests
             device.Back();
             Assert.Equal(before, ServerApp.Orders.Count);
             RestClient.setAuthenticationTokenHeader(User.getAccount().authToken);
-            device.Tap("More");
-            device.Tap("Shopping List");
             device.Tap("Submit order");
             device.Tap("Submit");
             Shows(device, "Thanks For Your Order");
