@@ -14,7 +14,7 @@ namespace Utilities
 
 		public static IObservable<List<GarvanexCouponModel>> getGarvanexCouponsObservable(string channelId, string userId, string categoryId)
 		{
-			return ApiUtil.GetApiCallListObservable<GarvanexCouponModel>(Constants.api + "/coupons" + query(channelId, userId) + "&categoryId=" + categoryId + "&" + AppTypeConfig.getAppType());
+			return ApiUtil.GetApiCallListObservable<GarvanexCouponModel>(Constants.api + "/coupons" + query(channelId, userId) + "&categoryId=" + categoryId + "&" + AppTypeConfig.getAppType(), ErrorHandleType.Both);
 		}
 
 		public static IObservable<GarvanexCouponModel> fetchCouponDetails(int couponId, string channelId, string userId)
@@ -32,7 +32,7 @@ namespace Utilities
 		/// </summary>
 		static IObservable<List<GarvanexGalraRoCouponOffers>> getGarvanexOffersObservable(string url)
 		{
-			return ApiUtil.GetApiCallObservable<GarvanexGalraRoCoupon>(url).SelectMany(page => page.paging?.next == null ? Observable.Return(page.data.offers)
+			return ApiUtil.GetApiCallObservable<GarvanexGalraRoCoupon>(url, ErrorHandleType.Both).SelectMany(page => page.paging?.next == null ? Observable.Return(page.data.offers)
 				: getGarvanexOffersObservable(page.paging.next).Select(rest => page.data.offers.Concat(rest).ToList()));
 		}
 

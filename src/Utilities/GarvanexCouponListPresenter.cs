@@ -40,8 +40,8 @@ namespace Utilities
 
             view.showProgress();
             var tempObs = GarvanexApi.getGarvanexCouponsObservable(channelId,null,null);
-            // The subscription is registered so unsubscribe() can drop it. There is no error
-            // handler here, so the progress indicator stays visible if the request fails.
+            // The subscription is registered so unsubscribe() can drop it. If the request fails,
+            // the progress indicator is hidden (the error bus shows the failure).
             addSubscription(
 
                 RxUtil.applySchedulers(tempObs)
@@ -49,7 +49,7 @@ namespace Utilities
                       {
                           view.ShowCouponList(coupons, false);
                           view.hideProgress();
-                      })
+                      }, error => view.hideProgress())
             );
 
         }
@@ -103,7 +103,7 @@ namespace Utilities
         {
             User.saveAllOffers(all);
             ShowOffers(categoryId);
-        }));
+        }, error => view.hideProgress()));
     }
 
     void ShowOffers(string categoryId)
@@ -114,14 +114,13 @@ namespace Utilities
         var offers = string.IsNullOrEmpty(categoryId) ? User.getAllOffers() : User.getAllOffers().FindAll(x => x.category == categoryId);
 
         // With city filters set, the result is the union of per-city matches in filter order. An
-        // offer is matched only on its first location, so an offer without locations would throw
-        // here.
+        // offer is matched only on its first location; an offer without locations matches no city.
         if (User.getFilteredCities()?.Any() == true)
         {
                         foreach (var city in User.getFilteredCities())
             {
                 filteredList.AddRange(
-                    offers.FindAll(x => x.locations[0].address.city == city)
+                    offers.FindAll(x => x.locations?.FirstOrDefault()?.address.city == city)
                 );
             }
 
@@ -164,7 +163,7 @@ namespace Utilities
                               return;
                           }
                           view.showEmptyCouponList(EMPTY_CATEGORY_TEXT);
-                      })
+                      }, error => view.hideProgress())
             );
 
         }
@@ -185,6 +184,7 @@ namespace Utilities
                             view.hideProgress();
                         },
                         exception => {
+            view.hideProgress();
             view.ShowUpdateMembershipNoDialog("Update Membership Number","Your membership number is not valid. Please ensure it is entered in the right format and try again, or contact your organisation.");
             }
 
