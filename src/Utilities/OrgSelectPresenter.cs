@@ -1,6 +1,7 @@
 using System;
 using DecoupledUtilities;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Utilities
@@ -132,7 +133,7 @@ namespace Utilities
                 {
                     view.SetOrgResults(orgs);
                     view.hideProgress();
-                }));
+                }, error => view.hideProgress()));
                 view.setBackgroundColor(BuildConfigUtil.isEzyChurch() ? "#2d2632" : "#000000");
             }
             else if (BuildConfigUtil.isEzyConnect())
@@ -142,7 +143,7 @@ namespace Utilities
                 {
                     view.SetOrgResults(orgs);
                     view.hideProgress();
-                }));
+                }, error => view.hideProgress()));
                 view.setBackgroundColor("#000000");
             }
             else if (BuildConfigUtil.isEzyRewards())
@@ -152,7 +153,7 @@ namespace Utilities
                 {
                     view.SetOrgResults(orgs);
                     view.hideProgress();
-                }));
+                }, error => view.hideProgress()));
                 view.setBackgroundColor("#000000");
             }
             else if (BuildConfigUtil.isMasterChannelType())
@@ -193,7 +194,7 @@ namespace Utilities
                     }
 
                     view.hideProgress();
-                }));
+                }, error => view.hideProgress()));
             }
         }
 
@@ -216,10 +217,11 @@ namespace Utilities
                     var coordinates = church.contactInformation[0].geoLocation;
                    
                     // double.Parse throws on coordinates that are not numbers, which ends the
-                    // whole filter.
+                    // whole filter. The server writes them with a decimal point, whatever the
+                    // phone's language.
                     var distance = CalculateUtil.calculateDistance(
                         phoneLatitude, phoneLongitude,
-                        double.Parse(coordinates.lat), double.Parse(coordinates.lng), 'K');
+                        double.Parse(coordinates.lat, CultureInfo.InvariantCulture), double.Parse(coordinates.lng, CultureInfo.InvariantCulture), 'K');
 
                     if (distance <= distanceSet)
                     {

@@ -210,22 +210,22 @@ namespace Utilities.Api
         /// </summary>
         public static IObservable<List<OrgChannelData>> getSyvoVoChannelsObservable()
         {
-            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=syvovo&include=sites&" + AppTypeConfig.getAppType(), ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=syvovo&include=sites&" + AppTypeConfig.getAppType(), ErrorHandleType.Both);
         }
 
         public static IObservable<List<OrgChannelData>> getZenbeVanChannelsObservable()
         {
-            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=zenbevan&include=sites&" + AppTypeConfig.getAppType(), ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=zenbevan&include=sites&" + AppTypeConfig.getAppType(), ErrorHandleType.Both);
         }
 
         public static IObservable<List<OrgChannelData>> getChurchesObservable()
         {
-            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=church&include=sites,contactinformation&" + AppTypeConfig.getAppType(), ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?channelType=church&include=sites,contactinformation&" + AppTypeConfig.getAppType(), ErrorHandleType.Both);
         }
 
         public static IObservable<List<OrgChannelData>> getSlaveChannelsObservable(string masterChannelId)
         {
-            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?parentChannel=" + masterChannelId + "&" + AppTypeConfig.getAppType(), ErrorHandleType.ToErrorBus);
+            return ApiUtil.GetApiCallListObservable<OrgChannelData>(Constants.api + "/channels?parentChannel=" + masterChannelId + "&" + AppTypeConfig.getAppType(), ErrorHandleType.Both);
         }
 
         public static IObservable<OrgChannelData> getOrgSiteDataObservable(string channelId)
