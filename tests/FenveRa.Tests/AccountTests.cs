@@ -56,32 +56,40 @@ namespace FenveRa.Tests
         [Fact]
         public void PasswordResetNeedsARegisteredEmailAndAFreshCode()
         {
+            const string email = "eve+reset@example.com";
+            DynamicRegisterApi.getRegisterObservable(new DynamicRegisterModel { firstName = "Eve", lastName = "Hale", email = email, password = "pw1", passwordConfirmation = "pw1" }, "20").Wait();
             var device = Start();
-            LogIn(device, "cal@example.com", "", false);
+            LogIn(device, email, "", false);
             device.Tap("Forgot password?");
+            device.Type("Email", email);
+            device.Online = false;
+            device.Tap("Send Security Code");
+            Shows(device, "Please check your internet connection");
+            device.Back();
+            device.Online = true;
             device.Type("Email", "nobody@example.com");
             device.Tap("Send Security Code");
             Shows(device, "Sorry, this email isn't registered.");
             device.Tap("OK");
-            device.Type("Email", "cal@example.com");
+            device.Type("Email", email);
             device.Tap("Send Security Code");
             Shows(device, "Enter Security Code");
-            var code = ServerApp.ResetCodes["cal@example.com"].code;
+            var code = ServerApp.ResetCodes[email].code;
             device.Type("Security code", "x" + code);
             device.Type("New password", "newharbour");
             device.Tap("Reset Password");
             Shows(device, "Security code is expired");
             device.Tap("OK");
-            ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddSeconds(-1));
+            ServerApp.ResetCodes[email] = (code, DateTime.UtcNow.AddSeconds(-1));
             device.Type("Security code", code);
             device.Tap("Reset Password");
             Shows(device, "Security code is expired");
             device.Tap("OK");
-            ServerApp.ResetCodes["cal@example.com"] = (code, DateTime.UtcNow.AddMinutes(1));
+            ServerApp.ResetCodes[email] = (code, DateTime.UtcNow.AddMinutes(1));
             device.Tap("Reset Password");
             Shows(device, "Your password has been successfully reset.");
             device.Tap("OK");
-            LogIn(device, "cal@example.com", "newharbour");
+            LogIn(device, email, "newharbour");
         }
 
         [Fact]

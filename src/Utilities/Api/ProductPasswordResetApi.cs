@@ -11,8 +11,8 @@ namespace Utilities.Api
     public static class ProductPasswordResetApi
     {
         /// <summary>
-        /// Completes on success. Only a 401 ApiException reaches OnError. Other API errors go to
-        /// ErrorBus, and any other exception ends with no signal at all.
+        /// Completes on success. A 401 ApiException reaches OnError; any other failure goes to
+        /// ErrorBus and then to OnError.
         /// </summary>
         public static IObservable<Unit> requestPasswordResetEmail(string email, string channelId)
         {
@@ -20,7 +20,7 @@ namespace Utilities.Api
             {
                 try
                 {
-                    var uri = Constants.api + "/account/resetPassword?email=" + email + "&channelPartnerId=" + channelId +
+                    var uri = Constants.api + "/account/resetPassword?email=" + Uri.EscapeDataString(email) + "&channelPartnerId=" + channelId +
                         "&" + AppTypeConfig.getAppType();
 
                     // The response body is ignored, and success means no exception was thrown.
@@ -39,7 +39,13 @@ namespace Utilities.Api
                         else
                         {
                             ErrorBus.postEvent(e);
+                            observer.OnError(e);
                         }
+                    }
+                    else
+                    {
+                        ErrorBus.postEvent(e);
+                        observer.OnError(e);
                     }
                 }
                 return Disposable.Empty;
@@ -48,8 +54,8 @@ namespace Utilities.Api
 
         /// <summary>
         /// A success status completes the stream, and a 401 errors it with
-        /// ApiUnauthorizedException. Any other status, or an exception posted to ErrorBus, leaves
-        /// the stream with no terminal signal.
+        /// ApiUnauthorizedException. Any other status, or an exception, goes to ErrorBus and then
+        /// to OnError.
         /// </summary>
         public static IObservable<Unit> resetPasswordWithCode(string email, string password, string securityCode)
         {
@@ -78,10 +84,17 @@ namespace Utilities.Api
 
                         observer.OnError(exception);
                     }
+                    else
+                    {
+                        var exception = new ApiException(response);
+                        ErrorBus.postEvent(exception);
+                        observer.OnError(exception);
+                    }
                 }
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });
