@@ -93,6 +93,7 @@ namespace Utilities
                 view.hideProgress();
             }, (ex) =>
             {
+                view.hideProgress();
                 view.showDefaultErrorDialog(ex.Message, "Unable to connect to server, please try again later.");
             });
 		}

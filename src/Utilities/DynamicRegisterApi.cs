@@ -30,7 +30,7 @@ namespace Utilities
                         var result = response.Content.ReadAsStringAsync().Result;
                         ErrorMessage errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(result);
                         // A body lacking status_code counts as success; a null or non-JSON body
-                        // throws and goes to the error bus.
+                        // throws and goes to the error bus and to OnError.
                         if (errorMessage.status_code == 400 || errorMessage.status_code == 403)
                         {
                             observer.OnError(new ApiForbiddenException(errorMessage.message));
@@ -43,8 +43,8 @@ namespace Utilities
                     }
                     catch (Exception ex)
                     {
-                        // The observer gets no signal after an exception.
                         ErrorBus.postEvent(ex);
+                        observer.OnError(ex);
                     }
                     return Disposable.Empty;
                 }

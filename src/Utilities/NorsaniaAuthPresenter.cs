@@ -52,8 +52,7 @@ namespace Utilities
                 var post = httpClient.PostAsync(url, formData).Result;
                 httpClient.Dispose();
 
-                // Status codes other than 200, 401 and 403 fall through and the sequence just
-                // completes with no value.
+                // Any other status, such as a server error, errors the sequence too.
                 switch (post.StatusCode)
                 {
                     case HttpStatusCode.OK:
@@ -79,6 +78,9 @@ namespace Utilities
                         break;
                     case HttpStatusCode.Forbidden:
                         observer.OnError(new ApiForbiddenException("You have tried too many times. Please try again later"));
+                        break;
+                    default:
+                        observer.OnError(new Exception("Sorry, we couldn't sign you in at the moment. Please try again later."));
                         break;
                 }
                 // Runs after OnError too; Rx ignores it once the sequence has terminated.

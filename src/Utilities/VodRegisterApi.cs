@@ -42,9 +42,10 @@ namespace Utilities
                 }
                 catch (Exception ex)
                 {
-                    // Other failures, including an unparseable body, go to ErrorBus and leave the
-                    // subscriber without a terminal event.
+                    // Other failures, including an unparseable body, go to ErrorBus and then to
+                    // OnError.
                     ErrorBus.postEvent(ex);
+                    observer.OnError(ex);
                 }
 
                 return Disposable.Empty;

@@ -140,6 +140,18 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void MyDetailsWithNoConnectionSaysSoAndHidesItsProgress()
+        {
+            var device = Start();
+            LogIn(device, "ana@example.com", "harbour1");
+            device.Online = false;
+            device.Tap("Account");
+            device.Tap("My Details");
+            Shows(device, "Unable to connect to server, please try again later.");
+            Assert.DoesNotContain("loading...", device.Screen());
+        }
+
+        [Fact]
         public void TheGroceryBuildsRegisterAndMyDetailsKeepPhoneAccountNumberAndCompany()
         {
             var device = Start();
