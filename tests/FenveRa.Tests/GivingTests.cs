@@ -89,6 +89,28 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void WithNoConnectionARecurringGiftsPaymentsAndItsCancelHideTheirProgress()
+        {
+            var device = ServerFixture.Start();
+            LogIn(device, "ana@example.com", "harbour1");
+            device.Tap("Account");
+            device.Tap("Recurring Giving");
+            Shows(device, "General Offering: $20.00");
+            device.Online = false;
+            try
+            {
+                device.Tap("General Offering: $20.00");
+                FailsWithoutProgress(device);
+                device.Tap("Cancel recurring gift");
+                FailsWithoutProgress(device);
+            }
+            finally
+            {
+                device.Online = true;
+            }
+        }
+
+        [Fact]
         public void LoggedOutARecurringGiftAsksForALoginAndAOneOffGiftMaySkipIt()
         {
             var device = ServerFixture.Start();
