@@ -409,8 +409,8 @@ namespace Utilities
 
         public void onDropDown3Selected(int index, string id)
         {
-            // filterList2 is only set when a third group exists. Otherwise it is null or left over
-            // from an earlier product, and dropdown 4 is still shown.
+            // filterList2 is only set when a third group exists. Otherwise it is null, and dropdown 4
+            // is not shown.
             if (filterList2.IsNotNullOrEmpty())
             {
                 if (selectedProduct.optionGroups.Count > 2)
