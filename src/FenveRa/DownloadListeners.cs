@@ -43,7 +43,7 @@ namespace FenveRa
                     DeleteFiles();
                     DeleteAsset();
                     RefreshUIAfterDelete(v);
-                }))
+                }, ex => UtilAndroid.HandleUnauthorizeOrForbiddenError(navActivity, false, ex as ApiException)))
                 .SetNegativeButton("Cancel", null).Show();
         }
 

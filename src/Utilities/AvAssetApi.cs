@@ -68,9 +68,8 @@ namespace Utilities
                     }
                     catch (Exception e)
                     {
-                        // Only 401 and 403 surface as OnError, which lets callers react to lost
-                        // authorization. Any other exception is posted to ErrorBus, and the
-                        // subscriber receives no further notification.
+                        // 401 and 403 go to the subscriber alone, which lets callers react to lost
+                        // authorization. Any other exception is posted to ErrorBus as well.
                         var apiException = e as ApiException;
                         if (apiException != null && ((apiException.getStatusCode() == System.Net.HttpStatusCode.Unauthorized)
                             || (apiException.getStatusCode() == System.Net.HttpStatusCode.Forbidden)))
@@ -80,6 +79,7 @@ namespace Utilities
                         else
                         {
                             ErrorBus.postEvent(e);
+                            observer.OnError(e);
                         }
 
                     }
@@ -95,14 +95,14 @@ namespace Utilities
                 {
                     try
                     {
-                        var audioAssetNetwork = fetchMiniMediaAudioAssetNetwork(isAndroid, "15.2", channelId, profileId, episodeId);
+                        var audioAssetNetwork = fetchMiniMediaAudioAssetNetwork(isAndroid, osVersion, channelId, profileId, episodeId);
                         observer.OnNext(audioAssetNetwork);
                         observer.OnCompleted();
                     }
                     catch (Exception e)
                     {
                         // This is the same split as the video path: authorization failures go to
-                        // the subscriber and everything else goes to ErrorBus.
+                        // the subscriber alone and everything else to ErrorBus and the subscriber.
                         var apiException = e as ApiException;
                         if (apiException != null && ((apiException.getStatusCode() == System.Net.HttpStatusCode.Unauthorized)
                             || (apiException.getStatusCode() == System.Net.HttpStatusCode.Forbidden)))
@@ -112,6 +112,7 @@ namespace Utilities
                         else
                         {
                             ErrorBus.postEvent(e);
+                            observer.OnError(e);
                         }
                     }
                    return Disposable.Empty;

@@ -66,6 +66,7 @@ namespace Utilities
 				catch (Exception e)
 				{
 					ErrorBus.postEvent(e);
+					observer.OnError(e);
 				}
 				return System.Reactive.Disposables.Disposable.Empty;
 			});

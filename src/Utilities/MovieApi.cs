@@ -12,8 +12,7 @@ namespace Utilities
     public static class MovieApi
     {
         /// <summary>
-        /// The cache key is the id alone, so whichever profile fetched first decides the data every
-        /// later profile sees.
+        /// Keyed by id and profile id, so each profile gets the data fetched for it.
         /// </summary>
         static Dictionary<string, MovieNetwork> movieTranslationCache;
 
@@ -28,23 +27,28 @@ namespace Utilities
             {
                 try
                 {
-                    if (!movieTranslationCache.ContainsKey(id))
+                    var key = id + "/" + profileId;
+                    lock (movieTranslationCache)
                     {
-                        var data = GetMovieTranslation(id, profileId);
-                        // Checked again after the fetch so a concurrent caller's entry is kept
-                        // rather than making Add throw.
-                        if (!movieTranslationCache.ContainsKey(id))
+                        if (!movieTranslationCache.ContainsKey(key))
                         {
-                            movieTranslationCache.Add(id, data);
+                            var data = GetMovieTranslation(id, profileId);
+                            // Checked again after the fetch; the lock keeps another caller from
+                            // adding the key meanwhile.
+                            if (!movieTranslationCache.ContainsKey(key))
+                            {
+                                movieTranslationCache.Add(key, data);
+                            }
                         }
+                        observer.OnNext(movieTranslationCache[key]);
                     }
-                    observer.OnNext(movieTranslationCache[id]);
                     observer.OnCompleted();
                 }
-                catch (System.ArgumentException) { }
+                catch (System.ArgumentException e) { observer.OnError(e); }
                 catch (System.Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });

@@ -179,7 +179,7 @@ namespace Utilities
                 view.registerListeners(theMovie, movie.trailers);
                 view.setupDownloadButton();
                 view.hideProgress();
-            }));
+            }, ex => { view.hideProgress(); }));
         }
 
         public void playFeature(bool isLoggedIn, Movie movie, string osVersion, bool isAndroid)
@@ -219,6 +219,7 @@ namespace Utilities
                     },
                     ex =>
                     {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                         var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                         view.showDefaultDialog("We've sent you an email", errorMessage.message);
                     }));
@@ -271,6 +272,7 @@ namespace Utilities
                             },
                             ex =>
                             {
+                                if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                                 var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                                 view.showDefaultDialog("We've sent you an email", errorMessage.message);
                             }));
@@ -315,6 +317,7 @@ namespace Utilities
                         playData => { view.playVideo(playData, movie.name, movie.thumbPath); },
                         ex =>
                         {
+                            if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                             var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                             view.showDefaultDialog("We've sent you an email", errorMessage.message);
                         }
@@ -342,6 +345,7 @@ namespace Utilities
                                 new FilePath() {type = FilePathType.Api, url = extra.posters.thumb}),
                             ex =>
                             {
+                                if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                                 var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                                 view.showDefaultDialog("We've sent you an email", errorMessage.message);
                             }

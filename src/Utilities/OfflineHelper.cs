@@ -340,7 +340,7 @@ namespace Utilities
                                                 OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                             }
                                         }
-                                    });
+                                    }, error => OnItemDownloadCancelOrComplete(nextType, nextItemId));
                             }
                         }, error =>
                         {
@@ -368,7 +368,7 @@ namespace Utilities
                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                         }
                                     }
-                                });
+                                }, error => OnItemDownloadCancelOrComplete(nextType, nextItemId));
                             }, error => {
                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                         });
@@ -395,7 +395,7 @@ namespace Utilities
                                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                                                         }
                                                     }
-                                                });
+                                                }, error => OnItemDownloadCancelOrComplete(nextType, nextItemId));
                                         }, error =>
                                         {
                                             OnItemDownloadCancelOrComplete(nextType, nextItemId);

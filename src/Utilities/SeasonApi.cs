@@ -8,13 +8,13 @@ using Newtonsoft.Json;
 namespace Utilities
 {
     /// <summary>
-    /// Season data is cached by id; the profile id only affects the first fetch for each id.
+    /// Season data is cached by id and profile id.
     /// </summary>
     public static class SeasonApi
     {
         /// <summary>
-        /// Never cleared, so later subscriptions reuse the first response even when the profile id
-        /// differs.
+        /// Never cleared, so later subscriptions for the same id and profile id reuse the first
+        /// response.
         /// </summary>
         static Dictionary<string, SeasonNetwork> seasonTranslationCache;
 
@@ -40,6 +40,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });
@@ -51,23 +52,28 @@ namespace Utilities
             {
                 try
                 {
-                    if (!seasonTranslationCache.ContainsKey(id))
+                    var key = id + "/" + profileId;
+                    lock (seasonTranslationCache)
                     {
-                        var data = getSeasonTranslation(id, profileId);
-                        // Checked again because another subscription may have added the id during
-                        // the fetch.
-                        if (!seasonTranslationCache.ContainsKey(id))
+                        if (!seasonTranslationCache.ContainsKey(key))
                         {
-                            seasonTranslationCache.Add(id, data);
+                            var data = getSeasonTranslation(id, profileId);
+                            // Checked again after the fetch; the lock keeps another subscription
+                            // from adding the key meanwhile.
+                            if (!seasonTranslationCache.ContainsKey(key))
+                            {
+                                seasonTranslationCache.Add(key, data);
+                            }
                         }
+                        observer.OnNext(seasonTranslationCache[key]);
                     }
-                    observer.OnNext(seasonTranslationCache[id]);
                     observer.OnCompleted();
                 }
                 catch (System.ArgumentException) { }
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });

@@ -16,8 +16,7 @@ namespace Utilities
 		}
 
 		/// <summary>
-		/// Caches by episode id alone; the profileId of the first request decides the cached result
-		/// for all later profiles.
+		/// Caches by episode id and profileId, so each profile gets the result fetched for it.
 		/// </summary>
 		public static IObservable<SeasonEpisodeNetwork> getEpisodeObservable(string id, string profileId = null)
 		{
@@ -25,21 +24,26 @@ namespace Utilities
 			{
 				try
 				{
-					if (!episodeTranslationCache.ContainsKey(id))
+					var key = id + "/" + profileId;
+					lock (episodeTranslationCache)
 					{
-						SeasonEpisodeNetwork episode = getEpisodeTranslation(id, profileId);
-						if (!episodeTranslationCache.ContainsKey(id))
+						if (!episodeTranslationCache.ContainsKey(key))
 						{
-							episodeTranslationCache.Add(id, episode);
+							SeasonEpisodeNetwork episode = getEpisodeTranslation(id, profileId);
+							if (!episodeTranslationCache.ContainsKey(key))
+							{
+								episodeTranslationCache.Add(key, episode);
+							}
 						}
+						observer.OnNext(episodeTranslationCache[key]);
 					}
-					observer.OnNext(episodeTranslationCache[id]);
 					observer.OnCompleted();
 				}
 				catch (ArgumentException) { }
 				catch (Exception e)
 				{
 					ErrorBus.postEvent(e);
+					observer.OnError(e);
 				}
 				return System.Reactive.Disposables.Disposable.Empty;
 			});

@@ -108,7 +108,7 @@ namespace Utilities
                 view.registerListeners(episode);
                 view.setupDownloadButton();
                 view.hideProgress();
-            }));
+            }, ex => { view.hideProgress(); }));
         }
 
         /// <summary>
@@ -155,8 +155,9 @@ namespace Utilities
                     },
                     ex =>
                     {
-                        // The error handler assumes the exception message is a JSON ErrorMessage.
-                        // A message that is not JSON throws from inside this handler.
+                        // A refusal's message is a JSON ErrorMessage; any other failure is left to
+                        // the error bus's dialog.
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                         var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                         view.showDefaultDialog("We've sent you an email", errorMessage.message);
                     }));
@@ -206,6 +207,7 @@ namespace Utilities
                             },
                             ex =>
                             {
+                                if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                                 var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                                 view.showDefaultDialog("We've sent you an email", errorMessage.message);
                             }));

@@ -180,7 +180,7 @@ namespace Utilities
 
                 view.showEpisodes(season, seasonTableItemsList, showOnlyOwnedEpisodes);
                 view.hideProgress();
-            }));
+            }, ex => { view.hideProgress(); }));
         }
 
         /// <summary>
@@ -301,6 +301,7 @@ namespace Utilities
                     },
                     ex =>
                     {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                         var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                         view.showDefaultDialog("We've sent you an email", errorMessage.message);
                     }));
@@ -332,8 +333,15 @@ namespace Utilities
                 var observable = AvAssetApi.GetVodVideoAsset(isAndroid, osVersion, channelId,
                     null, trailers[0].id, null);
 
-                // There is no error handler, so a failed trailer request shows no dialog.
-                addSubscription(observable.applySchedulers().Subscribe(playData => { view.playVideo(playData, season.name, season.thumbPath); }));
+                // A refusal shows its message, as the trailer rows' does; other failures show the
+                // error bus's dialog.
+                addSubscription(observable.applySchedulers().Subscribe(playData => { view.playVideo(playData, season.name, season.thumbPath); },
+                    ex =>
+                    {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
+                        var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
+                        view.showDefaultDialog("We've sent you an email", errorMessage.message);
+                    }));
 
                 analytics.sendEvent(GaEventFactory.getPlaySeasonTrailerEvent(season.name));
             }
@@ -381,6 +389,7 @@ namespace Utilities
                     view.playVideo(playData, item.episodeTitleWithNumber, item.episodeThumbPath);
                 }, ex =>
                 {
+                    if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                     var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                     view.showDefaultDialog("We've sent you an email", errorMessage.message);
                 }));

@@ -208,6 +208,11 @@ namespace FenveRa.Tests
             Shows("Sunday Sermons");
             device.Tap("Sunday Sermons");
             Shows("Messages from our Sunday services.");
+
+            User.setAccount(new Account { authToken = "t" });
+            nav.replaceFragment(LibraryFragment.newInstance(false), "screen");
+            Shows("Sorry, you can’t use this feature right now.");
+            Assert.DoesNotContain("loading...", device.Screen());
         }
     }
 }

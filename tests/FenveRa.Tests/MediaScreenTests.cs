@@ -38,6 +38,16 @@ namespace FenveRa.Tests
         }
 
         [Fact]
+        public void AFilmSeasonOrEpisodeTheServerDoesNotHaveShowsTheErrorDialogAndHidesTheProgress()
+        {
+            foreach (var screen in new Fragment[] { MovieFragment.newInstance("999"), MovieFragment.newInstance(null), SeasonFragment.newInstance("999", false), SeasonEpisodeFragment.newInstance("9999") })
+            {
+                var (device, _) = Open(screen, "Please check your internet connection");
+                Assert.True(device.PumpUntil(() => !device.Screen().Contains("loading...")), device.Screen());
+            }
+        }
+
+        [Fact]
         public void SeasonListsItsEpisodesAndOpensOne()
         {
             var (device, nav) = Open(SeasonFragment.newInstance("201", false), "Living Water");
