@@ -12,6 +12,8 @@ namespace Utilities
 	public static class CarouselApi
 	{
 		private static List<System.Threading.CancellationTokenSource> sources = new List<System.Threading.CancellationTokenSource>();
+		// Guards the three caches, which clearCache swaps for fresh ones.
+		private static readonly object cacheLock = new object();
 		private static Dictionary<string, StandardCarouselRow> rowCache;
 		private static Dictionary<string, StandardGenreRow> genreCache;
 		private static Dictionary<string, List<MarketingCarouselRow>> marketingCache;
@@ -30,11 +32,14 @@ namespace Utilities
 		/// </summary>
 		public static void clearCache()
 		{
-			foreach (System.Threading.CancellationTokenSource source in sources)
+			lock (sources)
 			{
-				source.Cancel();
+				foreach (System.Threading.CancellationTokenSource source in sources)
+				{
+					source.Cancel();
+				}
+				sources.Clear();
 			}
-			sources = new List<System.Threading.CancellationTokenSource>();
 			marketingCache = new Dictionary<string, List<MarketingCarouselRow>>();
 			rowCache = new Dictionary<string, StandardCarouselRow>();
 			genreCache = new Dictionary<string, StandardGenreRow>();
@@ -50,7 +55,7 @@ namespace Utilities
 			{
 				var cancellationTokenSource = new System.Threading.CancellationTokenSource();
 				var cancellationToken = cancellationTokenSource.Token;
-				sources.Add(cancellationTokenSource);
+				lock (sources) sources.Add(cancellationTokenSource);
 				try
 				{
 					// Rows are emitted in the order the list endpoint returns them, one per row,
@@ -62,29 +67,32 @@ namespace Utilities
 							StandardCarouselRow finalStandardRow;
 							// Cache key is the row link alone, so two rows sharing a link share
 							// one cached row, including its heading.
-							if (!rowCache.ContainsKey(row.link))
+							lock (cacheLock)
 							{
-								List<CarouselItem> rowItems = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CarouselItem>>(RestClient.GET(row.link));
-								StandardCarouselRow standardRow = new StandardCarouselRow
-								{
-									header = row.heading,
-									type = row.type,
-									carouselType = row.carouselType,
-									link = row.link,
-									items = rowItems
-								};
-								// Checked again because another subscription may have filled the
-								// key while this one was fetching; Add would throw on a duplicate.
 								if (!rowCache.ContainsKey(row.link))
 								{
-									rowCache.Add(row.link, standardRow);
+									List<CarouselItem> rowItems = Newtonsoft.Json.JsonConvert.DeserializeObject<List<CarouselItem>>(RestClient.GET(row.link));
+									StandardCarouselRow standardRow = new StandardCarouselRow
+									{
+										header = row.heading,
+										type = row.type,
+										carouselType = row.carouselType,
+										link = row.link,
+										items = rowItems
+									};
+									// Checked again after the fetch; the lock keeps another
+									// subscription from filling the key meanwhile.
+									if (!rowCache.ContainsKey(row.link))
+									{
+										rowCache.Add(row.link, standardRow);
+									}
 								}
+								else
+								{
+									Console.WriteLine($"Fetched from cache: {row.link}");
+								}
+								finalStandardRow = rowCache[row.link];
 							}
-							else
-							{
-								Console.WriteLine($"Fetched from cache: {row.link}");
-							}
-							finalStandardRow = rowCache[row.link];
 							observer.OnNext(finalStandardRow);
 						}
 					}
@@ -111,16 +119,19 @@ namespace Utilities
 			{
 				var cancellationTokenSource = new System.Threading.CancellationTokenSource();
 				var cancellationToken = cancellationTokenSource.Token;
-				sources.Add(cancellationTokenSource);
+				lock (sources) sources.Add(cancellationTokenSource);
 				try
 				{
 					if (!cancellationToken.IsCancellationRequested)
 					{
-						if (!marketingCache.ContainsKey(uri))
+						lock (cacheLock)
 						{
-							marketingCache.Add(uri, getMarketingRow(uri));
+							if (!marketingCache.ContainsKey(uri))
+							{
+								marketingCache.Add(uri, getMarketingRow(uri));
+							}
+						observer.OnNext(marketingCache[uri]);
 						}
-					observer.OnNext(marketingCache[uri]);
 					}
 				}
 				catch (ArgumentException) { }
@@ -142,7 +153,7 @@ namespace Utilities
 			{
 				var cancellationTokenSource = new System.Threading.CancellationTokenSource();
 				var cancellationToken = cancellationTokenSource.Token;
-				sources.Add(cancellationTokenSource);
+				lock (sources) sources.Add(cancellationTokenSource);
 				try
 				{
 					if (!cancellationToken.IsCancellationRequested)
@@ -151,32 +162,34 @@ namespace Utilities
 						{
 							if (!cancellationToken.IsCancellationRequested)
 							{
-								// Key joins both links, for example "a|b"; a null movies or
-								// seasons entry throws a NullReferenceException here, which goes
-								// to the catch below.
-								string rowCacheKey = string.Format("{0}|{1}", row.movies.link, row.seasons.link);
-								if (!genreCache.ContainsKey(rowCacheKey))
+								// Key joins both links, for example "a|b"; a heading with only
+								// movies or only seasons has an empty link on the other side, and
+								// no items there.
+								string rowCacheKey = string.Format("{0}|{1}", row.movies?.link, row.seasons?.link);
+								lock (cacheLock)
 								{
-									List<CarouselItem> movieItems = JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(row.movies.link));
-									List<CarouselItem> seasonItems = JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(row.seasons.link));
-									StandardGenreRow standardRow = new StandardGenreRow
+									if (!genreCache.ContainsKey(rowCacheKey))
 									{
-										header = row.heading,
-										movieItems = movieItems,
-										seasonItems = seasonItems
-									};
-									// This checks rowCache rather than genreCache, so a second
-									// subscription filling the same key makes the Add below throw
-									// ArgumentException, which ends the stream silently.
-									if (!rowCache.ContainsKey(rowCacheKey))
-									{
-										genreCache.Add(rowCacheKey, standardRow);
+										List<CarouselItem> movieItems = row.movies == null ? new List<CarouselItem>() : JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(row.movies.link));
+										List<CarouselItem> seasonItems = row.seasons == null ? new List<CarouselItem>() : JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(row.seasons.link));
+										StandardGenreRow standardRow = new StandardGenreRow
+										{
+											header = row.heading,
+											movieItems = movieItems,
+											seasonItems = seasonItems
+										};
+										// Checked again after the fetch; the lock keeps another
+										// subscription from filling the key meanwhile.
+										if (!genreCache.ContainsKey(rowCacheKey))
+										{
+											genreCache.Add(rowCacheKey, standardRow);
+										}
 									}
-								}
-								StandardGenreRow finalStandardRow = genreCache[rowCacheKey];
-								if (finalStandardRow.movieItems.Count > 0 || finalStandardRow.seasonItems.Count > 0)
-								{
-									observer.OnNext(genreCache[rowCacheKey]);
+									StandardGenreRow finalStandardRow = genreCache[rowCacheKey];
+									if (finalStandardRow.movieItems.Count > 0 || finalStandardRow.seasonItems.Count > 0)
+									{
+										observer.OnNext(genreCache[rowCacheKey]);
+									}
 								}
 							}
 						}
@@ -186,9 +199,8 @@ namespace Utilities
 				catch (ArgumentException) { }
 				catch (Exception e)
 				{
-					// After this genreCache is null, so every later call throws until clearCache
-					// replaces it.
-					genreCache = null;
+					// The genre rows are fetched afresh by the next call.
+					genreCache = new Dictionary<string, StandardGenreRow>();
 					ErrorBus.postEvent(e);
 				}
 				return System.Reactive.Disposables.Disposable.Empty;
@@ -205,7 +217,7 @@ namespace Utilities
 			{
 				var cancellationTokenSource = new System.Threading.CancellationTokenSource();
 				var cancellationToken = cancellationTokenSource.Token;
-				sources.Add(cancellationTokenSource);
+				lock (sources) sources.Add(cancellationTokenSource);
 				try
 				{
 					foreach (CarouselRow row in getCarouselRowList(channelPartnerId, currentPage, profileId))
@@ -216,29 +228,32 @@ namespace Utilities
 							if (heading == "Free Small Group Resources" || heading == "Premium Christian Movies")
 							{
 								string rowCacheKey = row.link;
-								if (!rowCache.ContainsKey(rowCacheKey))
+								lock (cacheLock)
 								{
-									List<CarouselItem> rowItems = JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(rowCacheKey));
-									StandardCarouselRow standardRow = new StandardCarouselRow
-									{
-										header = heading,
-										type = row.type,
-										carouselType = row.carouselType,
-										link = rowCacheKey,
-										items = rowItems
-									};
 									if (!rowCache.ContainsKey(rowCacheKey))
 									{
-										rowCache.Add(rowCacheKey, standardRow);
+										List<CarouselItem> rowItems = JsonUtil.ParseListFromJsonArray<CarouselItem>(RestClient.GET(rowCacheKey));
+										StandardCarouselRow standardRow = new StandardCarouselRow
+										{
+											header = heading,
+											type = row.type,
+											carouselType = row.carouselType,
+											link = rowCacheKey,
+											items = rowItems
+										};
+										if (!rowCache.ContainsKey(rowCacheKey))
+										{
+											rowCache.Add(rowCacheKey, standardRow);
+										}
 									}
-								}
-								else
-								{
-									Console.WriteLine($"Fetched from cache: {rowCacheKey}");
-								}
-								if (rowCache[rowCacheKey].items.Count > 0)
-								{
-									observer.OnNext(rowCache[rowCacheKey]);
+									else
+									{
+										Console.WriteLine($"Fetched from cache: {rowCacheKey}");
+									}
+									if (rowCache[rowCacheKey].items.Count > 0)
+									{
+										observer.OnNext(rowCache[rowCacheKey]);
+									}
 								}
 							}
 						}
@@ -264,32 +279,35 @@ namespace Utilities
 			{
 				var cancellationTokenSource = new System.Threading.CancellationTokenSource();
 				var cancellationToken = cancellationTokenSource.Token;
-				sources.Add(cancellationTokenSource);
+				lock (sources) sources.Add(cancellationTokenSource);
 				try
 				{
 					foreach (CarouselRow row in getMiniMediaCarousel(channelId))
 					{
 						if (!cancellationToken.IsCancellationRequested)
 						{
-							if (!rowCache.ContainsKey(row.link))
+							lock (cacheLock)
 							{
-								List<CarouselItem> rowItems = getMediaItems(row.link);
-								StandardCarouselRow standardRow = new StandardCarouselRow
-								{
-									header = row.heading,
-									type = row.type,
-									carouselType = row.carouselType,
-									episodeThumbTypeId = row.episodeThumbTypeId,
-									items = rowItems
-								};
 								if (!rowCache.ContainsKey(row.link))
 								{
-									rowCache.Add(row.link, standardRow);
+									List<CarouselItem> rowItems = getMediaItems(row.link);
+									StandardCarouselRow standardRow = new StandardCarouselRow
+									{
+										header = row.heading,
+										type = row.type,
+										carouselType = row.carouselType,
+										episodeThumbTypeId = row.episodeThumbTypeId,
+										items = rowItems
+									};
+									if (!rowCache.ContainsKey(row.link))
+									{
+										rowCache.Add(row.link, standardRow);
+									}
 								}
-							}
-							if (rowCache[row.link].items.Count > 0)
-							{
-								observer.OnNext(rowCache[row.link]);
+								if (rowCache[row.link].items.Count > 0)
+								{
+									observer.OnNext(rowCache[row.link]);
+								}
 							}
 						}
 					}
@@ -385,9 +403,14 @@ namespace Utilities
 			}
 			foreach (KeyValuePair<string, GenreCarouselRow> entry in linksDictionary)
 			{
-				// A heading present only in seasons has movies null and throws here, and an
-				// out-of-range position throws ArgumentOutOfRangeException; either way the genre
+				// A heading present only in seasons has no movie position and takes a slot of its
+				// own; an out-of-range position throws ArgumentOutOfRangeException, and the genre
 				// stream ends without rows.
+				if (entry.Value.movies == null)
+				{
+					rows.Add(entry.Value);
+					continue;
+				}
 				rows[linksDictionary[entry.Key].movies.position - 1] = entry.Value;
 			}
 			// Final order is alphabetical by heading, so the position step only has to fill every

@@ -118,6 +118,18 @@ namespace FenveRa.Tests
             Assert.DoesNotContain("Drama seasons", screen);
             Assert.DoesNotContain("Kids", screen);
             Assert.True(screen.IndexOf("Drama movies") < screen.IndexOf("Family seasons"));
+            // A heading with movies only or seasons only has its one row.
+            Assert.Contains("Documentary movies", screen);
+            Shows(device, "Worship seasons");
+
+            // A failed load (no connection) leaves the next one, once connected, its rows.
+            device.Online = false;
+            Open(nav, ButtonType.Genre);
+            Shows(device, "Please check your internet connection");
+            device.Tap("OK");
+            device.Online = true;
+            Open(nav, ButtonType.Genre);
+            Shows(device, "Family seasons");
         }
     }
 }
