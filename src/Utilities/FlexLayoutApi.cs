@@ -12,8 +12,7 @@ namespace Utilities
     public static class FlexLayoutApi
     {
         /// <summary>
-        /// Keeps containers by id for the life of the process; nothing here removes entries, and
-        /// the dictionary has no lock.
+        /// Keeps containers by id for the life of the process; nothing here removes entries.
         /// </summary>
         private static Dictionary<string, Container> cache = new Dictionary<string, Container>();
 
@@ -23,19 +22,22 @@ namespace Utilities
             {
                 try
                 {
-                    // Checked again after the network call because another subscriber may have
-                    // added the same id in the meantime, and Add would throw on a duplicate key.
-                    if(!cache.ContainsKey(id))
+                    // Checked again after the network call; the lock keeps another subscriber from
+                    // adding the same id in the meantime.
+                    lock (cache)
                     {
-                        var jsonString = getContainer(id);
                         if(!cache.ContainsKey(id))
                         {
-                            cache.Add(id, jsonString);
+                            var jsonString = getContainer(id);
+                            if(!cache.ContainsKey(id))
+                            {
+                                cache.Add(id, jsonString);
+                            }
                         }
+                        // Emits one value and never completes; any error goes to the error bus, not to
+                        // the observer.
+                        observer.OnNext(cache[id]);
                     }
-                    // Emits one value and never completes; any error goes to the error bus, not to
-                    // the observer.
-                    observer.OnNext(cache[id]);
                 }
                 catch (ArgumentException)
                 {

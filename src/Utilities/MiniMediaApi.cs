@@ -33,23 +33,23 @@ namespace Utilities
             {
                 try
                 {
-                    // The check is repeated after the fetch because another subscriber may have
-                    // filled the key meanwhile; Add on an existing key would throw
-                    // ArgumentException.
-                    if (!latestEpisodesCache.ContainsKey(channelId))
+                    // The check is repeated after the fetch; the lock keeps another subscriber
+                    // from filling the key meanwhile.
+                    lock (latestEpisodesCache)
                     {
-                        // A null result from parsing is still cached, and the ToList below then
-                        // throws ArgumentNullException, which the ArgumentException catch
-                        // swallows.
-                        var latestEpisodeData = getLatestMiniMediaEpisodes(channelId);
                         if (!latestEpisodesCache.ContainsKey(channelId))
                         {
-                            latestEpisodesCache.Add(channelId, latestEpisodeData);
+                            // A null result from parsing is cached as an empty list.
+                            var latestEpisodeData = getLatestMiniMediaEpisodes(channelId);
+                            if (!latestEpisodesCache.ContainsKey(channelId))
+                            {
+                                latestEpisodesCache.Add(channelId, latestEpisodeData ?? new List<MiniMediaEpisodeNetwork>());
+                            }
                         }
+                        // A copy is handed out so callers can reorder or trim it without changing the
+                        // cached list.
+                        observer.OnNext(latestEpisodesCache[channelId].ToList());
                     }
-                    // A copy is handed out so callers can reorder or trim it without changing the
-                    // cached list.
-                    observer.OnNext(latestEpisodesCache[channelId].ToList());
                     observer.OnCompleted();
                 }
                 catch (ArgumentException) { }

@@ -20,11 +20,11 @@ namespace Utilities {
          * get medias and filters it
          * */
         public void showArticlesMedia(SystemFunction functions,string channelId) {
-            // No error handler is given, so a failed media request is not handled here.
+            // A failed media request hides the media section, as an empty list does.
             getMediaObs(functions,channelId).applySchedulers().Subscribe((episodes) => {
                 handleMedia(episodes);
 
-            });
+            }, error => view.hideMedia());
 
 
 
