@@ -155,9 +155,8 @@ namespace Utilities
                 // Trailers are inserted in order at the front of the extras list. Example:
                 // trailers T1 and T2 with extras E1 give T1, T2, E1.
                 var index = 0;
-                // This copy of movie.extras throws if extras is null, because only trailers are
-                // guarded with OrEmpty.
-                var extrasList = new List<Extra>(movie.extras);
+                // A film with no extras collection starts from an empty list.
+                var extrasList = new List<Extra>(DecoupledUtilities.CollectionExtension.OrEmpty(movie.extras));
                 foreach (var trailer in DecoupledUtilities.CollectionExtension.OrEmpty(movie.trailers))
                 {
                     extrasList.Insert(index, new Extra()

@@ -19,7 +19,7 @@ namespace Utilities
         private readonly IView view;
         private readonly IAnalytics analytics;
 
-        private readonly string id;
+        private string id;
         private readonly string channelId;
         private readonly string profileId;
         private readonly string userId;
@@ -86,9 +86,9 @@ namespace Utilities
             if (singleSeries)
             {
                 // For single-series channels the season id comes from the channel, and the id
-                // given to the constructor is ignored. The watchlist below still uses the
-                // constructor id.
+                // given to the constructor is ignored; the watchlist below uses it too.
                 combined = SeasonRepository.Instance.getSingleSeriesId(channelId)
+                    .Do(seasonId => id = seasonId)
                     .SelectMany(id => SeasonRepository.Instance.getSeasonData(id, channelId, profileId));
             }
             else
@@ -124,14 +124,14 @@ namespace Utilities
                     var seasonHasInsights = true;
 
                     // The flag stays true only when every episode has insights, and an empty
-                    // episode list leaves it true. Insights are then hidden in that case; they are
-                    // never shown from here.
+                    // episode list leaves it true. Insights are hidden otherwise; they are never
+                    // shown from here.
                     foreach (var episode in season.episodes)
                     {
                         seasonHasInsights = seasonHasInsights && episode.insights != null;
                     }
 
-                    if (seasonHasInsights)
+                    if (!seasonHasInsights)
                     {
                         view.hideInsights();
                     }
@@ -405,8 +405,7 @@ namespace Utilities
 
                 if (isLoggedIn)
                 {
-                    // The constructor id is used even when a single series was loaded through the
-                    // channel.
+                    // For a single series this is the id the channel gave.
                     var observable = WatchlistApi.addToWatchlistObservable(id, "season", userId, profileId,
                         channelId);
 

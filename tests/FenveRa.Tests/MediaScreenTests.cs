@@ -35,6 +35,10 @@ namespace FenveRa.Tests
             Assert.Contains("button \"Official Trailer 2\"", screen);
             Assert.Contains("button \"Behind the Scenes 12\"", screen);
             Assert.Contains("/images/poster.png", screen);
+
+            // A film with no extras shows its page without them.
+            (device, _) = Open(MovieFragment.newInstance("102"), "Harbour Lights");
+            Assert.Contains("A lighthouse keeper's last winter on the island.", device.Screen());
         }
 
         [Fact]

@@ -133,6 +133,14 @@ namespace FenveRa.Tests
             Open("5", SeasonEpisodeFragment.newInstance("2012"), "A gift that cannot be earned.");
             device.Tap("Play");
             Plays("/media/2012.mpd");
+
+            // The channel's single series goes on the watchlist by the season it shows.
+            device.Back();
+            Open("8", SeasonFragment.newInstance(null, true), "3. Home");
+            device.Tap("Add to Watchlist");
+            Shows("Successfully added to your Watchlist");
+            device.Tap("View Watchlist");
+            Shows("Living Water (Seasons)");
         }
 
         [Fact]
