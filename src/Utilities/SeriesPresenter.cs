@@ -61,14 +61,17 @@ namespace Utilities
 												.ThenByDescending(episode => episode.episodeNumber)
 						                       .ToList();
 					var list = new List<MiniMediaEpisode>();
-					list.Insert(0, sortedList[0]);
+					if (sortedList.Count > 0)
+					{
+						list.Insert(0, sortedList[0]);
+					}
 					if (sortedList.Count > 1)
 					{
-						isSingleEpisode = true;
+						isSingleEpisode = false;
 					}
 					else
 					{
-						isSingleEpisode = false;
+						isSingleEpisode = true;
 					}
 					view.showMedia(sortedList);
 				}
@@ -100,11 +103,11 @@ namespace Utilities
 						                       .ToList();
 					if (sortedList.Count > 1)
 					{
-						isSingleEpisode = true;
+						isSingleEpisode = false;
 					}
 					else
 					{
-						isSingleEpisode = false;
+						isSingleEpisode = true;
 					}
 					view.showFullMedia(sortedList);
 				}
@@ -146,7 +149,7 @@ namespace Utilities
 					var path = series.thumbPath;
 					var audioType = series.audioType.FormatAudioType();
 
-					view.showSeriesDetail(title, series.synopsis, path, audioType);
+					view.showSeriesDetail(title, desc, path, audioType);
 					if (!string.IsNullOrEmpty(series.entitlementTypeId))
 					{
 						view.showEntitlementType(series.entitlementTypeId);
@@ -218,11 +221,11 @@ namespace Utilities
 						                       .ToList();
 					if (sortedList.Count > 1)
 					{
-						isSingleEpisode = true;
+						isSingleEpisode = false;
 					}
 					else
 					{
-						isSingleEpisode = false;
+						isSingleEpisode = true;
 					}
 					view.showMedia(sortedList);
 				}
