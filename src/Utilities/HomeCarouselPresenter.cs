@@ -38,7 +38,7 @@ namespace Utilities
                         return;
                     }
                     view.showBanner(banner);
-                });
+                }, error => view.hideBanners());
 		}
 
 		/// <summary>

@@ -49,7 +49,7 @@ namespace Utilities
                         {
                             view.hideNotificationButton();
                         }
-                    })
+                    }, error => view.hideNotificationButton())
                 );
             }
             else

@@ -98,7 +98,7 @@ namespace Utilities
 				    .Subscribe(channelGroups =>
 				    {
 					    ShowSearchChannelGroupResult(channelGroups);
-				    });
+				    }, error => view.hideProgress());
             }
             else
             {

@@ -55,6 +55,7 @@ namespace Utilities
                 catch (Exception ex)
                 {
                     ErrorBus.postEvent(ex);
+                    observer.OnError(ex);
                 }
 
                 return Disposable.Empty;

@@ -153,6 +153,7 @@ namespace Utilities.Api
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return Disposable.Empty;
