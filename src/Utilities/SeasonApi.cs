@@ -84,7 +84,7 @@ namespace Utilities
             var singleSeries = JsonConvert.DeserializeObject<SingleSeries>(RestClient.GET(Constants.api + "/SingleSeries/" + channelPartnerId + "?" + AppTypeConfig.getAppType(), RetryAttempt.Once));
 
             // Takes the first season of the single series; an empty seasons list throws, and that
-            // exception goes to the error bus.
+            // exception goes to the error bus and the subscriber.
             return singleSeries.data.seasons.data[0].seasonTranslationId;
         }
 

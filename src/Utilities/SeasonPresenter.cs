@@ -86,7 +86,7 @@ namespace Utilities
             if (singleSeries)
             {
                 // For single-series channels the season id comes from the channel, and the id
-                // given to the constructor is ignored; the watchlist below uses it too.
+                // given to the constructor is ignored; the watchlist below uses the channel's too.
                 combined = SeasonRepository.Instance.getSingleSeriesId(channelId)
                     .Do(seasonId => id = seasonId)
                     .SelectMany(id => SeasonRepository.Instance.getSeasonData(id, channelId, profileId));

@@ -42,7 +42,8 @@ namespace Utilities
                         }
                     }
 
-                    // Uri.EscapeDataString throws on a null keyword, which then goes to ErrorBus.
+                    // Uri.EscapeDataString throws on a null keyword, which then goes to ErrorBus and
+                    // the subscriber.
                     data = RestClient.GET(Constants.api + "/search?" + AppTypeConfig.getAppType() + "&keyword=" + Uri.EscapeDataString(keyword) + "&channelPartnerIds=" + channelParam + "&" + AppTypeConfig.getAppType(), 4);
                     SearchData searchData = JsonUtil.ParseObjectFromJson<SearchData>(data);
                     // The channel list is passed on so each result can be mapped against its
