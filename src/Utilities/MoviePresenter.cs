@@ -155,9 +155,8 @@ namespace Utilities
                 // Trailers are inserted in order at the front of the extras list. Example:
                 // trailers T1 and T2 with extras E1 give T1, T2, E1.
                 var index = 0;
-                // This copy of movie.extras throws if extras is null, because only trailers are
-                // guarded with OrEmpty.
-                var extrasList = new List<Extra>(movie.extras);
+                // A film with no extras collection starts from an empty list.
+                var extrasList = new List<Extra>(DecoupledUtilities.CollectionExtension.OrEmpty(movie.extras));
                 foreach (var trailer in DecoupledUtilities.CollectionExtension.OrEmpty(movie.trailers))
                 {
                     extrasList.Insert(index, new Extra()
@@ -179,7 +178,7 @@ namespace Utilities
                 view.registerListeners(theMovie, movie.trailers);
                 view.setupDownloadButton();
                 view.hideProgress();
-            }));
+            }, ex => { view.hideProgress(); }));
         }
 
         public void playFeature(bool isLoggedIn, Movie movie, string osVersion, bool isAndroid)
@@ -219,6 +218,7 @@ namespace Utilities
                     },
                     ex =>
                     {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                         var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                         view.showDefaultDialog("We've sent you an email", errorMessage.message);
                     }));
@@ -271,6 +271,7 @@ namespace Utilities
                             },
                             ex =>
                             {
+                                if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                                 var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                                 view.showDefaultDialog("We've sent you an email", errorMessage.message);
                             }));
@@ -315,6 +316,7 @@ namespace Utilities
                         playData => { view.playVideo(playData, movie.name, movie.thumbPath); },
                         ex =>
                         {
+                            if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                             var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                             view.showDefaultDialog("We've sent you an email", errorMessage.message);
                         }
@@ -342,6 +344,7 @@ namespace Utilities
                                 new FilePath() {type = FilePathType.Api, url = extra.posters.thumb}),
                             ex =>
                             {
+                                if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                                 var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                                 view.showDefaultDialog("We've sent you an email", errorMessage.message);
                             }

@@ -19,7 +19,7 @@ namespace Utilities
         private readonly IView view;
         private readonly IAnalytics analytics;
 
-        private readonly string id;
+        private string id;
         private readonly string channelId;
         private readonly string profileId;
         private readonly string userId;
@@ -86,9 +86,9 @@ namespace Utilities
             if (singleSeries)
             {
                 // For single-series channels the season id comes from the channel, and the id
-                // given to the constructor is ignored. The watchlist below still uses the
-                // constructor id.
+                // given to the constructor is ignored; the watchlist below uses the channel's too.
                 combined = SeasonRepository.Instance.getSingleSeriesId(channelId)
+                    .Do(seasonId => id = seasonId)
                     .SelectMany(id => SeasonRepository.Instance.getSeasonData(id, channelId, profileId));
             }
             else
@@ -124,14 +124,14 @@ namespace Utilities
                     var seasonHasInsights = true;
 
                     // The flag stays true only when every episode has insights, and an empty
-                    // episode list leaves it true. Insights are then hidden in that case; they are
-                    // never shown from here.
+                    // episode list leaves it true. Insights are hidden otherwise; they are never
+                    // shown from here.
                     foreach (var episode in season.episodes)
                     {
                         seasonHasInsights = seasonHasInsights && episode.insights != null;
                     }
 
-                    if (seasonHasInsights)
+                    if (!seasonHasInsights)
                     {
                         view.hideInsights();
                     }
@@ -180,7 +180,7 @@ namespace Utilities
 
                 view.showEpisodes(season, seasonTableItemsList, showOnlyOwnedEpisodes);
                 view.hideProgress();
-            }));
+            }, ex => { view.hideProgress(); }));
         }
 
         /// <summary>
@@ -301,6 +301,7 @@ namespace Utilities
                     },
                     ex =>
                     {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                         var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                         view.showDefaultDialog("We've sent you an email", errorMessage.message);
                     }));
@@ -332,8 +333,15 @@ namespace Utilities
                 var observable = AvAssetApi.GetVodVideoAsset(isAndroid, osVersion, channelId,
                     null, trailers[0].id, null);
 
-                // There is no error handler, so a failed trailer request shows no dialog.
-                addSubscription(observable.applySchedulers().Subscribe(playData => { view.playVideo(playData, season.name, season.thumbPath); }));
+                // A refusal shows its message, as the trailer rows' does; other failures show the
+                // error bus's dialog.
+                addSubscription(observable.applySchedulers().Subscribe(playData => { view.playVideo(playData, season.name, season.thumbPath); },
+                    ex =>
+                    {
+                        if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
+                        var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
+                        view.showDefaultDialog("We've sent you an email", errorMessage.message);
+                    }));
 
                 analytics.sendEvent(GaEventFactory.getPlaySeasonTrailerEvent(season.name));
             }
@@ -381,6 +389,7 @@ namespace Utilities
                     view.playVideo(playData, item.episodeTitleWithNumber, item.episodeThumbPath);
                 }, ex =>
                 {
+                    if (!JsonUtil.IsValidJsonObject(ex.Message)) return;
                     var errorMessage = JsonConvert.DeserializeObject<ErrorMessage>(ex.Message);
                     view.showDefaultDialog("We've sent you an email", errorMessage.message);
                 }));
@@ -396,8 +405,7 @@ namespace Utilities
 
                 if (isLoggedIn)
                 {
-                    // The constructor id is used even when a single series was loaded through the
-                    // channel.
+                    // For a single series this is the id the channel gave.
                     var observable = WatchlistApi.addToWatchlistObservable(id, "season", userId, profileId,
                         channelId);
 

@@ -35,6 +35,20 @@ namespace FenveRa.Tests
             Assert.Contains("button \"Official Trailer 2\"", screen);
             Assert.Contains("button \"Behind the Scenes 12\"", screen);
             Assert.Contains("/images/poster.png", screen);
+
+            // A film with no extras shows its page without them.
+            (device, _) = Open(MovieFragment.newInstance("102"), "Harbour Lights");
+            Assert.Contains("A lighthouse keeper's last winter on the island.", device.Screen());
+        }
+
+        [Fact]
+        public void AFilmSeasonOrEpisodeTheServerDoesNotHaveShowsTheErrorDialogAndHidesTheProgress()
+        {
+            foreach (var screen in new Fragment[] { MovieFragment.newInstance("999"), MovieFragment.newInstance(null), SeasonFragment.newInstance("999", false), SeasonEpisodeFragment.newInstance("9999") })
+            {
+                var (device, _) = Open(screen, "Please check your internet connection");
+                Assert.True(device.PumpUntil(() => !device.Screen().Contains("loading...")), device.Screen());
+            }
         }
 
         [Fact]
