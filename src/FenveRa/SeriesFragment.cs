@@ -83,7 +83,7 @@ namespace FenveRa
         public void hideCopyright() => Hide(tvCopyright);
 
         public void showOwnerChannel(string channelId) => ChannelRepository.Instance.getChannelNames(new List<string> { channelId }).applySchedulers()
-            .Subscribe(channels => tvOwnerChannel.Text = channels[0].name);
+            .Subscribe(channels => tvOwnerChannel.Text = channels[0].name, error => hideOwnerChannel());
 
         public void hideOwnerChannel() => Hide(tvOwnerChannel);
 

@@ -179,19 +179,21 @@ namespace Utilities
         {
             // Toggle order: update the button, then local prefs, then the server call. The server
             // calls are fire-and-forget with no error handler, so a failed save leaves local and
-            // remote out of sync.
+            // remote out of sync. A guest's store is kept on the phone alone: the server refuses it
+            // without a login, and that refusal is not shown.
+            var errors = User.isLoggedIn ? ErrorHandleType.ToErrorBus : ErrorHandleType.Ignore;
             if (storeFavourited()) //Favourite activated -> deactivate
             {
                 view.showFavouriteButton(false, "SET AS PICKUP STORE");
                 prefHelper.setFavouriteStore(null, null);
-                RxUtil.applySchedulers(TalvevoApi.DeleteFavouriteStore(location.id, User.GetCurrentChannelId())).Subscribe();
+                RxUtil.applySchedulers(TalvevoApi.DeleteFavouriteStore(location.id, User.GetCurrentChannelId(), errors)).Subscribe();
 
             } 
             else //Favourite deactivated -> activate
             {
                 view.showFavouriteButton(true, "FAVOURITE PICKUP STORE");
                 prefHelper.setFavouriteStore(location, region);
-                RxUtil.applySchedulers(TalvevoApi.SaveFavouriteStore(location.id, User.GetCurrentChannelId())).Subscribe();
+                RxUtil.applySchedulers(TalvevoApi.SaveFavouriteStore(location.id, User.GetCurrentChannelId(), errors)).Subscribe();
                 // Only activation updates the order state. Deactivation leaves the previous
                 // location in it.
                 GbOrderStateSingleton.Instance.setLocation((location, region));

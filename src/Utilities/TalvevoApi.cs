@@ -231,17 +231,17 @@ namespace Utilities
             return ApiUtil.GetApiCallListObservable<GbFavouriteProduct>(url, ErrorHandleType.Both);
         }
 
-        public static IObservable<Unit> SaveFavouriteStore(String storeId, String channelParterId)
+        public static IObservable<Unit> SaveFavouriteStore(String storeId, String channelParterId, ErrorHandleType type = ErrorHandleType.ToErrorBus)
         {
             String url = Constants.api + "/favourite/stores/" + storeId + "?channelPartnerId=" + channelParterId;
             // Sends an empty body, because the store id and partner id travel in the URL.
-            return ApiUtil.PostApiCallObservable(url, "", ErrorHandleType.ToErrorBus);
+            return ApiUtil.PostApiCallObservable(url, "", type);
         }
 
-        public static IObservable<Unit> DeleteFavouriteStore(String storeId, String channelParterId)
+        public static IObservable<Unit> DeleteFavouriteStore(String storeId, String channelParterId, ErrorHandleType type = ErrorHandleType.ToErrorBus)
         {
             String url = Constants.api + "/favourite/stores/" + storeId + "?channelPartnerId=" + channelParterId;
-            return ApiUtil.DeleteApiCallObservable(url, ErrorHandleType.ToErrorBus);
+            return ApiUtil.DeleteApiCallObservable(url, type);
         }
 
         /// <summary>

@@ -90,6 +90,8 @@ namespace FenveRa.Tests
             Assert.Empty(ServerApp.FavouriteStores);
             device.Tap("FAVOURITE PICKUP STORE");
             Assert.Null(prefs.getFavouriteStore().Item1);
+            // The server's refusal of a guest's store is no failure to show.
+            Assert.False(device.PumpUntil(() => device.Screen().Contains("Please check your internet connection"), 3000), device.Screen());
 
             try
             {
