@@ -80,12 +80,7 @@ namespace Utilities
 										link = row.link,
 										items = rowItems
 									};
-									// Checked again after the fetch; the lock keeps another
-									// subscription from filling the key meanwhile.
-									if (!rowCache.ContainsKey(row.link))
-									{
-										rowCache.Add(row.link, standardRow);
-									}
+									rowCache.Add(row.link, standardRow);
 								}
 								else
 								{
@@ -178,12 +173,7 @@ namespace Utilities
 											movieItems = movieItems,
 											seasonItems = seasonItems
 										};
-										// Checked again after the fetch; the lock keeps another
-										// subscription from filling the key meanwhile.
-										if (!genreCache.ContainsKey(rowCacheKey))
-										{
-											genreCache.Add(rowCacheKey, standardRow);
-										}
+										genreCache.Add(rowCacheKey, standardRow);
 									}
 									StandardGenreRow finalStandardRow = genreCache[rowCacheKey];
 									if (finalStandardRow.movieItems.Count > 0 || finalStandardRow.seasonItems.Count > 0)
@@ -241,10 +231,7 @@ namespace Utilities
 											link = rowCacheKey,
 											items = rowItems
 										};
-										if (!rowCache.ContainsKey(rowCacheKey))
-										{
-											rowCache.Add(rowCacheKey, standardRow);
-										}
+										rowCache.Add(rowCacheKey, standardRow);
 									}
 									else
 									{
@@ -299,10 +286,7 @@ namespace Utilities
 										episodeThumbTypeId = row.episodeThumbTypeId,
 										items = rowItems
 									};
-									if (!rowCache.ContainsKey(row.link))
-									{
-										rowCache.Add(row.link, standardRow);
-									}
+									rowCache.Add(row.link, standardRow);
 								}
 								if (rowCache[row.link].items.Count > 0)
 								{

@@ -22,17 +22,13 @@ namespace Utilities
             {
                 try
                 {
-                    // Checked again after the network call; the lock keeps another subscriber from
-                    // adding the same id in the meantime.
+                    // The lock keeps another subscriber from adding the same id in the meantime.
                     lock (cache)
                     {
                         if(!cache.ContainsKey(id))
                         {
                             var jsonString = getContainer(id);
-                            if(!cache.ContainsKey(id))
-                            {
-                                cache.Add(id, jsonString);
-                            }
+                            cache.Add(id, jsonString);
                         }
                         // Emits one value and never completes; any error goes to the error bus, not to
                         // the observer.

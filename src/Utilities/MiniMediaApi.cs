@@ -33,18 +33,14 @@ namespace Utilities
             {
                 try
                 {
-                    // The check is repeated after the fetch; the lock keeps another subscriber
-                    // from filling the key meanwhile.
+                    // The lock keeps another subscriber from filling the key meanwhile.
                     lock (latestEpisodesCache)
                     {
                         if (!latestEpisodesCache.ContainsKey(channelId))
                         {
                             // A null result from parsing is cached as an empty list.
                             var latestEpisodeData = getLatestMiniMediaEpisodes(channelId);
-                            if (!latestEpisodesCache.ContainsKey(channelId))
-                            {
-                                latestEpisodesCache.Add(channelId, latestEpisodeData ?? new List<MiniMediaEpisodeNetwork>());
-                            }
+                            latestEpisodesCache.Add(channelId, latestEpisodeData ?? new List<MiniMediaEpisodeNetwork>());
                         }
                         // A copy is handed out so callers can reorder or trim it without changing the
                         // cached list.

@@ -33,12 +33,7 @@ namespace Utilities
                         if (!movieTranslationCache.ContainsKey(key))
                         {
                             var data = GetMovieTranslation(id, profileId);
-                            // Checked again after the fetch; the lock keeps another caller from
-                            // adding the key meanwhile.
-                            if (!movieTranslationCache.ContainsKey(key))
-                            {
-                                movieTranslationCache.Add(key, data);
-                            }
+                            movieTranslationCache.Add(key, data);
                         }
                         observer.OnNext(movieTranslationCache[key]);
                     }

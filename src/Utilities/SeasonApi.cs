@@ -58,12 +58,7 @@ namespace Utilities
                         if (!seasonTranslationCache.ContainsKey(key))
                         {
                             var data = getSeasonTranslation(id, profileId);
-                            // Checked again after the fetch; the lock keeps another subscription
-                            // from adding the key meanwhile.
-                            if (!seasonTranslationCache.ContainsKey(key))
-                            {
-                                seasonTranslationCache.Add(key, data);
-                            }
+                            seasonTranslationCache.Add(key, data);
                         }
                         observer.OnNext(seasonTranslationCache[key]);
                     }

@@ -30,10 +30,7 @@ namespace Utilities
 						if (!episodeTranslationCache.ContainsKey(key))
 						{
 							SeasonEpisodeNetwork episode = getEpisodeTranslation(id, profileId);
-							if (!episodeTranslationCache.ContainsKey(key))
-							{
-								episodeTranslationCache.Add(key, episode);
-							}
+							episodeTranslationCache.Add(key, episode);
 						}
 						observer.OnNext(episodeTranslationCache[key]);
 					}
