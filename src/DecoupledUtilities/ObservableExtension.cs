@@ -21,9 +21,10 @@ namespace DecoupledUtilities
             (this IObservable<T> observable)
         {
             // Work runs on a new thread. Results go to the context current at call time; off the UI
-            // thread there is none, and they go to the thread pool.
-            return observable.SubscribeOn(NewThreadScheduler.Default)
-                             .ObserveOn(SynchronizationContext.Current ?? new SynchronizationContext());
+            // thread there is none, and they go to the task pool, in order.
+            var context = SynchronizationContext.Current;
+            var observed = observable.SubscribeOn(NewThreadScheduler.Default);
+            return context != null ? observed.ObserveOn(context) : observed.ObserveOn(TaskPoolScheduler.Default);
         }
     }
 }

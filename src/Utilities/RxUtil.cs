@@ -16,9 +16,9 @@ namespace Utilities
 
 		public static IObservable<T> applySchedulers<T>(this IObservable<T> obs)
 		{
-			return obs
-				.SubscribeOn (NewThreadScheduler.Default)
-				.ObserveOn (SynchronizationContext.Current ?? new SynchronizationContext());
+			var context = SynchronizationContext.Current;
+			var observed = obs.SubscribeOn (NewThreadScheduler.Default);
+			return context != null ? observed.ObserveOn (context) : observed.ObserveOn (TaskPoolScheduler.Default);
 		}
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Reactive.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using DecoupledUtilities;
 using Newtonsoft.Json.Linq;
@@ -43,11 +45,12 @@ namespace FenveRa.Tests
         }
 
         [Fact]
-        public void SchedulersApplyOnAThreadWithoutASynchronizationContext()
+        public void SchedulersDeliverInOrderOnAThreadWithoutASynchronizationContext()
         {
-            T Off<T>(Func<T> run) => Task.Run(() => { System.Threading.SynchronizationContext.SetSynchronizationContext(null); return run(); }).Result;
-            Assert.Equal(1, Off(() => Observable.Return(1).ApplySchedulers().Wait()));
-            Assert.Equal(2, Off(() => Utilities.RxUtil.applySchedulers(Observable.Return(2)).Wait()));
+            T Off<T>(Func<T> run) => Task.Run(() => { SynchronizationContext.SetSynchronizationContext(null); return run(); }).Result;
+            var numbers = Enumerable.Range(1, 100).ToList();
+            Assert.Equal(numbers, Off(() => numbers.ToObservable().ApplySchedulers().Do(_ => Thread.Sleep(1)).ToList().Wait()));
+            Assert.Equal(numbers, Off(() => Utilities.RxUtil.applySchedulers(numbers.ToObservable()).Do(_ => Thread.Sleep(1)).ToList().Wait()));
         }
 
         [Fact]
