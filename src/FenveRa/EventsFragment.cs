@@ -139,7 +139,8 @@ namespace FenveRa
                 holder.line1.Text = item.eventName;
                 holder.line2.Text = DateTimeUtil.FormatDate(DateTime.Parse(item.startTime), "ddd d MMM, h:mm tt") + "\n" + item.location;
                 holder.line2.Visibility = holder.chevron.Visibility = ViewStates.Visible;
-                holder.rootView.Click += (s, e) => open(item);
+                holder.rootView.Click -= holder.rowClick;
+                holder.rootView.Click += holder.rowClick = (s, e) => open(item);
             }
         }
     }

@@ -176,7 +176,8 @@ namespace FenveRa
                 (holder.line1.Text, holder.line2.Text) = lines(item);
                 holder.line2.Visibility = ViewStates.Visible;
                 holder.chevron.Visibility = ViewStates.Visible;
-                holder.rootView.Click += (s, e) => open(holder.rootView, item);
+                holder.rootView.Click -= holder.rowClick;
+                holder.rootView.Click += holder.rowClick = (s, e) => open(holder.rootView, item);
             }
         }
     }

@@ -21,7 +21,8 @@ namespace FenveRa
             holder.line1.Text = item.queueName;
             holder.line2.Text = item.workflowName;
             holder.line2.Visibility = ViewStates.Visible;
-            holder.rootView.Click += (s, e) => presenter.addPersonToWorkflow(int.Parse(personId), item.queueId, item.workflowId);
+            holder.rootView.Click -= holder.rowClick;
+            holder.rootView.Click += holder.rowClick = (s, e) => presenter.addPersonToWorkflow(int.Parse(personId), item.queueId, item.workflowId);
         }
     }
 }

@@ -27,9 +27,12 @@ namespace FenveRa
             holder.line2.Text = DateTimeUtil.FormatDate(item.publishDate, "d MMM yyyy") + "\n" + item.longText;
             holder.line2.Visibility = ViewStates.Visible;
             holder.chevron.Visibility = ViewStates.Visible;
-            holder.rootView.Click += (s, e) => activity.replaceFragment(NoteEditFragment.NewInstance(editType, item), "note_edit_fragment");
+            holder.rootView.Click -= holder.rowClick;
+            holder.rootView.Click += holder.rowClick = (s, e) => activity.replaceFragment(NoteEditFragment.NewInstance(editType, item), "note_edit_fragment");
             if (editType == CreateNoteType.Update)
             {
+                if (holder.rootView.ChildCount > 2)
+                    holder.rootView.RemoveView(holder.rootView.GetChildAt(2));
                 var delete = new Button(activity) { Text = "Delete" };
                 delete.Click += (s, e) => UtilAndroid.ShowSupportDialog(activity, new BaseCustomDialogFragment
                 {

@@ -69,10 +69,11 @@ namespace FenveRa
                 holder.line2.Text = item.message + "\n" + DateTimeUtil.FormatDate(item.sentTime, "d MMM yyyy, h:mm tt");
                 holder.line2.Visibility = ViewStates.Visible;
                 var link = PushMessagingService.linkIntent(context, item);
+                holder.rootView.Click -= holder.rowClick;
                 if (link != null)
                 {
                     holder.chevron.Visibility = ViewStates.Visible;
-                    holder.rootView.Click += (s, e) => context.StartActivity(link);
+                    holder.rootView.Click += holder.rowClick = (s, e) => context.StartActivity(link);
                 }
             }
         }

@@ -26,7 +26,8 @@ namespace FenveRa
             holder.line1.Text = name(item);
             holder.line2.Text = detail(item);
             holder.line2.Visibility = string.IsNullOrEmpty(holder.line2.Text) ? ViewStates.Gone : ViewStates.Visible;
-            holder.rootView.Click += (s, e) => clickAction?.Invoke(item);
+            holder.rootView.Click -= holder.rowClick;
+            holder.rootView.Click += holder.rowClick = (s, e) => clickAction?.Invoke(item);
         }
     }
 

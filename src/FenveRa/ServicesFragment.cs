@@ -71,7 +71,8 @@ namespace FenveRa
                 holder.line2.Text = item.siteName + ", " + item.serviceLocation + "\n" + DateTimeUtil.FormatDate(DateTime.Parse(item.startDateTime), "dddd h:mm tt")
                     + " - " + DateTimeUtil.FormatDate(DateTime.Parse(item.endDateTime), "h:mm tt");
                 holder.line2.Visibility = holder.chevron.Visibility = ViewStates.Visible;
-                holder.rootView.Click += (s, e) => open(item);
+                holder.rootView.Click -= holder.rowClick;
+                holder.rootView.Click += holder.rowClick = (s, e) => open(item);
             }
         }
     }
