@@ -57,9 +57,9 @@ namespace Utilities
                 }
                 catch (Exception e)
                 {
-                    // The failure goes to ErrorBus only. The subscriber then receives neither
-                    // OnError nor OnCompleted.
+                    // The failure goes to ErrorBus, and the subscriber is told.
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });
@@ -147,6 +147,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });

@@ -40,15 +40,14 @@ namespace Utilities
             }
             else
             {
-                // No error handler is attached, so a failed fetch leaves the regions progress
-                // indicator showing.
+                // A failed fetch hides the regions progress indicator; the error bus shows the failure.
                 RxUtil.applySchedulers(TalvevoApi.getTalvevoStoresObs(channelId, paGroupId))
                     .Subscribe((List<LocatorRegion> regions) =>
                     {
                         view.setPlaceholderMessage("Please select your region");
                         showRegionsSelect(regions);
                         view.hideProgress();
-                    });
+                    }, error => view.hideProgress());
             }
         }
 
@@ -102,7 +101,7 @@ namespace Utilities
                     view.setPlaceholderMessage(stores.Count == 0 ? "Sorry, there are presently no stores in this region." : "Please select a store");
                     showStoreSelect(stores);
                     view.hideProgress();
-                });
+                }, error => view.hideProgress());
         }
 
         /// <summary>

@@ -46,14 +46,15 @@ namespace Utilities
                             locatorResultCache.Add(regionId, _resultsList);
                         }
 
-                        // Emits one value and never completes; on failure nothing is cached, so
-                        // the next subscription tries again.
+                        // Emits one value and never completes; on failure nothing is cached, the
+                        // subscriber is told, and the next subscription tries again.
                         observer.OnNext(locatorResultCache[regionId]);
                     }
                 }
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
                 return Disposable.Empty;
             });

@@ -59,7 +59,7 @@ namespace Utilities
                   {
                       RxUtil.applySchedulers(
                         ArticleRepository.Instance.saveArticlePicture(pictureFilePath, url, channelId, contentType))
-                        .Subscribe();
+                        .Subscribe(_ => { }, e => Console.WriteLine(e.Message));
                   }
                   wcPdf.Dispose();
               }));

@@ -59,6 +59,7 @@ namespace Utilities
                 catch (Exception e)
                 {
                     ErrorBus.postEvent(e);
+                    observer.OnError(e);
                 }
 
                 return System.Reactive.Disposables.Disposable.Empty;
@@ -245,15 +246,24 @@ namespace Utilities
         }
 
         /// <summary>
-        /// Runs synchronously and blocks the calling thread until the request returns.
+        /// Runs synchronously and blocks the calling thread until the request returns. A failure goes
+        /// to the error bus and gives no favourites.
         /// </summary>
         public static List<FavouriteLocatorRegion> getTalvevoFavouriteStore(String channelParterId)
         {
             String url = Constants.api + "/favourite/stores?channelPartnerId="
                     + channelParterId ;
 
-            var jsonObject = RestClient.GET(url, 4);
-            return JsonConvert.DeserializeObject<List<FavouriteLocatorRegion>>(jsonObject);
+            try
+            {
+                var jsonObject = RestClient.GET(url, 4);
+                return JsonConvert.DeserializeObject<List<FavouriteLocatorRegion>>(jsonObject);
+            }
+            catch (Exception e)
+            {
+                ErrorBus.postEvent(e);
+                return new List<FavouriteLocatorRegion>();
+            }
         }
 
         public static IObservable<AddFavouriteResult> AddProductIntoFavorite(String userId, String productId)

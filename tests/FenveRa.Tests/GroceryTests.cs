@@ -161,7 +161,11 @@ namespace FenveRa.Tests
             Shows(device, "Karori Chapel");
             device.Tap("Karori Chapel");
             Shows(device, "Pickup store: Karori Chapel, Wellington");
+            device.Online = false;
             device.Tap("Submit order");
+            Shows(device, "Please check your internet connection");
+            device.Online = true;
+            device.Tap("Close");
             Shows(device, "We need some extra information");
             Shows(device, "Order information");
             device.Type("Contact phone", "021 555 0101");
