@@ -22,7 +22,7 @@ namespace DecoupledUtilities
                     RequestUri = new Uri(url)
                 };
                 
-                // This is a workaround to fix the REQUEST_CLASS_OVERFLOW IOException
+                // This is a workaround to fix the HTTP_1_1_REQUIRED IOException
                 if(isGalraRo)
 				{
                     // Replaces the request to pin HTTP/1.1. Headers are added after this, so none

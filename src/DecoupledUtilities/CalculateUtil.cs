@@ -12,10 +12,10 @@ namespace DecoupledUtilities
         public static double CalculateTransactionFee(double amount, double commissionRate, int fixedCommissionInCents)
         {
             double fixedCommission = fixedCommissionInCents * 0.01;
-            double classCommission = commissionRate * 0.01;
+            double commissionFraction = commissionRate * 0.01;
 
             // Rounds to cents, with halves rounded away from zero.
-            return Math.Round(((amount + fixedCommission) / (1 - classCommission) - amount), 2, MidpointRounding.AwayFromZero);
+            return Math.Round(((amount + fixedCommission) / (1 - commissionFraction) - amount), 2, MidpointRounding.AwayFromZero);
         }
 
         public static bool EnoughDiskSpace(double downloadSizeInBytes, double availableDiskSizeInBytes)

@@ -13,11 +13,11 @@ namespace DecoupledUtilities
     public static class OAuth2RequestUtil
     {
         /// <summary>
-        /// The headers object's public properties are passed as the request's parameters.
+        /// The parameters object's public properties are passed as the request's parameters.
         /// </summary>
-        public static async Task<T> GetOAuth2RequestAsync<T>(string url, object headers, Account account)
+        public static async Task<T> GetOAuth2RequestAsync<T>(string url, object parameters, Account account)
         {
-            using (var response = await GetOAuth2Request(url, headers, account).GetResponseAsync())
+            using (var response = await GetOAuth2Request(url, parameters, account).GetResponseAsync())
             {
                 var statusCode = response.StatusCode;
                 if (statusCode != HttpStatusCode.OK)
@@ -106,19 +106,19 @@ namespace DecoupledUtilities
         /// Public so callers can build a request for GetOAuth2RequestListAsync. A null object gives
         /// null parameters.
         /// </summary>
-        public static OAuth2Request GetOAuth2Request(string url, object header, Account account)
+        public static OAuth2Request GetOAuth2Request(string url, object parameters, Account account)
         {
             var urlPath = new Uri(url);
-            var headerDictionary = header.ToDictionary();
-            return new OAuth2Request("GET", urlPath, headerDictionary, account);
+            var parameterDictionary = parameters.ToDictionary();
+            return new OAuth2Request("GET", urlPath, parameterDictionary, account);
         }
 
         private static OAuth2Request PostOAuth2Request(string url, object body, Account account)
         {
             var urlPath = new Uri(url);
             // The body object's properties become request parameters.
-            var headerDictionary = body.ToDictionary();
-            return new OAuth2Request("POST", urlPath, headerDictionary, account);
+            var bodyDictionary = body.ToDictionary();
+            return new OAuth2Request("POST", urlPath, bodyDictionary, account);
         }
         
         private static OAuth2Request PutOAuth2Request(string url, object body, Account account)
