@@ -77,17 +77,17 @@ namespace Utilities
 
         protected void HandleException(IBaseView view, Exception exception)
         {
-            var temp = exception as DecoupledUtilities.NonSuccessApiException;
-            if (temp != null)
+            var apiException = exception as DecoupledUtilities.NonSuccessApiException;
+            if (apiException != null)
             {
                 // Only 404 and 400 API errors get the custom messages. Everything else shows the
                 // raw exception message.
-                if ((int)temp.StatusCode == 404)
+                if ((int)apiException.StatusCode == 404)
                 {
                     view.showDefaultDialog( "Incorrect Bible Reference", "Sorry, we can’t find this Bible reference.");
                     return;
                 }
-                if ((int)temp.StatusCode == 400)
+                if ((int)apiException.StatusCode == 400)
                 {
                     view.showDefaultDialog("Incorrect Bible Reference", "Sorry, we can’t find this reference in your current version of the Bible. Please try another version.");
                     return;
