@@ -67,7 +67,7 @@ namespace Utilities
                 if (functions.customResources) {
                     carouselChannelId = config.resource[0].configValue;
                 } else if (functions.showResonate) {
-                    carouselChannelId = 241931.ToString();
+                    carouselChannelId = ChannelPartnerId.RESONATE;
                 }
 				
                 addSubscription(
@@ -251,7 +251,7 @@ namespace Utilities
 				// per source: 5 here and 2 for resonate.
 				return CarouselApi.getCommunityHomepageObservable(config.resource[0].configValue, 5);
 			} else if (functions.showResonate) {
-				return CarouselApi.getCommunityHomepageObservable(241931.ToString(), 2);
+				return CarouselApi.getCommunityHomepageObservable(ChannelPartnerId.RESONATE, 2);
 			}
 			return null;
 		}

@@ -209,8 +209,8 @@ namespace Utilities
                 string cid = User.getCurrentChannel()?.id;
                 // Only the null resource list is guarded; an empty list makes [0] throw.
                 string resourceConfig = config?.resource?[0].configValue;
-                string resonate = 241931.ToString();
-                string nine = 1486.ToString();
+                string resonate = ChannelPartnerId.RESONATE;
+                string miriLix = ChannelPartnerId.MIRILIX;
 
                 if (channelId != cid && !string.IsNullOrEmpty(cid))
                 {
@@ -238,9 +238,9 @@ namespace Utilities
 
 				if (!functions.hideMirilix)
 				{
-                    if (!priorities.ContainsKey(nine))
+                    if (!priorities.ContainsKey(miriLix))
                     {
-                        priorities.Add(nine, 4);
+                        priorities.Add(miriLix, 4);
                     }
 				}
 				int p1;
