@@ -108,11 +108,11 @@ namespace Utilities
             
             // First throws if the form lacks any of ids 100 to 104 marked required, so the server
             // form must always include them.
-            DynamicRegisterField firstNameField = fields.First(f => f.isRequiredField && f.attributeId == 100);
-            DynamicRegisterField lastNameField = fields.First(f => f.isRequiredField && f.attributeId == 101);
-            DynamicRegisterField emailField = fields.First(f => f.isRequiredField && f.attributeId == 102);
-            DynamicRegisterField passwordField = fields.First(f => f.isRequiredField && f.attributeId == 103);
-            DynamicRegisterField confirmPasswordField = fields.First(f => f.isRequiredField && f.attributeId == 104);
+            DynamicRegisterField firstNameField = fields.First(f => f.isRequiredField && f.attributeId == (int)MandatoryDynamicFieldIds.FirstName);
+            DynamicRegisterField lastNameField = fields.First(f => f.isRequiredField && f.attributeId == (int)MandatoryDynamicFieldIds.LastName);
+            DynamicRegisterField emailField = fields.First(f => f.isRequiredField && f.attributeId == (int)MandatoryDynamicFieldIds.Email);
+            DynamicRegisterField passwordField = fields.First(f => f.isRequiredField && f.attributeId == (int)MandatoryDynamicFieldIds.Password);
+            DynamicRegisterField confirmPasswordField = fields.First(f => f.isRequiredField && f.attributeId == (int)MandatoryDynamicFieldIds.ConfirmPassword);
             
             m.firstName = firstNameField.value;
             m.lastName = lastNameField.value;
