@@ -109,7 +109,7 @@ namespace Utilities
             view.showProgress();
             analytics.sendEvent(GaEventFactory.getCancelRecurringTransactionEvent(_transaction.appeal_name));
             var cancelObs = FinancialApi.GetCancelDonationObservable(_transaction.subscription_id);
-            var subscriptions = cancelObs.applySchedulers().Subscribe((message) =>
+            cancelObs.applySchedulers().Subscribe((message) =>
             {
                 view.hideProgress();
                 // The server reports success as a string in "data" that ToBool turns into a flag;
