@@ -98,7 +98,7 @@ namespace Utilities
 			NoteApi
 				.DeleteMyNote(noteId)
 				.applySchedulers()
-				.Subscribe(notes =>
+				.Subscribe(unit =>
 				{
 					view.hideProgress();
 					view.OnDeleteSuccess();
