@@ -102,8 +102,7 @@ namespace Utilities
 
         IObservable<AppBanner> getBannerObs(SystemFunction functions, SystemConfig config, string channelId)
 		{
-            var obs = ChannelRepository.Instance.getAppBanner(functions, config, channelId, communityHomeBanner: true);
-			return obs;
+            return ChannelRepository.Instance.getAppBanner(functions, config, channelId, communityHomeBanner: true);
 		}
 
 		/// <summary>
