@@ -110,14 +110,14 @@ namespace Utilities
 		/// 2 episodes are shown in full.
 		/// </summary>
 		void handleMedia(List<MiniMediaEpisode> episodes) {
-			var eps = episodes.Count;
-			if (eps == 0)
+			var episodeCount = episodes.Count;
+			if (episodeCount == 0)
 			{
 				view.hideMedia();
 			    return;
 			}
 
-			var media = episodes.GetRange(0, eps >= 3 ? 3 : eps);
+			var media = episodes.GetRange(0, episodeCount >= 3 ? 3 : episodeCount);
 
 			view.showMedia(media);
 		}
@@ -196,10 +196,10 @@ namespace Utilities
 
 			RxUtil.applySchedulers(obs)
 			    .Subscribe(events => {
-	                var allEvents = events.Count;
+	                var eventCount = events.Count;
 	                var filteredEvents = new List<EventItem>();
 
-	                if (allEvents == 0)
+	                if (eventCount == 0)
 	                {
 						view.hideEvents();
 						return;
@@ -210,7 +210,7 @@ namespace Utilities
 
 	                //remove events that start and end same date and time
 
-	                if (allEvents > maxNumEvents) {
+	                if (eventCount > maxNumEvents) {
 	                    foreach (var e in events) {
 	                        var ed = DateTime.Parse(e.startTime);
 	                        if (!e.startTime.Equals(e.endTime)) {
