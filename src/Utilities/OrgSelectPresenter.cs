@@ -16,7 +16,7 @@ namespace Utilities
         /// Shared across all instances and never reset, so offsets keep growing across calls to
         /// filterChurches.
         /// </summary>
-        public static double n= 0.0;
+        public static double distanceOffset= 0.0;
         private readonly IView view;
 
         private readonly string firebaseToken;
@@ -230,8 +230,8 @@ namespace Utilities
                         // distance do not collide as dictionary keys. For example, 2.5 km becomes
                         // 2.5001, and the next 2.5 km becomes 2.5002. The offset can slightly
                         // reorder churches whose distances differ by less than it.
-                        n += 0.0001;
-                        distance = distance + n;
+                        distanceOffset += 0.0001;
+                        distance = distance + distanceOffset;
 
                         distanceCalculated.Add(distance, church);
                     }
