@@ -113,19 +113,19 @@ namespace Utilities
                 // note or no match, so a new note starts with nothing selected.
                 NorsaniaNoteSettings = await OAuth2RequestUtil.GetOAuth2RequestAsync<NorsaniaNoteSettings>(url, null, account);
                 // Set up note type selector
-                var selectedObject = NorsaniaNoteSettings.noteTypes.FindIndex(
+                var selectedPos = NorsaniaNoteSettings.noteTypes.FindIndex(
                     (noteTypeItem) => noteTypeItem.id == noteItem?.noteType?.id);
-                view.SetupNoteTypeSelector(NorsaniaNoteSettings.noteTypes, selectedObject);
+                view.SetupNoteTypeSelector(NorsaniaNoteSettings.noteTypes, selectedPos);
 
                 // Set up note color selector
-                selectedObject = NorsaniaNoteSettings.colorCodes.FindIndex(
+                selectedPos = NorsaniaNoteSettings.colorCodes.FindIndex(
                     (colorItem) => colorItem.code == "#" + noteItem?.colorCode?.code);
-                view.SetupNoteColorSelector(NorsaniaNoteSettings.colorCodes, selectedObject);
+                view.SetupNoteColorSelector(NorsaniaNoteSettings.colorCodes, selectedPos);
 
                 // Set up note for selector
-                selectedObject = NorsaniaNoteSettings.forTypes.FindIndex(
+                selectedPos = NorsaniaNoteSettings.forTypes.FindIndex(
                     (forItem) => forItem.text.EqualIgnoreCase(noteItem?.forType?.text));
-                view.SetupNoteForSelector(NorsaniaNoteSettings.forTypes, selectedObject);
+                view.SetupNoteForSelector(NorsaniaNoteSettings.forTypes, selectedPos);
 
                 // Order matters: ValidateNoteInput treats index 1 as "group" and accepts only
                 // indexes below 3, so adding or moving an entry here must change that check too.
@@ -137,9 +137,9 @@ namespace Utilities
                 };
 
                 // Set up visibility to selector
-                selectedObject = visibilityType.FindIndex(
+                selectedPos = visibilityType.FindIndex(
                     (visibility) => visibility == noteItem?.visibleTo?.type);
-                view.SetupVisibilitySelector(visibilityType, selectedObject);
+                view.SetupVisibilitySelector(visibilityType, selectedPos);
             }
             catch (Exception e)
             {
@@ -165,9 +165,9 @@ namespace Utilities
                 noteGroup.groups.RemoveAll((groupItem) => { return !groupItem.canVisibleTo.ToBool(); });
                 NorsaniaNoteGroups = noteGroup.groups;
                 // Set up note group selector
-                var selectedObject = NorsaniaNoteGroups.FindIndex(
+                var selectedPos = NorsaniaNoteGroups.FindIndex(
                     (groupItem) => groupItem.id == noteItem?.visibleTo?.groupId);
-                view.SetupGroupSelector(NorsaniaNoteGroups, selectedObject);
+                view.SetupGroupSelector(NorsaniaNoteGroups, selectedPos);
             }
             catch (Exception e)
             {
