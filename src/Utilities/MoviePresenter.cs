@@ -91,49 +91,48 @@ namespace Utilities
                     return;
                 }
 
-                var theMovie = movie;
-                var title = theMovie.name;
-                var genreText = UtilitiesClass.BuildGenreText(theMovie.genres);
+                var title = movie.name;
+                var genreText = UtilitiesClass.BuildGenreText(movie.genres);
                 // The duration and year are passed through as they are, so formatting them is left
                 // to BuildBriefInfo.
-                var briefInfo = TextUtil.BuildBriefInfo(theMovie.classificationText, genreText, theMovie.duration,
-                    theMovie.yearOfProduction);
-                var synopsis = StringUtil.RemoveHtml(theMovie.synopsis);
-                var copyright = StringUtil.RemoveHtml(theMovie.copyright);
-                var insights = theMovie.insights;
-                var audioType = TextUtil.FormatAudioType(theMovie.audioType);
+                var briefInfo = TextUtil.BuildBriefInfo(movie.classificationText, genreText, movie.duration,
+                    movie.yearOfProduction);
+                var synopsis = StringUtil.RemoveHtml(movie.synopsis);
+                var copyright = StringUtil.RemoveHtml(movie.copyright);
+                var insights = movie.insights;
+                var audioType = TextUtil.FormatAudioType(movie.audioType);
 
                 view.showDetail(title, briefInfo, synopsis, copyright, audioType);
 
-                view.showPoster(theMovie.thumbPath);
+                view.showPoster(movie.thumbPath);
 
                 if (isTablet)
                 {
                     // The banner is shown on tablets only, and only when it has a non-empty path.
                     // Nothing hides a banner left from earlier.
-                    if (!string.IsNullOrEmpty(theMovie.bannerPath?.Path))
-                        view.showBanner(theMovie.bannerPath);
+                    if (!string.IsNullOrEmpty(movie.bannerPath?.Path))
+                        view.showBanner(movie.bannerPath);
                 }
                 
                 // The classification text depends on classificationReason being present, not on
                 // classificationText.
-                if (string.IsNullOrEmpty(theMovie.classificationReason))
+                if (string.IsNullOrEmpty(movie.classificationReason))
                 {
                     view.hideClassificationText();
                 }
                 else
                 {
                     var classificationText =
-                        TextUtil.FormatClassification(theMovie.classificationText, theMovie.classificationReason);
+                        TextUtil.FormatClassification(movie.classificationText, movie.classificationReason);
 
                     view.showClassificationText(classificationText);
                 }
                 
                 // The classification image is set only when a mobile URL exists, and it is never
                 // hidden otherwise.
-                if(!string.IsNullOrEmpty(theMovie.classification?.mobile))
+                if(!string.IsNullOrEmpty(movie.classification?.mobile))
                 {
-                    view.showClassificationImage(theMovie.classification?.mobile);
+                    view.showClassificationImage(movie.classification?.mobile);
                 }
                 
 
@@ -148,8 +147,8 @@ namespace Utilities
                     view.ShowAddToWatchList();
                 
 
-                if (!string.IsNullOrEmpty(theMovie.entitlementTypeId))
-                    view.showEntitlementType(theMovie.entitlementTypeId);
+                if (!string.IsNullOrEmpty(movie.entitlementTypeId))
+                    view.showEntitlementType(movie.entitlementTypeId);
 
 
                 // Trailers are inserted in order at the front of the extras list. Example:
@@ -175,7 +174,7 @@ namespace Utilities
 
                 // The raw trailers list is passed on, and it may be null, unlike the merged extras
                 // list.
-                view.registerListeners(theMovie, movie.trailers);
+                view.registerListeners(movie, movie.trailers);
                 view.setupDownloadButton();
                 view.hideProgress();
             }, ex => { view.hideProgress(); }));
