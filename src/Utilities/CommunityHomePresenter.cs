@@ -67,7 +67,7 @@ namespace Utilities
                 if (functions.customResources) {
                     carouselChannelId = config.resource[0].configValue;
                 } else if (functions.showResonate) {
-                    carouselChannelId = 241931.ToString();
+                    carouselChannelId = ChannelPartnerId.RESONATE;
                 }
 				
                 addSubscription(
@@ -102,8 +102,7 @@ namespace Utilities
 
         IObservable<AppBanner> getBannerObs(SystemFunction functions, SystemConfig config, string channelId)
 		{
-            var obs = ChannelRepository.Instance.getAppBanner(functions, config, channelId, communityHomeBanner: true);
-			return obs;
+            return ChannelRepository.Instance.getAppBanner(functions, config, channelId, communityHomeBanner: true);
 		}
 
 		/// <summary>
@@ -111,14 +110,14 @@ namespace Utilities
 		/// 2 episodes are shown in full.
 		/// </summary>
 		void handleMedia(List<MiniMediaEpisode> episodes) {
-			var eps = episodes.Count;
-			if (eps == 0)
+			var episodeCount = episodes.Count;
+			if (episodeCount == 0)
 			{
 				view.hideMedia();
 			    return;
 			}
 
-			var media = episodes.GetRange(0, eps >= 3 ? 3 : eps);
+			var media = episodes.GetRange(0, episodeCount >= 3 ? 3 : episodeCount);
 
 			view.showMedia(media);
 		}
@@ -197,10 +196,10 @@ namespace Utilities
 
 			RxUtil.applySchedulers(obs)
 			    .Subscribe(events => {
-	                var allEvents = events.Count;
+	                var eventCount = events.Count;
 	                var filteredEvents = new List<EventItem>();
 
-	                if (allEvents == 0)
+	                if (eventCount == 0)
 	                {
 						view.hideEvents();
 						return;
@@ -211,7 +210,7 @@ namespace Utilities
 
 	                //remove events that start and end same date and time
 
-	                if (allEvents > maxNumEvents) {
+	                if (eventCount > maxNumEvents) {
 	                    foreach (var e in events) {
 	                        var ed = DateTime.Parse(e.startTime);
 	                        if (!e.startTime.Equals(e.endTime)) {
@@ -251,7 +250,7 @@ namespace Utilities
 				// per source: 5 here and 2 for resonate.
 				return CarouselApi.getCommunityHomepageObservable(config.resource[0].configValue, 5);
 			} else if (functions.showResonate) {
-				return CarouselApi.getCommunityHomepageObservable(241931.ToString(), 2);
+				return CarouselApi.getCommunityHomepageObservable(ChannelPartnerId.RESONATE, 2);
 			}
 			return null;
 		}
