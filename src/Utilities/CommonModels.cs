@@ -531,7 +531,7 @@ namespace Utilities
         /// </summary>
         private static string GetChannelPartnerId(List<string> channelPartners, string channelId)
         {
-            return channelPartners.Contains(channelId) ? channelId : 241931.ToString();
+            return channelPartners.Contains(channelId) ? channelId : ChannelPartnerId.RESONATE;
         }
     }
 

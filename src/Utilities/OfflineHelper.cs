@@ -309,7 +309,7 @@ namespace Utilities
             nextItem.isDownloading = true;
             switch (nextType)
             {
-                case 2: //Mini media
+                case DownloadItem.DOWNLOAD_ITEM_TYPE_MINI_MEDIA:
                     RxUtil.applySchedulers(MiniMediaRepository.Instance.GetMiniMediaEpisodeFromApi(nextItemId, profileId))
                         .Subscribe(episode =>
                         {
@@ -352,7 +352,7 @@ namespace Utilities
                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                         });
                     break;
-                case 0: //Movie
+                case DownloadItem.DOWNLOAD_ITEM_TYPE_MOVIE:
                     RxUtil.applySchedulers(MovieRepository.Instance.GetMovie(nextItemId, channelId, profileId))
                         .Subscribe(movie => {
                             RxUtil.applySchedulers(DownloadUtil.GetMovieAssetObservable(movie, isAndroid, osVersion, firebaseToken, channelId))
@@ -379,7 +379,7 @@ namespace Utilities
                             OnItemDownloadCancelOrComplete(nextType, nextItemId);
                         });
                     break;
-                case 1: //Season episode
+                case DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE:
                     RxUtil.applySchedulers(SeasonEpisodeRepository.Instance.getEpisode(nextItemId, channelId, profileId))
                                         .Subscribe(episode =>
                                         {

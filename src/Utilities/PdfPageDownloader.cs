@@ -46,7 +46,7 @@ namespace Utilities
                 // If the server sends no length, TotalBytesToReceive is -1 and the percentage is
                 // negative.
                 var percentage = ((double) received / total);
-                callback.updateProgressPercentage((int)(percentage * 100));
+                callback.updateProgressPercentage((int)(percentage * Constants.DOWNLOAD_PROGRESS_MULTIPLIER));
             });
             callback.OnDownloadStarted();
 

@@ -56,10 +56,10 @@ namespace Utilities
             if (hasSeasonBanner) webClients.Add(wcSeasonBanner);
             // The progress and completion subscriptions are set up before any DownloadFileAsync
             // call so that early progress or completion events are not missed.
-            UpdateDownloadProgress(webClients, 1, episode.id);
+            UpdateDownloadProgress(webClients, DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE, episode.id);
 
             callback.OnDownloadStarted();
-            OfflineHelper.Instance.OnItemDownloadStart(1, episode.id, episode.name, episode.seasonThumbPath.url);
+            OfflineHelper.Instance.OnItemDownloadStart(DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE, episode.id, episode.name, episode.seasonThumbPath.url);
 
             // Zip emits once, after every listed client has raised DownloadFileCompleted, with one
             // result per client in list order.
@@ -83,7 +83,7 @@ namespace Utilities
                         }
                         File.Delete(episodeThumbFileName);
                         File.Delete(episodeVideoFileName);
-                        OfflineHelper.Instance.OnItemDownloadCancelOrComplete(1,
+                        OfflineHelper.Instance.OnItemDownloadCancelOrComplete(DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE,
                             episode.id);
                         callback.onDownloadCancelled();
                     });
@@ -106,7 +106,7 @@ namespace Utilities
                     Action<Unit> onNext = unit => { };
                     saveObservables.Subscribe(onNext, () =>
                     {
-                        OfflineHelper.Instance.OnItemDownloadCancelOrComplete(1, episode.id);
+                        OfflineHelper.Instance.OnItemDownloadCancelOrComplete(DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE, episode.id);
                         callback.onDownloadFinished(episode.name);
                     });
                 }
