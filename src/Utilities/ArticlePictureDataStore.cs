@@ -84,9 +84,9 @@ namespace Utilities
 
                         if (picture.Count() > 0)
                         {
-                            foreach (var channelPdf in picture)
+                            foreach (var articlePicture in picture)
                             {
-                                observer.OnNext(channelPdf);
+                                observer.OnNext(articlePicture);
                             }
 
                         }
@@ -101,9 +101,9 @@ namespace Utilities
 
                         if (picture.Count() > 0)
                         {
-                            foreach (var channelPdf in picture)
+                            foreach (var articlePicture in picture)
                             {
-                                observer.OnNext(channelPdf);
+                                observer.OnNext(articlePicture);
                             }
 
                         }

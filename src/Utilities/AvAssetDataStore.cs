@@ -184,8 +184,8 @@ namespace Utilities
                 {
                     database.BusyTimeout = Constants.DATABASE_BUSY_TIMEOUT;
                     database.CreateTable<AudioAssetLocal>();
-                    AudioAssetLocal video = AudioAssetMapper.AudioAssetToLocal(asset, id, channelId, filePath);
-                    database.Delete(video);
+                    AudioAssetLocal audio = AudioAssetMapper.AudioAssetToLocal(asset, id, channelId, filePath);
+                    database.Delete(audio);
                     observer.OnNext(Unit.Default);
                     observer.OnCompleted();
                 }

@@ -109,13 +109,13 @@ namespace Utilities
                     AppBannerFileStore bannerFileStore = new AppBannerFileStore(channelId);
                     if (bannerFileStore.exists())
                     {
-                        var x = bannerFileStore.getFilePath();
+                        var bannerPath = bannerFileStore.getFilePath();
                         return Observable.Return(new AppBanner
                         {
                             path = new FilePath
                             {
                                 type = FilePathType.File,
-                                filePath = x
+                                filePath = bannerPath
                             },
                             id = null
                                     

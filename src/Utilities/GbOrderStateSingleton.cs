@@ -44,10 +44,10 @@ namespace Utilities
                     instance.orders = new List<GbOrderItem>();
                     // Reads the saved favourite store only when the instance is first created, so
                     // a store set later does not reach an existing instance.
-                    PreferencesHelperAndroid localTVView = PreferencesHelperAndroid.getInstance();
+                    PreferencesHelperAndroid prefHelper = PreferencesHelperAndroid.getInstance();
 
                     // default store preference
-                    instance.storetuple = localTVView.getFavouriteStore();
+                    instance.storetuple = prefHelper.getFavouriteStore();
                 }
 
                 return instance;

@@ -90,11 +90,11 @@ namespace Utilities
         public IObservable<LibraryItems> getDownloadedLibraryItems(string channelId)
         {
             var sourceMovies = dataStore.getDownloadedMovies(channelId);
-            var sourceOne = dataStore.getDownloadedSeasons(channelId);
-            var sourceTwo = dataStore.getDownloadedSeries(channelId);
+            var sourceSeasons = dataStore.getDownloadedSeasons(channelId);
+            var sourceSeries = dataStore.getDownloadedSeries(channelId);
             // Zip emits only once all three stores have emitted, and it pairs their values by
             // position.
-            return Observable.Zip(sourceMovies, sourceOne, sourceTwo, (movies, seasons, series) =>
+            return Observable.Zip(sourceMovies, sourceSeasons, sourceSeries, (movies, seasons, series) =>
             {
                 return new LibraryItems { movies = movies, seasons = seasons, media = series };
             });

@@ -99,8 +99,8 @@ namespace Utilities
         /// </summary>
         public bool IsOfflineEnabledInLocal(string channelId)
         {
-            var true_false = GetLocalSystemFunctions(channelId);
-            return true_false != null ? true_false.offlineApp : false;
+            var functions = GetLocalSystemFunctions(channelId);
+            return functions != null ? functions.offlineApp : false;
         }
 
         public IObservable<SystemConfig> getSystemConfig(String channelId)
