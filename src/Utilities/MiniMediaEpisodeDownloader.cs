@@ -156,21 +156,21 @@ namespace Utilities
                     else
                     {
                         //Save episode and assets to database
-                        var database1 = MiniMediaRepository.Instance.saveEpisode(episode, channelId, episodeThumbFileName, 
+                        var saveEpisode = MiniMediaRepository.Instance.saveEpisode(episode, channelId, episodeThumbFileName, 
                             seriesThumbFileName, pdfItems);
                         // A missing asset is replaced by a single Unit so the three-way zip still
                         // completes.
-                        var database2 = 
+                        var saveVideoAsset = 
                             videoAsset == null ? Observable.Return(Unit.Default) : 
                                 AvAssetRepository.Instance.saveVideoAsset(videoAsset, episodeId, channelId, 
                                     videoFileName, VideoAssetType.MiniMedia);
-                        var database3 = 
+                        var saveAudioAsset = 
                             audioAsset == null ? Observable.Return(Unit.Default) :
                                 AvAssetRepository.Instance.saveAudioAsset(audioAsset, 
                                 episodeId, channelId, audioFileName);
                         
                         //Save to database
-                        var downloadCompleteSubscription = database1.Zip(database2, database3, (e, v, a) =>
+                        var downloadCompleteSubscription = saveEpisode.Zip(saveVideoAsset, saveAudioAsset, (e, v, a) =>
                         {
                             // Only the joint completion of all three saves matters, so the values
                             // are discarded.

@@ -81,14 +81,14 @@ namespace Utilities
                     else
                     {
                         //Save movie and asset to database
-                        var database1 = MovieRepository.Instance.saveMovie(movie, channelId, thumbFileName, bannerFileName);
+                        var saveMovie = MovieRepository.Instance.saveMovie(movie, channelId, thumbFileName, bannerFileName);
                         // The asset is keyed by movieEpisodeId while the movie record and file
                         // paths use movie.id.
-                        var database2 = AvAssetRepository.Instance
+                        var saveVideoAsset = AvAssetRepository.Instance
                             .saveVideoAsset(asset, movie.movieEpisodeId, channelId, assetFileName, VideoAssetType.Movie);
                         
                         //Save to database
-                        var downloadCompleteSubscription = database2.Zip(database1, (a, m) =>
+                        var downloadCompleteSubscription = saveVideoAsset.Zip(saveMovie, (a, m) =>
                         {
                             // Only the joint completion of both saves matters, so the paired
                             // values are discarded.

@@ -10,7 +10,7 @@ namespace Utilities
 {
     public class PictureDownloader : Downloader
     {
-        WebClient wcPdf;
+        WebClient wcPicture;
 
         public PictureDownloader(IDownloadCallback callback) : base(callback)
         {
@@ -37,9 +37,9 @@ namespace Utilities
             }
 
             var pictureFilePath = PathUtil.GetArticlePageFilePathNew(channelId, fileName, false);
-            wcPdf = new WebClient();
+            wcPicture = new WebClient();
 
-            var completed = convertDownloadFileCompletedEventToObservable(wcPdf);
+            var completed = convertDownloadFileCompletedEventToObservable(wcPicture);
 
             callback.OnDownloadStarted();
 
@@ -61,12 +61,12 @@ namespace Utilities
                         ArticleRepository.Instance.saveArticlePicture(pictureFilePath, url, channelId, contentType))
                         .Subscribe(_ => { }, e => Console.WriteLine(e.Message));
                   }
-                  wcPdf.Dispose();
+                  wcPicture.Dispose();
               }));
 
             try
             {
-                wcPdf.DownloadFileAsync(new Uri(url), pictureFilePath);
+                wcPicture.DownloadFileAsync(new Uri(url), pictureFilePath);
             }
             catch (WebException e)
             {
@@ -80,7 +80,7 @@ namespace Utilities
         /// </summary>
         public void CancelDownload()
         {
-            wcPdf.CancelAsync();
+            wcPicture.CancelAsync();
         }
     }
 }
