@@ -109,7 +109,7 @@ namespace Utilities
         public void initSecond(Channel channel, ChannelSubscription subscription, ThemeModel theme)
         {
             User.saveSecondChannel(channel);
-            User.saveSecondChannelscription(subscription);
+            User.saveSecondSubscription(subscription);
             User.saveSecondTheme(theme);
             User.saveOrganisationPrefs(channel.name, channel.id);
             CarouselApi.clearCache();

@@ -226,7 +226,7 @@ namespace Utilities
 			return load<ChannelSubscription>("second_subscription");
 		}
 
-		public static void saveSecondChannelscription(ChannelSubscription subscription)
+		public static void saveSecondSubscription(ChannelSubscription subscription)
 		{
 			save("second_subscription", subscription);
 		}
