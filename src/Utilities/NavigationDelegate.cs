@@ -146,9 +146,7 @@ namespace Utilities
             // The account menu is not capped: every surviving entry becomes a menu item, in
             // configured order.
             var navQueue = getNavButtonQueueFromButtonTypeList(filterSpecialCaseButtons(accountButtons, prefHelper));
-            var navButtonList = navQueue.ToList();
-
-            return navButtonList;
+            return navQueue.ToList();
         }
 
         //filters the main buttons

@@ -52,10 +52,9 @@ namespace Utilities
 
             subscriptions.Add(downloadCompleted.SubscribeOn(NewThreadScheduler.Default).Subscribe((args) =>
             {
-                var eventArgs = args as AsyncCompletedEventArgs;
                 // A cancelled or failed download leaves a partial file, which is removed so it is
                 // never opened as a page.
-                if (eventArgs.Cancelled || eventArgs.Error != null)
+                if (args.Cancelled || args.Error != null)
                 {
                     System.IO.File.Delete(pdfFilePath);
                     callback.onDownloadCancelled();

@@ -49,8 +49,7 @@ namespace Utilities
               .SubscribeOn(NewThreadScheduler.Default)
               .Subscribe((args) =>
               {
-                  var arg = args;
-                  if (arg.Cancelled || arg.Error != null)
+                  if (args.Cancelled || args.Error != null)
                   {
                       File.Delete(pictureFilePath);
                       callback.onDownloadCancelled();
