@@ -46,16 +46,15 @@ namespace Utilities
                 // If the server sends no length, TotalBytesToReceive is -1 and the percentage is
                 // negative.
                 var percentage = ((double) received / total);
-                callback.updateProgressPercentage((int)(percentage * 100));
+                callback.updateProgressPercentage((int)(percentage * Constants.DOWNLOAD_PROGRESS_MULTIPLIER));
             });
             callback.OnDownloadStarted();
 
             subscriptions.Add(downloadCompleted.SubscribeOn(NewThreadScheduler.Default).Subscribe((args) =>
             {
-                var eventArgs = args as AsyncCompletedEventArgs;
                 // A cancelled or failed download leaves a partial file, which is removed so it is
                 // never opened as a page.
-                if (eventArgs.Cancelled || eventArgs.Error != null)
+                if (args.Cancelled || args.Error != null)
                 {
                     System.IO.File.Delete(pdfFilePath);
                     callback.onDownloadCancelled();
