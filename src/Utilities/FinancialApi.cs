@@ -59,17 +59,15 @@ namespace Utilities
                 try
                 {
                     string url = Constants.api + "/financials/users/fetch/givingNumber";
-                    var givingReference = userEmail;
                     var stringForJson = Newtonsoft.Json.JsonConvert.SerializeObject(new
                     {
                         id = userId,
                         channelId = channelPartnerId,
-                        email = givingReference
+                        email = userEmail
                     });
                     var response = RestClient.POST(url, stringForJson).Content.ReadAsStringAsync().Result;
 
-                    var toRet = Newtonsoft.Json.JsonConvert.DeserializeObject<GivingReference>(response);
-                    observer.OnNext(toRet);
+                    observer.OnNext(Newtonsoft.Json.JsonConvert.DeserializeObject<GivingReference>(response));
                     observer.OnCompleted();
                 }
                 catch (Exception e)
@@ -115,8 +113,7 @@ namespace Utilities
                         customerEmail = "";
 
 #pragma warning disable CS0618 // Type or member is obsolete
-					// Despite its name, response holds the JSON request body.
-					var response = Newtonsoft.Json.JsonConvert.SerializeObject(new
+					var body = Newtonsoft.Json.JsonConvert.SerializeObject(new
 #pragma warning restore CS0618 // Type or member is obsolete
 					{
 						pgwToken = pgwToken,
@@ -130,7 +127,7 @@ namespace Utilities
 						stripeCardToken = stripeCardToken, remarks = remark, customerName = customerName, customerEmail = customerEmail,
 						refNumber = refNo, stripePayment = stripePayment
 					});
-                    var apiResponse = RestClient.POST(url, response);
+                    var apiResponse = RestClient.POST(url, body);
 
                     if (apiResponse.StatusCode == System.Net.HttpStatusCode.OK)
                     {
