@@ -27,8 +27,8 @@ namespace Utilities
                     {
                         if(!cache.ContainsKey(id))
                         {
-                            var jsonString = getContainer(id);
-                            cache.Add(id, jsonString);
+                            var container = getContainer(id);
+                            cache.Add(id, container);
                         }
                         // Emits one value and never completes; any error goes to the error bus, not to
                         // the observer.
@@ -51,8 +51,7 @@ namespace Utilities
             // The app type query part comes from AppTypeConfig and is appended after an ampersand.
             string url = api + "/dy-page/checkPage?seasonId="+id + "&" + AppTypeConfig.getAppType();
             var json = RestClient.GET(url, CachingStrategy.NetworkOrFail);
-            Container obj = JsonConvert.DeserializeObject<Container>(json);
-            return obj;
+            return JsonConvert.DeserializeObject<Container>(json);
         }
     }
 }
