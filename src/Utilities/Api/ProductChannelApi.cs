@@ -52,7 +52,7 @@ namespace Utilities.Api
                     {
                         // A 404 posts a channel-unavailable message and also errors the stream.
                         // Other failures go only to ErrorBus, with no OnError or OnCompleted.
-                        if ((int)ae.getStatusCode() == 404)
+                        if (ae.getStatusCode() == System.Net.HttpStatusCode.NotFound)
                         {
                             var message = "Sorry, your organisation has deleted this app. You can remove it from your device.";
                             ErrorBus.postEvent("Channel unavailable", message);

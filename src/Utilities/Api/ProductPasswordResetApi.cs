@@ -29,10 +29,10 @@ namespace Utilities.Api
                 }
                 catch (Exception e)
                 {
-                    var ve = e as ApiException;
-                    if (ve != null)
+                    var apiException = e as ApiException;
+                    if (apiException != null)
                     {
-                        if ((int)ve.getStatusCode() == 401)
+                        if (apiException.getStatusCode() == System.Net.HttpStatusCode.Unauthorized)
                         {
                             observer.OnError(e);
                         }
