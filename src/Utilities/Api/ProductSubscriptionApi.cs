@@ -47,8 +47,8 @@ namespace Utilities.Api
                     // SystemConfig.
                     var url = Constants.api + "/systemFunction/" + channelId + "/config?" + AppTypeConfig.getAppType();
                     var result = RestClient.GET(url, 4);
-                    var functions = JsonConvert.DeserializeObject<SystemConfig>(result);
-                    observer.OnNext(functions);
+                    var config = JsonConvert.DeserializeObject<SystemConfig>(result);
+                    observer.OnNext(config);
                     observer.OnCompleted();
                 }
                 catch (Exception e)
