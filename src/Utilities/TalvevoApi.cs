@@ -291,8 +291,8 @@ namespace Utilities
             attr_str = Uri.EscapeDataString(attr_str);
 
             var url = Constants.api + "/product/check-product?paProductId=" + productId + "&attributes=" + attr_str;
-            var s = RestClient.GET(url, 4);
-            return JsonConvert.DeserializeObject<GbProduct>(s);
+            var jsonObject = RestClient.GET(url, 4);
+            return JsonConvert.DeserializeObject<GbProduct>(jsonObject);
         }
 
 
