@@ -18,7 +18,7 @@ namespace FenveRa
 
         EventsPresenter presenter;
         EventDetailNavigator navigator;
-        ProgressBar bqi;
+        ProgressBar progressBar;
         TextView tvMessage;
         Button btnSite;
         List<OrgSite> sites = new List<OrgSite>();
@@ -40,7 +40,7 @@ namespace FenveRa
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var layout = new LinearLayout(Context);
-            layout.AddView(bqi = new ProgressBar(Context) { Visibility = ViewStates.Gone });
+            layout.AddView(progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone });
             layout.AddView(btnSite = new Button(Context) { Text = "Select a site" });
             btnSite.Click += (s, e) => ((NavigationActivity)Activity).showMenu("Sites", sites.Select(site => (site.siteName, (Action)(() => presenter.siteSelected(site)))));
             layout.AddView(tvMessage = new TextView(Context) { Visibility = ViewStates.Gone });
@@ -67,12 +67,12 @@ namespace FenveRa
 
         public void showProgress()
         {
-            bqi.Visibility = ViewStates.Visible;
+            progressBar.Visibility = ViewStates.Visible;
         }
 
         public void hideProgress()
         {
-            bqi.Visibility = ViewStates.Gone;
+            progressBar.Visibility = ViewStates.Gone;
         }
 
         public void showInitialMessage(string message)

@@ -19,7 +19,7 @@ namespace FenveRa
 
         GiveHomePresenter presenter;
         LinearLayout form;
-        ProgressBar bqi;
+        ProgressBar progressBar;
         TextView tvMessage, tvAdminMessage, tvGivingNumber;
         Spinner spSite, spAppeal, spFrequency;
         EditText etAmount;
@@ -47,7 +47,7 @@ namespace FenveRa
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var layout = new LinearLayout(Context);
-            layout.AddView(bqi = new ProgressBar(Context) { Visibility = ViewStates.Gone });
+            layout.AddView(progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone });
             layout.AddView(tvMessage = new TextView(Context) { Visibility = ViewStates.Gone });
             layout.AddView(tvAdminMessage = new TextView(Context) { Visibility = ViewStates.Gone });
             layout.AddView(form = new LinearLayout(Context));
@@ -139,12 +139,12 @@ namespace FenveRa
 
         public void showProgress()
         {
-            bqi.Visibility = ViewStates.Visible;
+            progressBar.Visibility = ViewStates.Visible;
         }
 
         public void hideProgress()
         {
-            bqi.Visibility = ViewStates.Gone;
+            progressBar.Visibility = ViewStates.Gone;
         }
 
         public void hidePageAndShowMessage(string message, string adminMessage)

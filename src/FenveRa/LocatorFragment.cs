@@ -15,7 +15,7 @@ namespace FenveRa
         LocatorPresenter presenter;
         StoreListFragment storeList;
         EditText etQuery;
-        ProgressBar bqi;
+        ProgressBar progressBar;
         TextView tvMessage;
         FrameLayout listLayout;
 
@@ -37,7 +37,7 @@ namespace FenveRa
             var btnSearch = new Button(Context) { Text = "Search" };
             btnSearch.Click += (s, e) => presenter.fetchSearchResults(etQuery.Text, User.GetCurrentChannelId());
             layout.AddView(btnSearch);
-            layout.AddView(bqi = new ProgressBar(Context) { Visibility = ViewStates.Gone });
+            layout.AddView(progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone });
             layout.AddView(tvMessage = new TextView(Context) { Visibility = ViewStates.Gone });
             layout.AddView(listLayout = new FrameLayout(Context) { Id = listId });
             return layout;
@@ -73,12 +73,12 @@ namespace FenveRa
 
         public void showProgress()
         {
-            bqi.Visibility = ViewStates.Visible;
+            progressBar.Visibility = ViewStates.Visible;
         }
 
         public void hideProgress()
         {
-            bqi.Visibility = ViewStates.Gone;
+            progressBar.Visibility = ViewStates.Gone;
         }
     }
 }
