@@ -22,7 +22,7 @@ namespace FenveRa
 
         protected NavigationActivity navigationActivity;
         protected LinearLayout mainLayout;
-        protected ProgressBar bqi;
+        protected ProgressBar progressBar;
         protected LinearLayout emptyLayout;
         protected TextView tvEmptyPrompt;
         protected Button btnEmptyAction;
@@ -38,8 +38,8 @@ namespace FenveRa
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             mainLayout = new LinearLayout(Context);
-            bqi = new ProgressBar(Context) { Visibility = ViewStates.Gone };
-            mainLayout.AddView(bqi);
+            progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone };
+            mainLayout.AddView(progressBar);
             emptyLayout = new LinearLayout(Context) { Visibility = ViewStates.Gone };
             tvEmptyPrompt = new TextView(Context);
             btnEmptyAction = new Button(Context);
@@ -83,12 +83,12 @@ namespace FenveRa
 
         public virtual void showProgress()
         {
-            bqi.Visibility = ViewStates.Visible;
+            progressBar.Visibility = ViewStates.Visible;
         }
 
         public virtual void hideProgress()
         {
-            bqi.Visibility = ViewStates.Gone;
+            progressBar.Visibility = ViewStates.Gone;
         }
     }
 }

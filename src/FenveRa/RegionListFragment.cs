@@ -56,9 +56,9 @@ namespace FenveRa
         {
             // Skipped when the view is missing or the fragment is detached, so a late progress
             // call does nothing.
-            if (bqi != null && IsAdded)
+            if (progressBar != null && IsAdded)
             {
-                bqi.Visibility = Android.Views.ViewStates.Visible;
+                progressBar.Visibility = Android.Views.ViewStates.Visible;
             }
         }
     }
