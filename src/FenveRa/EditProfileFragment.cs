@@ -285,13 +285,13 @@ namespace FenveRa
 				if (currentFormData.subscribedToParentalControls) {
 					// Levels are read from the labels mapped to each slider, not from slider
 					// progress.
-					var layout = Convert.ToInt32 (sliderMap [this.sbLanguage].Text);
+					var language = Convert.ToInt32 (sliderMap [this.sbLanguage].Text);
 					var violence = Convert.ToInt32 (sliderMap [this.sbViolence].Text);
 					var sex = Convert.ToInt32 (sliderMap [this.sbSex].Text);
 					var adult = Convert.ToInt32 (sliderMap [this.sbAdult].Text);
 
 					var restrictions = new List<RestrictionsDataForPayload> {
-					new RestrictionsDataForPayload { profileRestrictionTypeId = 65001, restrictionValue = layout },
+					new RestrictionsDataForPayload { profileRestrictionTypeId = 65001, restrictionValue = language },
 					new RestrictionsDataForPayload { profileRestrictionTypeId = 65002, restrictionValue = violence },
 					new RestrictionsDataForPayload { profileRestrictionTypeId = 65003, restrictionValue = sex },
 					new RestrictionsDataForPayload { profileRestrictionTypeId = 65004, restrictionValue = adult }
