@@ -12,9 +12,9 @@ namespace FenveRa
     {
         static readonly ISubject<CastMediaModel> bus = Subject.Synchronize(new Subject<CastMediaModel>());
 
-        public static void postEvent(CastMediaModel gestureEvent)
+        public static void postEvent(CastMediaModel model)
         {
-            bus.OnNext(gestureEvent);
+            bus.OnNext(model);
         }
 
         /// <summary>
