@@ -112,7 +112,7 @@ namespace FenveRa
         /// The progress is scaled to 0..1000 instead of a percent, so a 50% position is passed as
         /// 500.
         /// </summary>
-        void updateProgressBar(int progressOutOf1000, long progressSeconds);
+        void updateProgressBar(int progressOutOf1000, long currentPositionMs);
     }
 
     /// <summary>
@@ -135,8 +135,7 @@ namespace FenveRa
         /// </summary>
         public const string ARGS_CURRENT_PROGRESS_OUT_OF_1000 = "args_current_progress_out_of_1000";
         /// <summary>
-        /// Milliseconds here, while updateProgressBar takes seconds, so divide by 1000 when passing
-        /// it on.
+        /// Milliseconds, as IAudioController.updateProgressBar takes the position.
         /// </summary>
         public const string ARGS_CURRENT_POSITION_MS = "args_current_position_ms";
 
