@@ -155,7 +155,7 @@ namespace FenveRa
         )
         {
             var options = new Android.Gms.Cast.CastClass.CastOptions.Builder(castDevice,
-                    (Android.Gms.Cast.CastClass.Listener) castListener)
+                    castListener)
                 .SetVerboseLoggingEnabled(true)
                 .Build();
             var builder = new GoogleApiClient.Builder(Application.Context);

@@ -26,7 +26,7 @@ namespace FenveRa
         [Obsolete]
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
-            if (url.ToString().Contains("mailto:"))
+            if (url.Contains("mailto:"))
             {
                 var intent = new Intent(Intent.ActionView);
                 intent.SetData(Uri.Parse(url));
@@ -40,7 +40,7 @@ namespace FenveRa
                 }
                 return true;
             }
-            else if (url.ToString().StartsWith("fb://profile") || url.ToString().StartsWith("fb://group"))
+            else if (url.StartsWith("fb://profile") || url.StartsWith("fb://group"))
             {
                 try
                 {
@@ -55,13 +55,13 @@ namespace FenveRa
  
             // No dial handler throws ActivityNotFoundException, and the link then falls through to
             // the checks below.
-            if (url.ToString().StartsWith("tel"))
+            if (url.StartsWith("tel"))
             {
                 try
                 {
                     Intent intent = new Intent(Intent.ActionDial);
                     // Substring(3) drops the "tel" prefix, so "tel:123" passes ":123" on.
-                    Uri uri = UtilUri.GenerateCallingUri(url.ToString().Substring(3));
+                    Uri uri = UtilUri.GenerateCallingUri(url.Substring(3));
                     intent.SetData(uri);
                     activity.StartActivity(intent);
                     return true;

@@ -14,8 +14,7 @@ namespace FenveRa
     {
       // Height is forced to AtMost with a very large size so the list measures all its rows
       // instead of scrolling; the shift keeps the size inside the measure spec's size bits.
-      int heightMode = (int)MeasureSpecMode.AtMost;
-      heightMeasureSpec = View.MeasureSpec.MakeMeasureSpec(int.MaxValue >> 2, (MeasureSpecMode)heightMode);
+      heightMeasureSpec = View.MeasureSpec.MakeMeasureSpec(int.MaxValue >> 2, MeasureSpecMode.AtMost);
 
       base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
 
