@@ -149,8 +149,7 @@ namespace FenveRa
             // The stored AES key is itself RSA-encrypted; it is unwrapped with the keystore
             // private key on every call.
             var aesKey = Base64.Decode(preferences.GetString(KEY_AES_KEY, null), Base64Flags.Default);
-            SecretKeySpec keySpec = new SecretKeySpec(rsaDecrypt(aesKey), "AES");
-            return keySpec;
+            return new SecretKeySpec(rsaDecrypt(aesKey), "AES");
         }
 
 
@@ -241,7 +240,7 @@ namespace FenveRa
             byte[] bytes = new byte[values.Count];
             for (int i = 0; i < bytes.Length; i++)
             {
-                bytes[i] = (byte)values[i];
+                bytes[i] = values[i];
             }
             return bytes;
         }
@@ -250,13 +249,13 @@ namespace FenveRa
     public class AesEncryptionRoutine : AndroidLoginKeystore.IEncryptionRoutine
     {
         /// <summary>
-        /// Despite the name, this counts bytes: 32 bytes gives a 256-bit AES key.
+        /// 32 bytes give a 256-bit AES key.
         /// </summary>
-        private static readonly int KEY_BIT_SIZE = 32;
+        private static readonly int KEY_BYTE_SIZE = 32;
         /// <summary>
-        /// Also bytes: 16 bytes match the 128-bit AES block size needed for the IV.
+        /// 16 bytes match the 128-bit AES block size needed for the IV.
         /// </summary>
-        private static readonly int IV_BIT_SIZE = 16;
+        private static readonly int IV_BYTE_SIZE = 16;
         //The salt can be any byte array you want, as long as it is the same every time you encrypt and decrypt and as long as it never changes.
         private static readonly byte[] SALT = Encoding.UTF8.GetBytes("YOUR_SALT_HERE");
 
@@ -279,10 +278,10 @@ namespace FenveRa
             using (var aes = Aes.Create())
             {
                 var deriveBytes = new Rfc2898DeriveBytes(clearPassword, SALT);
-                aes.Key = deriveBytes.GetBytes(KEY_BIT_SIZE);
+                aes.Key = deriveBytes.GetBytes(KEY_BYTE_SIZE);
                 // Key and IV come from one derivation stream in order, so decrypt must draw them
                 // in the same order to get the same bytes.
-                aes.IV = deriveBytes.GetBytes(IV_BIT_SIZE);
+                aes.IV = deriveBytes.GetBytes(IV_BYTE_SIZE);
 
                 using (var ms = new MemoryStream())
                 {
@@ -309,9 +308,9 @@ namespace FenveRa
             using (var aes = Aes.Create())
             {
                 var deriveBytes = new Rfc2898DeriveBytes(encryptionKey, SALT);
-                aes.Key = deriveBytes.GetBytes(KEY_BIT_SIZE);
+                aes.Key = deriveBytes.GetBytes(KEY_BYTE_SIZE);
                 // Must draw the key before the IV, exactly as encrypt does.
-                aes.IV = deriveBytes.GetBytes(IV_BIT_SIZE);
+                aes.IV = deriveBytes.GetBytes(IV_BYTE_SIZE);
 
                 using (var ms = new MemoryStream())
                 {
