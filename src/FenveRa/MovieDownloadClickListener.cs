@@ -25,7 +25,7 @@ namespace FenveRa
 		public override DownloadValidateResult ValidateDownload()
 		{
 			string id = movie.id;
-			if (navActivity.ItemIsDownloadingOrInQueue(0,id))
+			if (navActivity.ItemIsDownloadingOrInQueue(DownloadItem.DOWNLOAD_ITEM_TYPE_MOVIE,id))
 				return DownloadValidateResult.IN_THE_QUEUE;
 
 			var validator = new VideoContentRestrictionValidator(User.getCurrentProfileId(), User.getUserId(), movie.insights);
@@ -99,9 +99,9 @@ namespace FenveRa
 		{
 			base.QueueDownload();
 
-			// Slot 0 is the same first argument that ValidateDownload passes when checking the
+			// The movie type is the same first argument that ValidateDownload passes when checking the
 			// queue for this movie id.
-			navActivity.OnItemPutInQueue(0, movie.id, movie.name, movie.thumbPath.url);
+			navActivity.OnItemPutInQueue(DownloadItem.DOWNLOAD_ITEM_TYPE_MOVIE, movie.id, movie.name, movie.thumbPath.url);
 		}
 
 		public override void OnClick(View v)
