@@ -44,10 +44,7 @@ namespace FenveRa
         
         public void SetupTable(List<NoteModel> noteList)
         {
-            // Casts 0 or 2 straight to CreateNoteType, so a Published list opens its notes with
-            // whichever member has value 0 and any other list with value 2; renumbering the enum
-            // changes this.
-            CreateNoteType noteEditType = (CreateNoteType)(noteType == NoteType.Published ? 0 : 2);
+            CreateNoteType noteEditType = noteType == NoteType.Published ? CreateNoteType.CreateFromPublish : CreateNoteType.Update;
             LinearLayoutManager layoutManager = new LinearLayoutManager(navigationActivity);
             NoteAdapter noteAdapter = new NoteAdapter(navigationActivity, presenter, noteList, noteEditType);
             recyclerView.SetAdapter(noteAdapter);

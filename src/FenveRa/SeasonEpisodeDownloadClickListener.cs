@@ -25,7 +25,7 @@ namespace FenveRa
 
         public override DownloadValidateResult ValidateDownload()
         {
-            if (navActivity.ItemIsDownloadingOrInQueue(1, episode.id))
+            if (navActivity.ItemIsDownloadingOrInQueue(DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE, episode.id))
                 return DownloadValidateResult.IN_THE_QUEUE;
             if (new VideoContentRestrictionValidator(User.getCurrentProfileId(), User.getUserId(), episode.insights).getContentRestrictions().Wait())
                 return DownloadValidateResult.CONTENT_RESTRICTED;
@@ -59,7 +59,7 @@ namespace FenveRa
         public override void QueueDownload()
         {
             base.QueueDownload();
-            navActivity.OnItemPutInQueue(1, episode.id, episode.name, episode.seasonThumbPath?.url);
+            navActivity.OnItemPutInQueue(DownloadItem.DOWNLOAD_ITEM_TYPE_SEASON_EPISODE, episode.id, episode.name, episode.seasonThumbPath?.url);
         }
 
         public override void OnClick(View v)

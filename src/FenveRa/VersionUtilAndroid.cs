@@ -8,7 +8,7 @@ namespace FenveRa {
 		/// API level 21 is Lollipop; true on that version and later.
 		/// </summary>
 		public static bool LollipopOrAbove() {
-			return (int)Build.VERSION.SdkInt >= 21;
+			return Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop;
 		}
 	}
 }
