@@ -70,7 +70,7 @@ namespace FenveRa
                 {
                     Title = episode.name
                 };
-                dialog.Show(((FragmentActivity)navActivity).SupportFragmentManager, "ReadableList");
+                dialog.Show(navActivity.SupportFragmentManager, "ReadableList");
                 return;
             }
 
