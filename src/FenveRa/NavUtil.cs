@@ -72,9 +72,8 @@ namespace FenveRa
                 }
                 case "web_fragment_Pdf":
                 {
-                    WebFragment f = WebFragment.newInstance(WebFragmentType.Pdf, UtilAndroid.getPdfLink(startDataValue),
+                    startingFragment = WebFragment.newInstance(WebFragmentType.Pdf, UtilAndroid.getPdfLink(startDataValue),
                             false);
-                    startingFragment = f;
                     return Observable.Return((startingFragment, "web_fragment_Pdf"));
                 }
                 case "event_detail_fragment":

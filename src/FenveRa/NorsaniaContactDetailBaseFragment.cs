@@ -18,11 +18,10 @@ namespace FenveRa
 		/// </summary>
 		public static NorsaniaContactDetailBaseFragment NewInstance(NorsaniaPersonItem item)
 		{
-			NorsaniaContactDetailBaseFragment fragment = new NorsaniaContactDetailBaseFragment
+			return new NorsaniaContactDetailBaseFragment
 			{
 				item = item
 			};
-			return fragment;
 		}
 
 		public override GaConst.ScreenName getScreenName()

@@ -19,8 +19,7 @@ namespace FenveRa
 
         public static NorsaniaMemberListBaseFragment NewInstance(NorsaniaPersonItem item)
         {
-            NorsaniaMemberListBaseFragment frag = new NorsaniaMemberListBaseFragment { item = item };
-            return frag;
+            return new NorsaniaMemberListBaseFragment { item = item };
         }
 
         public override GaConst.ScreenName getScreenName()

@@ -16,8 +16,7 @@ namespace FenveRa
 
         public static NorsaniaMemberListFragment NewInstance(List<NorsaniaNameId> connected)
         {
-            NorsaniaMemberListFragment frag = new NorsaniaMemberListFragment { connected = connected };
-            return frag;
+            return new NorsaniaMemberListFragment { connected = connected };
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)

@@ -21,8 +21,7 @@ namespace FenveRa
 
         public static NorsaniaNoteEditBaseFragment NewInstance(string personId, string houseId, NorsaniaNoteItem note = null)
         {
-            NorsaniaNoteEditBaseFragment frag = new NorsaniaNoteEditBaseFragment { personId = personId, houseId = houseId, note = note };
-            return frag;
+            return new NorsaniaNoteEditBaseFragment { personId = personId, houseId = houseId, note = note };
         }
 
         public override void OnCreate(Bundle savedInstanceState)

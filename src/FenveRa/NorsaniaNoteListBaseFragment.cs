@@ -24,8 +24,7 @@ namespace FenveRa
 
         public static NorsaniaNoteListBaseFragment NewInstance(NorsaniaPersonItem personItem)
         {
-            NorsaniaNoteListBaseFragment frag = new NorsaniaNoteListBaseFragment { personItem = personItem };
-            return frag;
+            return new NorsaniaNoteListBaseFragment { personItem = personItem };
         }
 
         public override GaConst.ScreenName getScreenName()

@@ -22,8 +22,7 @@ namespace FenveRa
 
         public static RecurringTransactionHistoryFragment NewInstance()
         {
-            var frag = new RecurringTransactionHistoryFragment();
-            return frag;
+            return new RecurringTransactionHistoryFragment();
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)

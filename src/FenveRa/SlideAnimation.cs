@@ -26,8 +26,7 @@ namespace FenveRa
 			if (view.Height != toHeight)
 			{
 				// Interpolated height: from 100 to 300 at time 0.5 gives 200.
-				int temp = (int)(this.fromHeight + (this.toHeight - this.fromHeight) * interpolatedTime);
-				view.LayoutParameters.Height = temp;
+				view.LayoutParameters.Height = (int)(this.fromHeight + (this.toHeight - this.fromHeight) * interpolatedTime);
 				view.RequestLayout();
 			}
 		}

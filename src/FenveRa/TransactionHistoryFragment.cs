@@ -16,8 +16,7 @@ namespace FenveRa
 
         public static TransactionHistoryFragment NewInstance()
         {
-            var frag = new TransactionHistoryFragment();
-            return frag;
+            return new TransactionHistoryFragment();
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)

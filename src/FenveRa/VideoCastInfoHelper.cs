@@ -25,13 +25,11 @@ namespace FenveRa
             var movieMetadata = new MediaMetadata(MediaMetadata.MediaTypeMovie);
             movieMetadata.PutString(MediaMetadata.KeyTitle, model.title);
 
-            MediaInfo mediaInfo = new MediaInfo.Builder(model.contentUrl)
+            return new MediaInfo.Builder(model.contentUrl)
                 .SetContentType(contentType)
                 .SetMetadata(movieMetadata)
                 .SetStreamType(MediaInfo.StreamTypeNone)
                 .Build();
-
-            return mediaInfo;
         }
 
         public string getAppId()
