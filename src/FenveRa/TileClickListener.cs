@@ -28,15 +28,15 @@ namespace FenveRa
                 buttonType = ButtonType.More;
             }
 
-            NavDelegate sin = NavDelegate.getInstance();
-            int index = UtilitiesClass.getIndexOfButtonInMenu(buttonType, sin.getMainButtons());
+            NavDelegate navDelegate = NavDelegate.getInstance();
+            int index = UtilitiesClass.getIndexOfButtonInMenu(buttonType, navDelegate.getMainButtons());
             // -1 means the button has no main menu tab, so a throwaway NavButton with an empty
             // title runs the same click logic.
             if (index == -1)
             {
-                NavButton button1 = new NavButton("", buttonType);
-                NavButtonClickLogic onclick = new NavButtonClickLogic(navActivity, button1, sin.functions, sin.config);
-                onclick.OnClick();
+                NavButton button = new NavButton("", buttonType);
+                NavButtonClickLogic clickLogic = new NavButtonClickLogic(navActivity, button, navDelegate.functions, navDelegate.config);
+                clickLogic.OnClick();
             }
             else
             {
