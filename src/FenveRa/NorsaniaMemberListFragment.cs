@@ -24,13 +24,10 @@ namespace FenveRa
             base.OnActivityCreated(savedInstanceState);
             mainLayout.SetBgPrimaryColor();
             // Built from the list passed to NewInstance; that list is not rebuilt here.
-            ShowNoteList(connected);
+            ShowMemberList(connected);
         }
 
-        /// <summary>
-        /// Despite its name, this binds member rows, not notes.
-        /// </summary>
-        public void ShowNoteList(List<NorsaniaNameId> connected)
+        public void ShowMemberList(List<NorsaniaNameId> connected)
         {
             LinearLayoutManager layoutManager = new LinearLayoutManager(navigationActivity);
             NorsaniaMemberAdapter adapter = new NorsaniaMemberAdapter(navigationActivity, connected);
