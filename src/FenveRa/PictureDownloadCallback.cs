@@ -8,7 +8,7 @@ namespace FenveRa
     /// </summary>
     public class PictureDownloadCallback : AndroidDownloadCallback
     {
-        public PictureDownloadCallback(Context context, string pdfFileName) : base(context, pdfFileName)
+        public PictureDownloadCallback(Context context, string filePath) : base(context, filePath)
         {
         }
 
