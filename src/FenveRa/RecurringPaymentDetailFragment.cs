@@ -13,7 +13,7 @@ namespace FenveRa
     {
         TransactionModel transaction;
         EditRecurringDonationPresenter presenter;
-        ProgressBar bqi;
+        ProgressBar progressBar;
         TextView tvDetails, tvAppeal, tvAmount, tvFrequency, tvNextDate, tvCard, tvEmpty;
         ListView history;
 
@@ -31,7 +31,7 @@ namespace FenveRa
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var layout = new LinearLayout(Context);
-            layout.AddView(bqi = new ProgressBar(Context) { Visibility = ViewStates.Gone });
+            layout.AddView(progressBar = new ProgressBar(Context) { Visibility = ViewStates.Gone });
             foreach (var text in new[] { tvDetails = new TextView(Context), tvAppeal = new TextView(Context), tvAmount = new TextView(Context),
                 tvFrequency = new TextView(Context), tvNextDate = new TextView(Context), tvCard = new TextView(Context) })
             {
@@ -51,8 +51,8 @@ namespace FenveRa
             presenter.SetupUIAndFetchData(transaction);
         }
 
-        public void showProgress() => bqi.Visibility = ViewStates.Visible;
-        public void hideProgress() => bqi.Visibility = ViewStates.Gone;
+        public void showProgress() => progressBar.Visibility = ViewStates.Visible;
+        public void hideProgress() => progressBar.Visibility = ViewStates.Gone;
         public void showHistory(List<TransactionModel> payments) => history.Adapter = new TransactionHistoryAdapter(Context, payments, false);
         public void setupDonationDetails(string description) => tvDetails.Text = description;
         public void setupAppeal(string appeal) => tvAppeal.Text = "Appeal: " + appeal;
