@@ -7,7 +7,7 @@ using Utilities;
 namespace FenveRa
 {
     /// <summary>
-    /// Content type codes for the watchlist; TYPE_SERIES keeps its value as written.
+    /// Content type codes for the watchlist.
     /// </summary>
     public class WatchlistConst
     {
