@@ -16,8 +16,7 @@ namespace FenveRa
 
         public static NorsaniaMemberListFragment NewInstance(List<NorsaniaNameId> connected)
         {
-            NorsaniaMemberListFragment frag = new NorsaniaMemberListFragment { connected = connected };
-            return frag;
+            return new NorsaniaMemberListFragment { connected = connected };
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
@@ -25,13 +24,10 @@ namespace FenveRa
             base.OnActivityCreated(savedInstanceState);
             mainLayout.SetBgPrimaryColor();
             // Built from the list passed to NewInstance; that list is not rebuilt here.
-            ShowNoteList(connected);
+            ShowMemberList(connected);
         }
 
-        /// <summary>
-        /// Despite its name, this binds member rows, not notes.
-        /// </summary>
-        public void ShowNoteList(List<NorsaniaNameId> connected)
+        public void ShowMemberList(List<NorsaniaNameId> connected)
         {
             LinearLayoutManager layoutManager = new LinearLayoutManager(navigationActivity);
             NorsaniaMemberAdapter adapter = new NorsaniaMemberAdapter(navigationActivity, connected);
