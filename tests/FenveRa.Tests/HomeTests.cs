@@ -36,7 +36,7 @@ namespace FenveRa.Tests
             (device, nav) = Start();
             Shows(device, "You have 3 recent notifications");
             Assert.Equal("tiletwobythree_fragment", nav.currentFragmentTag);
-            Assert.Contains("/images/banner.png", device.Screen());
+            Shows(device, "/images/banner.png");
             Assert.True(device.Screen().IndexOf("Our Church") < device.Screen().IndexOf("Notes"));
             device.Tap("You have 3 recent notifications");
             Shows(device, "Community Dinner tonight");
@@ -95,7 +95,7 @@ namespace FenveRa.Tests
             Shows(device, "Easter at Grace Harbour");
             Assert.Equal("21", User.GetCurrentChannelId());
             Assert.Contains("Sermon Series", device.Screen());
-            Assert.Contains("image " + ServerFixture.App.Urls.First() + "/images/banner.png", device.Screen());
+            Shows(device, "image " + ServerFixture.App.Urls.First() + "/images/banner.png");
             device.Tap("Easter at Grace Harbour");
             Shows(device, "Easter Sunday, 9am and 11am");
             Assert.Equal("flex_layout_fragment", nav.currentFragmentTag);
