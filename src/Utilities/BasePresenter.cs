@@ -82,12 +82,12 @@ namespace Utilities
             {
                 // Only 404 and 400 API errors get the custom messages. Everything else shows the
                 // raw exception message.
-                if ((int)apiException.StatusCode == 404)
+                if (apiException.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     view.showDefaultDialog( "Incorrect Bible Reference", "Sorry, we can’t find this Bible reference.");
                     return;
                 }
-                if ((int)apiException.StatusCode == 400)
+                if (apiException.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 {
                     view.showDefaultDialog("Incorrect Bible Reference", "Sorry, we can’t find this reference in your current version of the Bible. Please try another version.");
                     return;

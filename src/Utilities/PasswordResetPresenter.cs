@@ -81,7 +81,7 @@ namespace Utilities
                         ApiException ex1 = ex as ApiException;
                         // A 401 here means the email is not registered; other failures show
                         // nothing.
-                        if (ex1 != null && (int)ex1.getStatusCode() == 401)
+                        if (ex1 != null && ex1.getStatusCode() == System.Net.HttpStatusCode.Unauthorized)
                         {
                             view.showDefaultDialog(TITLE, ERROR_EMAIL_NOT_REGISTERED);
                         }
